@@ -1,0 +1,10 @@
+namespace VELLAVO.ApiModel
+{
+    public class AKApplyGameStatus : ApiParameter
+    {
+        public AKApplyGameStatus()
+        {
+
+        }
+    }
+}

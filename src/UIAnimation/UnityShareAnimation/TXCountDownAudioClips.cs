@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace VELLAVO.Common
+{
+    public class TXCountDownAudioClips : Views.UIView
+    {
+        public AudioClip[] _audioClipList;
+    }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+
+namespace VELLAVO.Utils
+{
+    public delegate void Callback();
+    public delegate void Callback<T>(T arg1);
+    public delegate void Callback<T, U>(T arg1, U arg2);
+    public delegate void Callback<T, U, V>(T arg1, U arg2, V arg3);
+    /// <summary>
+    /// 异步任务 通常会配合线程池使用
+    /// </summary>
+
+    interface IAsyncTask
+    {
+        void Excute();
+    }
+}
