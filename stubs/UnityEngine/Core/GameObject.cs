@@ -1,0 +1,331 @@
+// Stand-in for Unity's GameObject: components, activation, hierarchy; a placeholder object (prefab or scene content
+// that is not written) makes the children and components that the code asks for.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        private static readonly List<GameObject> _roots = new List<GameObject>();
+        private readonly List<Component> _components = new List<Component>();
+        private bool _activeSelf = true;
+        internal bool _dontDestroyOnLoad;
+        internal bool _placeholder;
+        internal int _placeholderDepth;
+
+        public string tag { get; set; } = "Untagged";
+        public int layer { get; set; }
+        public Transform transform { get; private set; }
+
+        public GameObject() : this("New Game Object") { }
+
+        public GameObject(string name) : this(name, false) { }
+
+        public GameObject(string name, params Type[] components) : this(name, false)
+        {
+            foreach (var t in components) AddComponent(t);
+        }
+
+        internal GameObject(string name, bool placeholder)
+        {
+            this.name = name;
+            _placeholder = placeholder;
+            transform = new RectTransform();
+            transform.Attach(this);
+            _components.Add(transform);
+            _roots.Add(this);
+        }
+
+        /// <summary>A blank object standing for prefab or scene content that is not written.</summary>
+        public static GameObject Placeholder(string name) { return new GameObject(name, true); }
+
+        public bool isPlaceholder => _placeholder;
+
+        internal static List<GameObject> Roots() { return new List<GameObject>(_roots); }
+
+        internal void SetRoot(bool isRoot)
+        {
+            _roots.Remove(this);
+            if (isRoot) _roots.Add(this);
+        }
+
+        public bool activeSelf => _activeSelf;
+
+        public bool activeInHierarchy => !_destroyed && _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+
+        public GameObject gameObject => this;
+
+        public SceneManagement.Scene scene => SceneManagement.SceneManager.SceneOf(this);
+
+        public void SetActive(bool value)
+        {
+            if (_activeSelf == value) return;
+            bool was = activeInHierarchy;
+            _activeSelf = value;
+            bool now = activeInHierarchy;
+            if (was == now) return;
+            if (now) WakeHierarchy();
+            else SleepHierarchy();
+        }
+
+        internal IEnumerable<GameObject> SelfAndDescendants()
+        {
+            yield return this;
+            foreach (var child in transform.Children())
+                foreach (var go in child.gameObject.SelfAndDescendants()) yield return go;
+        }
+
+        internal List<Component> Components() { return new List<Component>(_components); }
+
+        /// <summary>Awake and OnEnable for the behaviours under this object that are now active.</summary>
+        internal void WakeHierarchy()
+        {
+            if (!activeInHierarchy) return;
+            var list = new List<GameObject>(SelfAndDescendants());
+            foreach (var go in list)
+            {
+                if (!go.activeInHierarchy) continue;
+                foreach (var c in go.Components())
+                    if (c is MonoBehaviour mb && !mb._destroyed) mb.Activate();
+            }
+        }
+
+        internal void SleepHierarchy()
+        {
+            foreach (var go in new List<GameObject>(SelfAndDescendants()))
+            {
+                foreach (var c in go.Components())
+                    if (c is MonoBehaviour mb) mb.Deactivate();
+            }
+        }
+
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+
+        public Component AddComponent(Type componentType)
+        {
+            var c = (Component)Activator.CreateInstance(componentType, true);
+            c.Attach(this);
+            _components.Add(c);
+            if (_placeholder) FillPlaceholders(c);
+            if (c is MonoBehaviour mb && activeInHierarchy) mb.Activate();
+            return c;
+        }
+
+        internal Component AddComponentQuiet(Type componentType)
+        {
+            var c = (Component)Activator.CreateInstance(componentType, true);
+            c.Attach(this);
+            _components.Add(c);
+            return c;
+        }
+
+        /// <summary>Null serialized object fields of a behaviour on a placeholder become placeholder children.</summary>
+        internal void FillPlaceholders(Component c)
+        {
+            if (!(c is MonoBehaviour) || _placeholderDepth > 6) return;
+            for (var type = c.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
+            {
+                foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                    if (f.IsInitOnly || f.GetValue(c) != null) continue;
+                    var ft = f.FieldType;
+                    if (ft == typeof(GameObject))
+                        f.SetValue(c, PlaceholderChild(f.Name).gameObject);
+                    else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)
+                    {
+                        var child = PlaceholderChild(f.Name);
+                        f.SetValue(c, ft == typeof(Transform) || ft == typeof(RectTransform) ? child : child.gameObject.GetComponent(ft));
+                    }
+                    else if (ft == typeof(string))
+                        f.SetValue(c, "");
+                    else if (ft.IsArray)
+                        f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+                        f.SetValue(c, Activator.CreateInstance(ft));
+                }
+            }
+        }
+
+        private Transform PlaceholderChild(string childName)
+        {
+            var existing = transform.Find(childName);
+            if (existing != null) return existing;
+            var child = new GameObject(childName, true);
+            child._placeholderDepth = _placeholderDepth + 1;
+            child.transform.SetParent(transform, false);
+            return child.transform;
+        }
+
+        internal void RemoveComponent(Component c)
+        {
+            if (c is MonoBehaviour mb) mb.Deactivate();
+            if (c is MonoBehaviour mb2) mb2.CallDestroy();
+            _components.Remove(c);
+            c._destroyed = true;
+        }
+
+        public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+
+        public Component GetComponent(Type type)
+        {
+            foreach (var c in _components) if (type.IsInstanceOfType(c)) return c;
+            if (_placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface) return AddComponent(type);
+            return null;
+        }
+
+        public Component GetComponent(string type)
+        {
+            foreach (var c in _components) if (c.GetType().Name == type) return c;
+            return null;
+        }
+
+        public bool TryGetComponent<T>(out T component)
+        {
+            component = default;
+            foreach (var c in _components) if (c is T t) { component = t; return true; }
+            return false;
+        }
+
+        public T[] GetComponents<T>()
+        {
+            var list = new List<T>();
+            foreach (var c in _components) if (c is T t) list.Add(t);
+            return list.ToArray();
+        }
+
+        public Component[] GetComponents(Type type)
+        {
+            var list = new List<Component>();
+            foreach (var c in _components) if (type.IsInstanceOfType(c)) list.Add(c);
+            return list.ToArray();
+        }
+
+        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+
+        public T GetComponentInChildren<T>(bool includeInactive)
+        {
+            foreach (var go in SelfAndDescendants())
+            {
+                if (!includeInactive && !go.activeInHierarchy) continue;
+                foreach (var c in go._components) if (c is T t) return t;
+            }
+            return _placeholder ? GetComponent<T>() : default;
+        }
+
+        public Component GetComponentInChildren(Type type)
+        {
+            foreach (var go in SelfAndDescendants())
+                foreach (var c in go._components) if (type.IsInstanceOfType(c)) return c;
+            return null;
+        }
+
+        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            var list = new List<T>();
+            foreach (var go in SelfAndDescendants())
+            {
+                if (!includeInactive && !go.activeInHierarchy) continue;
+                foreach (var c in go._components) if (c is T t) list.Add(t);
+            }
+            return list.ToArray();
+        }
+
+        public T GetComponentInParent<T>()
+        {
+            for (var t = transform; t != null; t = t.parent)
+                foreach (var c in t.gameObject._components) if (c is T found) return found;
+            return default;
+        }
+
+        public T[] GetComponentsInParent<T>()
+        {
+            var list = new List<T>();
+            for (var t = transform; t != null; t = t.parent)
+                foreach (var c in t.gameObject._components) if (c is T found) list.Add(found);
+            return list.ToArray();
+        }
+
+        public static GameObject Find(string name)
+        {
+            foreach (var root in Roots())
+            {
+                if (!root.activeInHierarchy) continue;
+                if (name.Contains("/"))
+                {
+                    var path = name.TrimStart('/');
+                    int slash = path.IndexOf('/');
+                    if (root.name == path.Substring(0, slash))
+                    {
+                        var t = root.transform.Find(path.Substring(slash + 1));
+                        if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+                    }
+                    continue;
+                }
+                foreach (var go in root.SelfAndDescendants())
+                    if (go.activeInHierarchy && go.name == name) return go;
+            }
+            return null;
+        }
+
+        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
+
+        public static GameObject FindGameObjectWithTag(string tag)
+        {
+            foreach (var root in Roots())
+                foreach (var go in root.SelfAndDescendants())
+                    if (go.activeInHierarchy && go.tag == tag) return go;
+            return null;
+        }
+
+        public bool CompareTag(string value) { return tag == value; }
+
+        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            foreach (var c in Components())
+                if (c is MonoBehaviour mb) mb.CallByName(methodName, value);
+        }
+
+        /// <summary>Copies this object and its children; the map pairs each source object and component with its copy.</summary>
+        internal GameObject CloneHierarchy(Dictionary<Object, Object> map)
+        {
+            var copy = new GameObject(name, _placeholder) { _activeSelf = _activeSelf, tag = tag, layer = layer, _placeholderDepth = _placeholderDepth };
+            map[this] = copy;
+            map[transform] = copy.transform;
+            copy.transform.CopyValuesFrom(transform);
+            foreach (var c in _components)
+            {
+                if (c is Transform) continue;
+                map[c] = copy.AddComponentQuiet(c.GetType());
+            }
+            foreach (var child in transform.Children())
+            {
+                var childCopy = child.gameObject.CloneHierarchy(map);
+                childCopy.transform.SetParent(copy.transform, false);
+            }
+            return copy;
+        }
+
+        internal void DestroyHierarchy()
+        {
+            if (_destroyed) return;
+            foreach (var child in transform.Children()) child.gameObject.DestroyHierarchy();
+            foreach (var c in Components())
+            {
+                if (c is MonoBehaviour mb) { mb.Deactivate(); mb.CallDestroy(); }
+            }
+            foreach (var c in _components) c._destroyed = true;
+            _destroyed = true;
+            transform.Detach();
+            _roots.Remove(this);
+        }
+    }
+
+    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
+}
