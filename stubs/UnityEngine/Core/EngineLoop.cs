@@ -65,6 +65,18 @@ namespace UnityEngine
             return _invokes.Exists(i => i.Owner == (object)owner && (method == null || i.Method == method));
         }
 
+        /// <summary>Ends the running game: every object is destroyed and nothing stays scheduled, as when the player quits.</summary>
+        public static void Reset()
+        {
+            foreach (var go in GameObject.Roots()) Object.DestroyNow(go);
+            _coroutines.Clear();
+            _destroyQueue.Clear();
+            _invokes.Clear();
+            _watched.Clear();
+            lock (_mainThread) _mainThread.Clear();
+            SceneManagement.SceneManager.Reset();
+        }
+
         private static bool Live(MonoBehaviour mb) { return !mb._destroyed && mb.enabled && mb.gameObject != null && mb.gameObject.activeInHierarchy; }
 
         /// <summary>One frame: scene loads, Start, Update, coroutines, Invoke, LateUpdate, end of frame, destruction.</summary>

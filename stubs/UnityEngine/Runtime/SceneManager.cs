@@ -92,6 +92,12 @@ namespace UnityEngine.SceneManagement
             return op;
         }
 
+        internal static void Reset()
+        {
+            _pending.Clear();
+            _active = new Scene("", -1);
+        }
+
         internal static void ProcessLoads()
         {
             foreach (var item in _pending.ToArray())

@@ -1,0 +1,104 @@
+// The scenes as their scene files would build them (the scene files are not written): the first scene "Login"
+// with the Launcher and its manager prefabs, and builders for the scenes the game loads by name.
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using VELLAVO.Main;
+using VELLAVO.Manager;
+
+namespace Player
+{
+    public static class Scenes
+    {
+        private static GameObject _prefabs;
+
+        /// <summary>Ports of the game server stand-in on this machine; settings AK_HTTP_PORT and AK_TCP_PORT.</summary>
+        public static int HttpPort = Setting("AK_HTTP_PORT", 8301);
+        public static int TcpPort = Setting("AK_TCP_PORT", 8302);
+
+        private static int Setting(string name, int fallback)
+        {
+            return int.TryParse(Environment.GetEnvironmentVariable(name), out var v) ? v : fallback;
+        }
+
+        /// <summary>Registers every scene's builder and opens the first scene, as the player does at start.</summary>
+        public static void Start()
+        {
+            SceneManager.RegisterBuilder("Login", BuildLogin);
+            SceneManager.Open("Login");
+        }
+
+        /// <summary>Prefabs are assets: kept under an inactive holder, so only their copies wake.</summary>
+        private static GameObject Prefab<T>(string name, Action<T> setup = null) where T : Component
+        {
+            if (_prefabs == null)
+            {
+                _prefabs = new GameObject("Prefabs");
+                _prefabs.SetActive(false);
+                UnityEngine.Object.DontDestroyOnLoad(_prefabs);
+            }
+            var go = new GameObject(name);
+            go.transform.SetParent(_prefabs.transform, false);
+            var component = go.AddComponent<T>();
+            setup?.Invoke(component);
+            return go;
+        }
+
+        /// <summary>A scene object, built inactive: its fields and children are set before it wakes, as a scene's are.</summary>
+        private static T SceneObject<T>(string name, Action<T> setup, Transform parent = null) where T : Component
+        {
+            var go = new GameObject(name);
+            go.SetActive(false);
+            if (parent != null) go.transform.SetParent(parent, false);
+            var component = go.AddComponent<T>();
+            setup?.Invoke(component);
+            return component;
+        }
+
+        private static ConfigManager.HostConfig LocalHosts()
+        {
+            string api = "http://127.0.0.1:" + HttpPort + "/";
+            return new ConfigManager.HostConfig
+            {
+                _apiHost0 = api,
+                _apiHost1 = api,
+                _apiHost2 = api,
+                _ugwHost = "127.0.0.1:" + TcpPort,
+                _imageGetHost = api + "img/",
+                _imagePostHost = api,
+                _paymentHost = api,
+            };
+        }
+
+        public static void BuildLogin()
+        {
+            var launcherObject = SceneObject<Launcher>("Launcher", launcher =>
+            {
+                launcher._configManager = Prefab<ConfigManager>("ConfigManager", c =>
+                {
+                    c._currentHostType = ConfigManager.HostContextType.HostLocalTest;
+                    c._hostLocalTest = LocalHosts();
+                    c._hostOnlineTest = LocalHosts();
+                    c._hostOnlineRelease = LocalHosts();
+                    c._logOutput = ConfigManager.LogOutputType.Info;
+                });
+                launcher._assetBundleManger = Prefab<AssetBundleManager>("AssetBundleManager");
+                launcher._assetCacheManger = Prefab<AssetCacheManager>("AssetCacheManager");
+                launcher._soundManager = Prefab<SoundManager>("SoundManager");
+                launcher._socketManager = Prefab<SocketManger>("SocketManager");
+                launcher._wwwManager = Prefab<WWWManager>("WWWManager");
+                launcher._sceneLoadingManger = Prefab<SceneLoadingManager>("SceneLoadingManager");
+                launcher._userinfoManger = Prefab<UserInfoManager>("UserInfoManager");
+                launcher._nativeServiceManager = Prefab<NativeServiceManager>("NativeServiceManager");
+                launcher._gameQualityManager = Prefab<GameQualityManager>("GameQualityManager");
+                launcher._appDataReportManager = Prefab<AppDataReportManager>("AppDataReportManager");
+                launcher._loginAwardTimerManager = Prefab<LoginAwardTimerManager>("LoginAwardTimerManager");
+                launcher._chestSystemTimerManager = Prefab<ChestSystemTimerManager>("ChestSystemTimerManager");
+            });
+            var root = SceneObject<LoginRoot>("LoginRoot", null);
+            new GameObject("MainView").transform.SetParent(root.transform, false);
+            launcherObject.gameObject.SetActive(true);
+            root.gameObject.SetActive(true);
+        }
+    }
+}

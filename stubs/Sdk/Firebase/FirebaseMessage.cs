@@ -1,0 +1,10 @@
+// Stand-in for Firebase Messaging's message.
+namespace Firebase.Messaging
+{
+    public sealed class FirebaseMessage
+    {
+        public string From { get; set; }
+
+        public string MessageId { get; set; }
+    }
+}

@@ -1,0 +1,41 @@
+// Stand-in for Unity's AndroidJavaObject and AndroidJavaClass as on a desktop: there is no Java VM, so a call is
+// logged and answers the default value; a static object field answers an object of the same kind, so chained calls go on.
+namespace UnityEngine
+{
+    public class AndroidJavaObject
+    {
+        private readonly string _className;
+
+        public AndroidJavaObject(string className, params object[] args) { _className = className; }
+
+        public void Call(string methodName, params object[] args) { Skip(methodName); }
+
+        public T Call<T>(string methodName, params object[] args)
+        {
+            Skip(methodName);
+            return default;
+        }
+
+        public T CallStatic<T>(string methodName, params object[] args)
+        {
+            Skip(methodName);
+            return default;
+        }
+
+        public T GetStatic<T>(string fieldName)
+        {
+            if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(_className + "." + fieldName);
+            return default;
+        }
+
+        private void Skip(string methodName)
+        {
+            Debug.Log("AndroidJavaObject: " + _className + "." + methodName + " skipped (not on Android)");
+        }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className) { }
+    }
+}
