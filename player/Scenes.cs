@@ -10,8 +10,6 @@ namespace Player
 {
     public static class Scenes
     {
-        private static GameObject _prefabs;
-
         /// <summary>Ports of the game server stand-in on this machine; settings AK_HTTP_PORT and AK_TCP_PORT.</summary>
         public static int HttpPort = Setting("AK_HTTP_PORT", 8301);
         public static int TcpPort = Setting("AK_TCP_PORT", 8302);
@@ -28,17 +26,10 @@ namespace Player
             SceneManager.Open("Login");
         }
 
-        /// <summary>Prefabs are assets: kept under an inactive holder, so only their copies wake.</summary>
+        /// <summary>A manager prefab: an asset whose content is not written, so a placeholder; only its copies wake.</summary>
         private static GameObject Prefab<T>(string name, Action<T> setup = null) where T : Component
         {
-            if (_prefabs == null)
-            {
-                _prefabs = new GameObject("Prefabs");
-                _prefabs.SetActive(false);
-                UnityEngine.Object.DontDestroyOnLoad(_prefabs);
-            }
-            var go = new GameObject(name);
-            go.transform.SetParent(_prefabs.transform, false);
+            var go = GameObject.PlaceholderPrefab(name);
             var component = go.AddComponent<T>();
             setup?.Invoke(component);
             return go;

@@ -71,11 +71,11 @@ namespace Player
         private static void Print(Transform t, string path, StringBuilder sb)
         {
             sb.Append(path);
-            var text = t.GetComponent<Text>();
+            t.TryGetComponent<Text>(out var text);
             if (text != null && !string.IsNullOrEmpty(text.text)) sb.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
-            var input = t.GetComponent<InputField>();
+            t.TryGetComponent<InputField>(out var input);
             if (input != null) sb.Append(" [input \"").Append(input.text).Append("\"]");
-            var toggle = t.GetComponent<Toggle>();
+            t.TryGetComponent<Toggle>(out var toggle);
             if (toggle != null) sb.Append(toggle.isOn ? " [on]" : " [off]");
             sb.Append('\n');
             for (int i = 0; i < t.childCount; i++)

@@ -55,13 +55,14 @@ public class AssetBundleInitHelper : MonoBehaviour
     static void AsyncParseXmlStream(string pStream)
     {
         AsyncParserDelegate parser = ReadXmlStream;
-        parser.BeginInvoke(pStream, OnAsyncParserCallBack, parser);
+        // delegates have no BeginInvoke/EndInvoke on .NET: a task carries the same call and state
+        System.Threading.Tasks.Task.Factory.StartNew(s => parser(pStream), parser).ContinueWith(OnAsyncParserCallBack);
     }
 
     static void OnAsyncParserCallBack(System.IAsyncResult result)
     {
         AsyncParserDelegate parser = (AsyncParserDelegate)result.AsyncState;
-        parser.EndInvoke(result);
+        ((System.Threading.Tasks.Task)result).Wait();
         if (m_ListPreCommonAssetBundleName != null)
         {
             AssetBundleManager.Instance().SetCommonAssetBundleNameList(m_ListPreCommonAssetBundleName);

@@ -7,8 +7,6 @@ using VELLAVO.Views;
 using strange.extensions.dispatcher.eventdispatcher.api;
 using strange.extensions.dispatcher.api;
 using strange.extensions.context.api;
-using RSG;
-using RSG.Promises;
 
 public class GameQualityManager : MonoBehaviour
 {

@@ -376,7 +376,7 @@ namespace VELLAVO.Role
             if (aniType.Equals(EM_RoleAnimType.Idle))
             {
                 int rand = UnityEngine.Random.Range(0, 10);
-                aniType = (rand % 2 == 0 ? EM_RoleAnimType.IdleVariant11 : EM_RoleAnimType.IdleVariant12);
+                aniType = (rand % 2 == 0 ? EM_RoleAnimType.HallSpeact : EM_RoleAnimType.HallSpeact1);
             }
 
             PlayAnimImmediately(aniType);

@@ -1,7 +1,10 @@
-// Stand-in for Unity's AndroidJavaObject and AndroidJavaClass as on a desktop: there is no Java VM, so a call is
-// logged and answers the default value; a static object field answers an object of the same kind, so chained calls go on.
+// Stand-in for Unity's AndroidJavaObject and AndroidJavaClass, answering as on a desktop.
 namespace UnityEngine
 {
+    /// <summary>
+    /// There is no Java VM: a call is logged and answers the default value; a static object field answers
+    /// an object of the same kind, so chained calls go on.
+    /// </summary>
     public class AndroidJavaObject
     {
         private readonly string _className;

@@ -1,10 +1,13 @@
-// Stand-in for Unity's legacy Animation: clips by name and their play states; nothing moves, but a state plays
-// for its clip's length. On a placeholder (prefab content that is not written) a clip asked for by name is made blank.
+// Stand-in for Unity's legacy Animation: clips by name and their play states.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
+    /// <summary>
+    /// Nothing moves, but a state plays for its clip's length. On a placeholder (prefab content that is
+    /// not written) a clip asked for by name is made blank.
+    /// </summary>
     public sealed class Animation : Behaviour
     {
         private AnimationClip _clip;

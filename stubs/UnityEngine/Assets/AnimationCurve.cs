@@ -41,8 +41,6 @@ namespace UnityEngine
             }
         }
 
-        public int length => _keys.Length;
-
         public float Evaluate(float time)
         {
             if (_keys.Length == 0) return 0f;
@@ -60,17 +58,6 @@ namespace UnityEngine
             float t2 = t * t, t3 = t2 * t;
             return (2 * t3 - 3 * t2 + 1) * k0.value + (t3 - 2 * t2 + t) * dt * k0.outTangent
                  + (-2 * t3 + 3 * t2) * k1.value + (t3 - t2) * dt * k1.inTangent;
-        }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            float slope = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0;
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0, slope), new Keyframe(timeEnd, valueEnd, slope, 0));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
         }
     }
 }

@@ -1,8 +1,4 @@
-// Stand-in for Unity's AssetBundle. A bundle's bytes are a placeholder text file naming the assets the code asks for,
-// one a line as "KIND NAME" (KIND an engine type such as GameObject, Sprite, Texture2D, AudioClip, AnimationClip,
-// TextAsset, Material, or a full type name); a line "bundle NAME" names the bundle itself (else the file's name, or ""
-// from memory); blank lines and lines starting with '#' are skipped. Loading the assets gives blank ones under those
-// names (GameObjects are placeholder prefabs); a bundle's assets are made once.
+// Stand-in for Unity's AssetBundle, AssetBundleCreateRequest and AssetBundleRequest, read from placeholder files.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,6 +6,13 @@ using System.Text;
 
 namespace UnityEngine
 {
+    /// <summary>
+    /// A bundle's bytes are a placeholder text file naming the assets the code asks for, one a line as
+    /// "KIND NAME" (KIND an engine type such as GameObject, Sprite, Texture2D, AudioClip, AnimationClip, TextAsset,
+    /// Material, or a full type name); a line "bundle NAME" names the bundle itself (else the file's name, or "" from
+    /// memory); blank lines and lines starting with '#' are skipped. Its assets are blank ones under those names
+    /// (GameObjects are placeholder prefabs), made once.
+    /// </summary>
     public sealed class AssetBundle : Object
     {
         private static readonly List<AssetBundle> _open = new List<AssetBundle>();
@@ -92,15 +95,6 @@ namespace UnityEngine
         }
 
         public AssetBundleRequest LoadAllAssetsAsync() { return AssetBundleRequest.Start(LoadAllAssets()); }
-
-        /// <summary>The asset of that name (as Unity, any case, with or without its path) and kind, or null.</summary>
-        public T LoadAsset<T>(string name) where T : Object
-        {
-            string wanted = Path.GetFileNameWithoutExtension(name);
-            foreach (var asset in LoadAllAssets())
-                if (asset is T found && string.Equals(asset.name, wanted, StringComparison.OrdinalIgnoreCase)) return found;
-            return null;
-        }
 
         public void Unload(bool unloadAllLoadedObjects)
         {

@@ -1,7 +1,9 @@
-// Stand-in for Unity's AudioSource: holds its settings and plays nothing; it counts as playing from Play until
-// Stop, Pause or the end of its clip (a looping clip plays on).
+// Stand-in for Unity's AudioSource: holds its settings and plays nothing.
 namespace UnityEngine
 {
+    /// <summary>
+    /// It counts as playing from Play until Stop, Pause or the end of its clip (a looping clip plays on).
+    /// </summary>
     public sealed class AudioSource : Behaviour
     {
         private float _startedAt = -1;

@@ -1,10 +1,12 @@
-// Helper of the asset stand-ins (Resources, AssetBundle): blank assets of a kind, and prefabs as placeholder objects
-// kept out of the scene under an inactive holder, so they get no Awake, survive scene loads and are not found by
-// GameObject.Find; Instantiate copies one into the scene as an active placeholder.
+// Helper of the asset stand-ins (Resources, AssetBundle): blank assets of a kind, and prefabs.
 using System;
 
 namespace UnityEngine
 {
+    /// <summary>
+    /// A prefab is a placeholder object kept out of the scene under an inactive holder, so it gets no Awake,
+    /// survives scene loads and is not found by GameObject.Find; Instantiate copies it into the scene as an active placeholder.
+    /// </summary>
     internal static class BlankAsset
     {
         private const int Size = 100;

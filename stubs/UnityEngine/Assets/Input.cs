@@ -1,7 +1,9 @@
-// Stand-in for Unity's Input as on a desktop with no touches and the mouse untouched (clicks reach the UI through
-// the event system stand-in, not through here).
+// Stand-in for Unity's Input as on a desktop with no touches and the mouse untouched.
 namespace UnityEngine
 {
+    /// <summary>
+    /// Clicks reach the UI through the event system stand-in, not through here.
+    /// </summary>
     public static class Input
     {
         public static bool multiTouchEnabled { get; set; } = true;

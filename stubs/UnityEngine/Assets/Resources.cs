@@ -1,11 +1,14 @@
-// Stand-in for Unity's Resources: a text asset is a file in the folder "Resources" beside the program (any extension);
-// other kinds are blank assets under the asked name. A path loads the same object each time, as in Unity.
+// Stand-in for Unity's Resources: text files in the folder "Resources" beside the program, other kinds blank.
 using System;
 using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
 {
+    /// <summary>
+    /// A text asset is a file of that path (any extension) under AppContext.BaseDirectory/Resources; other kinds
+    /// are blank assets under the asked name. A path loads the same object each time, as in Unity.
+    /// </summary>
     public static class Resources
     {
         private static readonly Dictionary<(string, Type), Object> _loaded = new Dictionary<(string, Type), Object>();

@@ -1,7 +1,9 @@
-// Stand-in for Unity's Texture2D: keeps the PNG or JPEG bytes it was loaded from and reads its size from their header;
-// no pixels are decoded, so what it encodes is those bytes or a blank image of its size.
+// Stand-in for Unity's Texture2D: keeps the PNG or JPEG bytes it was loaded from; no pixels are decoded.
 namespace UnityEngine
 {
+    /// <summary>
+    /// Its size is read from the image's header; what it encodes is those bytes or a blank image of its size.
+    /// </summary>
     public sealed class Texture2D : Texture
     {
         private byte[] _encoded;

@@ -41,6 +41,9 @@ namespace UnityEngine
         /// <summary>A blank object standing for prefab or scene content that is not written.</summary>
         public static GameObject Placeholder(string name) { return new GameObject(name, true); }
 
+        /// <summary>A placeholder prefab: an asset, kept out of the scene, whose copies wake.</summary>
+        public static GameObject PlaceholderPrefab(string name) { return BlankAsset.Prefab(name); }
+
         public bool isPlaceholder => _placeholder;
 
         internal static List<GameObject> Roots() { return new List<GameObject>(_roots); }
@@ -139,6 +142,10 @@ namespace UnityEngine
                         var child = PlaceholderChild(f.Name);
                         f.SetValue(c, ft == typeof(Transform) || ft == typeof(RectTransform) ? child : child.gameObject.GetComponent(ft));
                     }
+                    else if (typeof(Object).IsAssignableFrom(ft))
+                        f.SetValue(c, BlankAsset.Create(ft, f.Name));
+                    else if (ft == typeof(AnimationCurve))
+                        f.SetValue(c, new AnimationCurve(new Keyframe(0, 0, 0, 1), new Keyframe(1, 1, 1, 0)));
                     else if (ft == typeof(string))
                         f.SetValue(c, "");
                     else if (ft.IsArray)

@@ -1,9 +1,11 @@
-// Stand-in for Unity's download handlers: DownloadHandlerBuffer keeps the body; DownloadHandlerTexture also gives
-// it as a texture (the size read from the image's header).
+// Stand-in for Unity's DownloadHandler, DownloadHandlerBuffer and DownloadHandlerTexture.
 using System.Text;
 
 namespace UnityEngine.Networking
 {
+    /// <summary>
+    /// Keeps the whole body; DownloadHandlerTexture also gives it as a texture (the size read from the image's header).
+    /// </summary>
     public class DownloadHandler
     {
         private volatile byte[] _data;
@@ -33,11 +35,7 @@ namespace UnityEngine.Networking
     {
         private Texture2D _texture;
 
-        public DownloadHandlerTexture() { }
-
-        public DownloadHandlerTexture(bool readable) { }
-
-        /// <summary>Made on first use (on the main thread); a body that is not PNG or JPEG gives an 8x8 blank, as Unity's.</summary>
+        /// <summary>Made on first use (on the main thread); a body that is not PNG or JPEG gives an 8x8 blank.</summary>
         public Texture2D texture
         {
             get

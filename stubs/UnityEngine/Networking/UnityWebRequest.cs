@@ -1,18 +1,19 @@
-// Stand-in for Unity's UnityWebRequest: real HTTP through System.Net.Http, sent on a background task; isDone turns
-// true once the whole response has arrived. "file://" URLs and Android's "jar:file://…!/assets/…" URLs (the
-// folder StreamingAssets beside the program) read local files.
+// Stand-in for Unity's UnityWebRequest: real HTTP through System.Net.Http, sent on a background task.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
+    /// <summary>
+    /// isDone turns true once the whole response has arrived. "file://" URLs and Android's
+    /// "jar:file://…!/assets/…" URLs (the folder StreamingAssets beside the program) read local files.
+    /// </summary>
     public class UnityWebRequest : IDisposable
     {
         private static readonly HttpClient _client = new HttpClient(new SocketsHttpHandler
@@ -26,8 +27,6 @@ namespace UnityEngine.Networking
         private CancellationTokenSource _cancel;
         private volatile bool _done;
         private bool _aborted;
-
-        public UnityWebRequest(string url) : this(url, "GET") { }
 
         public UnityWebRequest(string url, string method) : this(url, method, null, null) { }
 
@@ -55,36 +54,11 @@ namespace UnityEngine.Networking
 
         public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, "GET", new DownloadHandlerBuffer(), null); }
 
-        public static UnityWebRequest Head(string uri) { return new UnityWebRequest(uri, "HEAD"); }
-
-        public static UnityWebRequest Post(string uri, string postData)
-        {
-            return Upload(uri, "POST", Encoding.UTF8.GetBytes(postData ?? ""), "application/x-www-form-urlencoded");
-        }
-
         public static UnityWebRequest Post(string uri, WWWForm formData)
         {
-            var request = Upload(uri, "POST", formData.data, null);
+            var request = new UnityWebRequest(uri, "POST", new DownloadHandlerBuffer(), new UploadHandlerRaw(formData.data));
             foreach (var h in formData.headers) request.SetRequestHeader(h.Key, h.Value);
             return request;
-        }
-
-        public static UnityWebRequest Post(string uri, Dictionary<string, string> formFields)
-        {
-            var form = new WWWForm();
-            foreach (var f in formFields) form.AddField(f.Key, f.Value);
-            return Post(uri, form);
-        }
-
-        public static UnityWebRequest Put(string uri, byte[] bodyData) { return Upload(uri, "PUT", bodyData, "application/octet-stream"); }
-
-        public static UnityWebRequest Put(string uri, string bodyData) { return Put(uri, Encoding.UTF8.GetBytes(bodyData ?? "")); }
-
-        private static UnityWebRequest Upload(string uri, string method, byte[] body, string contentType)
-        {
-            var upload = new UploadHandlerRaw(body);
-            if (contentType != null) upload.contentType = contentType;
-            return new UnityWebRequest(uri, method, new DownloadHandlerBuffer(), upload);
         }
 
         public void SetRequestHeader(string name, string value) { _headers[name] = value; }

@@ -3,11 +3,9 @@ namespace UnityEngine.Networking
 {
     public static class UnityWebRequestTexture
     {
-        public static UnityWebRequest GetTexture(string uri) { return GetTexture(uri, false); }
-
-        public static UnityWebRequest GetTexture(string uri, bool nonReadable)
+        public static UnityWebRequest GetTexture(string uri)
         {
-            return new UnityWebRequest(uri, "GET", new DownloadHandlerTexture(!nonReadable), null);
+            return new UnityWebRequest(uri, "GET", new DownloadHandlerTexture(), null);
         }
     }
 }

@@ -1,10 +1,12 @@
-// Stand-in for Unity's legacy WWW: as in Unity 2018 and later, a UnityWebRequest started by the constructor and a
-// yield instruction that waits for it.
+// Stand-in for Unity's legacy WWW: a UnityWebRequest started by the constructor, as in Unity 2018 and later.
 using System;
 using UnityEngine.Networking;
 
 namespace UnityEngine
 {
+    /// <summary>
+    /// A yield instruction that waits for the request.
+    /// </summary>
     public class WWW : CustomYieldInstruction, IDisposable
     {
         private readonly UnityWebRequest _request;
@@ -21,7 +23,6 @@ namespace UnityEngine
             _request.SendWebRequest();
         }
 
-        public string url => _request.url;
         public bool isDone => _request.isDone;
         public override bool keepWaiting => !_request.isDone;
 

@@ -1,5 +1,4 @@
-// Stand-in for Unity's WWWForm: fields sent as application/x-www-form-urlencoded, or as multipart/form-data once
-// binary data is added, as Unity's.
+// Stand-in for Unity's WWWForm: fields as application/x-www-form-urlencoded, or multipart/form-data with binary data.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -32,6 +32,7 @@ namespace UnityEngine
         }
 
         public static int targetFrameRate { get; set; } = -1;
+        public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
         public static bool runInBackground { get; set; } = true;
         public static bool isPlaying => true;
         public static bool isEditor => false;

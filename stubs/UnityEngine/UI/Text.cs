@@ -25,6 +25,17 @@ namespace UnityEngine.UI
 
         public VerticalWrapMode verticalOverflow { get => m_VerticalOverflow; set => m_VerticalOverflow = value; }
 
+        /// <summary>The widest line, a character taken as half the font size wide.</summary>
+        public virtual float preferredWidth
+        {
+            get
+            {
+                float width = 0;
+                foreach (var line in _tags.Replace(m_Text, "").Split('\n')) width = System.Math.Max(width, line.Length * m_FontSize * 0.5f);
+                return width;
+            }
+        }
+
         /// <summary>A font size a line; a character is taken as half the font size wide and lines wrap at the width of the rect.</summary>
         public virtual float preferredHeight
         {

@@ -1,13 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using TFS.Confs;
-using TFS.Confs.ClientLogic;
 using VELLAVO.Utils;
-using PigAssist.Debug;
-using Katyusha.Loader;
-using Katyusha;
-using TFS.ConfExtends.ClientLogic;
 
 namespace VELLAVO.ApiModel
 {

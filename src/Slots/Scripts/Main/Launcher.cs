@@ -3,7 +3,6 @@ using strange.extensions.context.impl;
 using UnityEngine;
 using VELLAVO.Manager;
 using VELLAVO.Utils;
-using VELLAVO.Model;
 using VELLAVO.Config;
 
 namespace VELLAVO.Main

@@ -27,7 +27,8 @@ namespace VELLAVO.Manager
 		{
 			m_IsInitDeletorFinish = false;
 			AsyncInitDeleteCacheFileDelegate func = new AsyncInitDeleteCacheFileDelegate(DoCheckToDeleteCacheImgFileAccordingTime);
-			func.BeginInvoke(OnAsyncCallBack, func);
+			// delegates have no BeginInvoke/EndInvoke on .NET: a task carries the same call and state
+			System.Threading.Tasks.Task.Factory.StartNew(s => func(), func).ContinueWith(OnAsyncCallBack);
 		}
 		/// <summary>
 		/// Asynchronously delete cache image file according type and out of limit.
@@ -35,7 +36,7 @@ namespace VELLAVO.Manager
 		public static void AsyncDeleteCacheImgFileAccordingOutLimit (EM_LocalLoaderType pType,int pLimit)
 		{
 			AsyncDeleteCacheFileOverLimitDelegate func = new AsyncDeleteCacheFileOverLimitDelegate(DeleteFileOverCountLimit);					
-			func.BeginInvoke(pType,pLimit,OnAsyncCallBack, null);
+			System.Threading.Tasks.Task.Factory.StartNew(s => func(pType,pLimit), null).ContinueWith(OnAsyncCallBack);
 		}
 
 		/// <summary>
@@ -59,7 +60,7 @@ namespace VELLAVO.Manager
 			AsyncInitDeleteCacheFileDelegate func = result.AsyncState as AsyncInitDeleteCacheFileDelegate;
 			if(null != func)
 			{
-				func.EndInvoke(result);
+				((System.Threading.Tasks.Task)result).Wait();
 			}
 			m_IsInitDeletorFinish = true;
 		}

@@ -2,11 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using TFS.Confs;
-using TFS.Confs.ClientLogic;
 using VELLAVO.Utils;
-using PigAssist.Debug;
-using TFS.ConfExtends.ClientLogic;
 
 namespace VELLAVO.ApiModel
 {

@@ -1,10 +1,8 @@
 using UnityEngine;
 using VELLAVO.Manager;
-using VELLAVO.UI;
 using VELLAVO.CtrlEvent;
 using VELLAVO.Utils;
 using VELLAVO.ApiModel;
-using VELLAVO.Configuration;
 
 namespace VELLAVO.CtrlEvent
 {

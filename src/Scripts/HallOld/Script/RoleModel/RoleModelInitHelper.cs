@@ -74,13 +74,14 @@ public class RoleModelInitHelper
     {
         AsyncParserDelegate _asyncdelegate = ReadXmlStream;
 
-        _asyncdelegate.BeginInvoke(stream, OnAsyncParserCallBack, _asyncdelegate);
+        // delegates have no BeginInvoke/EndInvoke on .NET: a task carries the same call and state
+        System.Threading.Tasks.Task.Factory.StartNew(s => _asyncdelegate(stream), _asyncdelegate).ContinueWith(OnAsyncParserCallBack);
     }
 
     private static void OnAsyncParserCallBack(IAsyncResult result)
     {
         AsyncParserDelegate _async = (AsyncParserDelegate)result.AsyncState;
-        _async.EndInvoke(result);
+        ((System.Threading.Tasks.Task)result).Wait();
 
         // 解析完成，执行赋值功能
         RoleAnimManager.GetInstance().SetData(_animDataDict, _dataList);

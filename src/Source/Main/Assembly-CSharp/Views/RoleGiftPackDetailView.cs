@@ -47,14 +47,14 @@ namespace VELLAVO.Views
             _closeBtn = GetChildUIButton("button_Close");
             _closeBtn.onClick.AddListener(() =>
             {
-                SoundManager.Instance().PlayActionSound(SoundNames.CommonClosePopWindow, loop: true);
+                SoundManager.Instance().PlayActionSound(SoundNames.CommonClosePopWindow);
                 this.FadeOut();
             });
 
             _comfirmBtn = GetChildUIButton("button_Buy");    
             _comfirmBtn.onClick.AddListener(() =>
             {
-                SoundManager.Instance().PlayActionSound(SoundNames.CommonClickBtn, loop: true);
+                SoundManager.Instance().PlayActionSound(SoundNames.CommonClickBtn);
                 if (_packageInfo != null)
                 {
                     if (_noOwnedRoleList.Count == 0)

@@ -8,7 +8,6 @@ using System.IO;
 using MiniJSON;
 using System.Text;
 using VELLAVO.ApiModel;
-using LitJson;
 using Mono.Data.Sqlite;
 
 namespace VELLAVO.Manager
@@ -40,7 +39,8 @@ namespace VELLAVO.Manager
         void AsyncInit(){
             string filePath = Application.persistentDataPath + "/location.db";
             AsyncInitDelegate asyncInit = new AsyncInitDelegate(Init);
-            asyncInit.BeginInvoke(filePath, new AsyncCallback(OnAsyncInitCallBack), asyncInit);
+            // delegates have no BeginInvoke on .NET: the same work on a pool thread
+            System.Threading.Tasks.Task.Run(() => { asyncInit(filePath); _bInited = true; });
         }
         void OnAsyncInitCallBack(IAsyncResult result)
         {

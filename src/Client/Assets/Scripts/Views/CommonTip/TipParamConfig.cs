@@ -1,5 +1,4 @@
 using VELLAVO.Utils;
-using VELLAVO.DataManager;
 using UnityEngine;
 using VELLAVO.ApiModel;
 

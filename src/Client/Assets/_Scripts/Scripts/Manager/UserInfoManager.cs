@@ -7,7 +7,6 @@ using strange.extensions.dispatcher.eventdispatcher.impl;
 using strange.extensions.dispatcher.eventdispatcher.api;
 using VELLAVO.Views;
 using System;
-using SuperScrollView;
 using System.Data;
 using VELLAVO;
 using MiniJSON;
