@@ -23,6 +23,9 @@ namespace Player
         public static void Start()
         {
             SceneManager.RegisterBuilder("Login", BuildLogin);
+            SceneManager.RegisterBuilder("Lobby", () => BuildRoot<HallRoot>("HallRoot"));
+            SceneManager.RegisterBuilder("AKGameRoom", () => BuildRoot<AKRoot>("AKRoot"));
+            SceneManager.RegisterBuilder("Guide", () => BuildRoot<GuideRoot>("GuideRoot"));
             SceneManager.Open("Login");
         }
 
@@ -61,6 +64,20 @@ namespace Player
             };
         }
 
+        /// <summary>The scene's content under its root is not written: a placeholder that makes what the code asks for.</summary>
+        private static void MainView(Transform root)
+        {
+            GameObject.Placeholder("MainView").transform.SetParent(root, false);
+        }
+
+        /// <summary>A scene of one root: its ContextView with the MainView child.</summary>
+        public static void BuildRoot<T>(string name) where T : Component
+        {
+            var root = SceneObject<T>(name, null);
+            MainView(root.transform);
+            root.gameObject.SetActive(true);
+        }
+
         public static void BuildLogin()
         {
             var launcherObject = SceneObject<Launcher>("Launcher", launcher =>
@@ -86,8 +103,10 @@ namespace Player
                 launcher._loginAwardTimerManager = Prefab<LoginAwardTimerManager>("LoginAwardTimerManager");
                 launcher._chestSystemTimerManager = Prefab<ChestSystemTimerManager>("ChestSystemTimerManager");
             });
+            // the start animation's root, whose content is not written
+            GameObject.Placeholder("Root");
             var root = SceneObject<LoginRoot>("LoginRoot", null);
-            new GameObject("MainView").transform.SetParent(root.transform, false);
+            MainView(root.transform);
             launcherObject.gameObject.SetActive(true);
             root.gameObject.SetActive(true);
         }

@@ -18,6 +18,9 @@ namespace VELLAVO.ApiModel
             { "order_deliver_sucess", typeof(OrderDeliverSuccess) },
             { "bankrupt_reward", typeof(BankruptAwardNotify) },
             { "bankrupt_recommend_pay_new", typeof(BankruptRecommendPayNotify) },
+            { "kickout", typeof(FbAccountKickOut) },
+            { "notify_add_box", typeof(ChestTypeParam) },
+            { "ak_change_room_can_start", typeof(AKChangeRoomCanStart) },
         };
 
         // 没有对应模型时返回null

@@ -13,6 +13,8 @@ public class GameQualityManager : MonoBehaviour
     private static GameQualityManager _instance;
 
     public enum QualityLevel { Low = 0, High = 1 };
+    public const int LOW_QUALITY_LEVEL = (int)QualityLevel.Low;
+    public const int HIGHT_QUALITY_LEVEL = (int)QualityLevel.High;
     const float targetListenTime = 60.0f;//需要执行帧率侦听的时长
     const float targetFrame = 30;//需要执行降低画质的帧率
 

@@ -92,7 +92,7 @@ namespace VELLAVO.Views
                     return;
                 }
 
-                _actView.SetLeftBar(ActivityNoticeType.Activity, response._activityLeftBarDataList, labelId);
+                _actView.SetLeftBar(ActivityCenterView.ActType.Activity, response._activityLeftBarDataList, labelId);
             });
         }
 
@@ -143,7 +143,7 @@ namespace VELLAVO.Views
                 }
                 if (_actView._curType == ActivityCenterView.ActType.Notice)
                 {
-                    _actView.SetLeftBar(ActivityNoticeType.Notice, response._activityLeftBarDataList, labelId);
+                    _actView.SetLeftBar(ActivityCenterView.ActType.Notice, response._activityLeftBarDataList, labelId);
                 }
                 else
                 {
@@ -605,10 +605,10 @@ namespace VELLAVO.Views
                 CommonRewardInfo commonRewardInfo = new CommonRewardInfo();
                 commonRewardInfo.m_type = itemReward.type;
                 commonRewardInfo.count = itemReward.count;
-                commonRewardInfo.roleCardType = itemReward.roleCardType;
+                commonRewardInfo.roleCardType = (int)itemReward.roleCardType;
                 commonRewardInfo.roleCardTime = itemReward.roleCardTime;
                 commonRewardInfo.roleCardRound = itemReward.roleCardRound;
-                commonRewardInfo.m_matLevel = itemReward.matLevel;
+                commonRewardInfo.m_matLevel = (int)itemReward.matLevel;
                 commonRewardInfo.m_desc = itemReward.name;
                 commonRewardInfo.m_url = itemReward.url;
 

@@ -7,7 +7,6 @@ using strange.extensions.dispatcher.api;
 using VELLAVO.Manager;
 using VELLAVO.Views;
 using DG.Tweening;
-using VELLAVO.eg;
 using VELLAVO.ApiModel;
 
 namespace VELLAVO.Views

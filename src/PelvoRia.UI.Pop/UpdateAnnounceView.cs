@@ -1,11 +1,9 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using VELLAVO.eg;
 using VELLAVO.ApiModel;
 using System.Collections.Generic;
 using VELLAVO.Utils;
-using VELLAVO.UserData;
 using DG.Tweening;
 using VELLAVO.Manager;
 
@@ -64,7 +62,7 @@ namespace VELLAVO.Views
             GetChildUIButton("Panel/Buttons/Button_Ok").onClick.AddListener(delegate
             {
                 SoundManager.Instance().PlayActionSound("CommonClickBtn");
-                if (_versionInfo != null && _versionInfo.m_versionUpdateType == VersionUpdateType.Google)
+                if (_versionInfo != null && _versionInfo.m_versionUpdateType == VersionInfo.VersionUpdateType.GOOGLE_PLAY)
                 {
                     VersionUpdateHelper.GoToAppStoreMainPage();
                 }

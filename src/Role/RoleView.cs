@@ -430,7 +430,7 @@ namespace VELLAVO.Role
         /// <returns>The play anim.</returns>
         /// <param name="pType">P type.</param>
         /// <param name="pDelayTime">P delay time.</param>
-        public float DelayPlayAnim(EM_RoleAnimType pType, float pDelayTime)
+        public float DelayPlayAnim(EM_RoleAnimType pType, float pDelayTime = 0f)
         {
             if (pDelayTime > 0)
             {

@@ -6,7 +6,7 @@ using Newtonsoft.Json.Linq;
 
 namespace GameServer
 {
-    public class Apis
+    public partial class Apis
     {
         public const string CodeOk = "0";
         public const string CodeBadParameter = "3";     // LoginMainMediator: "LoginParameterError"
@@ -44,6 +44,7 @@ namespace GameServer
             _handlers["get_signin_reward_info"] = GetSigninRewardInfo;
             _handlers["get_signin_spin_info"] = GetSigninSpinInfo;
             _handlers["get_recall_login_reward"] = GetRecallLoginReward;
+            _handlers["get_login_reward_time"] = GetLoginRewardTime;
             // goods.direct / goods
             _handlers["goods_hall_offer"] = GoodsHallOffer;
             _handlers["is_open_self_pay"] = IsOpenSelfPay;
@@ -57,6 +58,8 @@ namespace GameServer
             _handlers["get_using_scene"] = GetUsingScene;
             // match.direct / ak.game.match
             _handlers["ak_apply_game_status"] = AkApplyGameStatus;
+
+            // each part of the game answers its own APIs (Apis.<Part>.cs)
         }
 
         public bool Knows(string name)
@@ -81,7 +84,10 @@ namespace GameServer
             handler(call);
         }
 
-        // login: p {a account, d device code, t type "0" guest / "1" Facebook, n name, ...} -> LoginResponseParameter
+        // login: LoginRequestParameter p {a account (the guest's is the device code), c ad id, n name, d device code,
+        // t type "0" guest / "1" Facebook, p platform, v version, b device model, w net, x/y screen, o os, h Facebook head, s Facebook sex}
+        // -> LoginResponseParameter {k token, n "1" new, u user id, a upgrade Facebook friends, b load recall award,
+        // d game logic report, e fps report, c latest version, f update text, g stop-serving text}; forbidden: code 401 {u, r reason, t until (0 for ever)}
         private void Login(ApiCall call)
         {
             string type = call.Param("t") == "" ? "0" : call.Param("t");
@@ -97,6 +103,17 @@ namespace GameServer
             if (isNew)
             {
                 user = _world.CreateAccount(type, key, call.Param("n"));
+                if (type == "1")
+                {
+                    if (call.Param("h") != "")
+                    {
+                        user["head"] = call.Param("h");
+                    }
+                    if (call.Param("s") != "")
+                    {
+                        user["sex"] = call.Param("s");
+                    }
+                }
             }
             call.User = user;
 
@@ -106,15 +123,23 @@ namespace GameServer
             if ((string)user["forbidden"] != "")
             {
                 p["r"] = (string)user["forbidden"];
-                p["t"] = "0";
+                p["t"] = user["forbiddenUntil"].ToString();
                 call.Code = "401";
                 call.Reply = p;
                 return;
             }
+
+            // Days away since the last login: a long absence brings the recall award (get_recall_login_reward).
+            string today = DateTime.Today.ToString("yyyy-MM-dd");
+            string last = (string)user["lastLogin"];
+            int away = last == "" ? 0 : (DateTime.Today - DateTime.Parse(last, CultureInfo.InvariantCulture)).Days;
+            user["awayDays"] = away;
+            user["lastLogin"] = today;
+
             p["k"] = (string)user["token"];
             p["n"] = Flag(isNew);
             p["a"] = "0";
-            p["b"] = "0";
+            p["b"] = Flag(!isNew && away >= (int)_world["recallReward"]["afterDays"]);
             p["d"] = Flag((bool)server["gameLogicSwitch"]);
             p["e"] = Flag((bool)server["fpsSwitch"]);
             p["c"] = (string)server["latestVersion"];
@@ -135,20 +160,21 @@ namespace GameServer
             call.Reply = BaseInfo(call.User);
         }
 
-        // get_host_config -> HostConfigInfo {a api, b ugw (socket host:port), c image get, d image post, e payment}
+        // get_host_config -> HostConfigInfo {a api, b image get, c image post, d payment, e ugw (socket ip:port)}
         private void GetHostConfig(ApiCall call)
         {
             call.Reply = new JObject
             {
                 ["a"] = _world.Host("api", _httpPort, _tcpPort),
-                ["b"] = _world.Host("ugw", _httpPort, _tcpPort),
-                ["c"] = _world.Host("imageGet", _httpPort, _tcpPort),
-                ["d"] = _world.Host("imagePost", _httpPort, _tcpPort),
-                ["e"] = _world.Host("payment", _httpPort, _tcpPort),
+                ["b"] = _world.Host("imageGet", _httpPort, _tcpPort),
+                ["c"] = _world.Host("imagePost", _httpPort, _tcpPort),
+                ["d"] = _world.Host("payment", _httpPort, _tcpPort),
+                ["e"] = _world.Host("ugw", _httpPort, _tcpPort),
             };
         }
 
         // get_url_config -> AppConfigPackageInfo {a app store, b app store web, c fan page app, d fan page web, e share}
+        // (AppConfigPackageInfo is not written yet: keys to check against its FromDictionary)
         private void GetUrlConfig(ApiCall call)
         {
             JToken urls = _world["urls"];
@@ -174,32 +200,37 @@ namespace GameServer
             call.Reply = new JObject { ["a"] = Flag((bool)_world["modules"]["signinAwardDisabled"]) };
         }
 
-        // get_reg_reward_info -> RegistRewardInfo {a has award, b award day, c image, d [rewards], e [valid time texts]}
+        // get_reg_reward_info -> RegistRewardInfo {a "1" an award to take today, b today's award day (1-based), c role id, d role name,
+        // e role text, f role image, g [CommonRewardInfo of each day], h [each day's valid time, "0" for ever]}
         private void GetRegRewardInfo(ApiCall call)
         {
             JToken table = _world["registerReward"];
             JArray days = (JArray)table["days"];
+            JToken role = FindIn("roles", (string)table["role"]);
             int taken = (int)call.User["regRewardDays"];
             int sinceRegister = (DateTime.Today - DateTime.Parse((string)call.User["registered"], CultureInfo.InvariantCulture)).Days + 1;
 
             JArray rewards = new JArray();
-            JArray texts = new JArray();
+            JArray valid = new JArray();
             foreach (JToken day in days)
             {
                 rewards.Add(Reward(day));
-                texts.Add((string)day["desc"]);
+                valid.Add(day["valid"].ToString());
             }
             call.Reply = new JObject
             {
                 ["a"] = Flag(taken < days.Count && taken < sinceRegister),
                 ["b"] = Math.Min(taken + 1, days.Count).ToString(),
-                ["c"] = (string)table["img"],
-                ["d"] = rewards,
-                ["e"] = texts,
+                ["c"] = role == null ? "" : (string)role["id"],
+                ["d"] = role == null ? "" : (string)role["name"],
+                ["e"] = role == null ? "" : (string)role["desc"],
+                ["f"] = (string)table["img"],
+                ["g"] = rewards,
+                ["h"] = valid,
             };
         }
 
-        // finish_guide: p {a guide step} (GuideData)
+        // finish_guide: p {a guide step} (GuideData is not written yet: the key to check against its ToDictionary)
         private void FinishGuide(ApiCall call)
         {
             int step;
@@ -289,11 +320,32 @@ namespace GameServer
             };
         }
 
-        // get_recall_login_reward -> RecallAwardInfo {a coins, b image}
+        // get_recall_login_reward -> RecallAwardInfo {a days away, b coins, c image}
         private void GetRecallLoginReward(ApiCall call)
         {
             JToken recall = _world["recallReward"];
-            call.Reply = new JObject { ["a"] = recall["coins"].ToString(), ["b"] = (string)recall["img"] };
+            call.Reply = new JObject
+            {
+                ["a"] = call.User["awayDays"].ToString(),
+                ["b"] = recall["coins"].ToString(),
+                ["c"] = (string)recall["img"],
+            };
+        }
+
+        // get_login_reward_time -> LoginAwardInfo {a awards left today, b seconds until the next one can be taken}
+        private void GetLoginRewardTime(ApiCall call)
+        {
+            JToken table = _world["loginReward"];
+            string today = DateTime.Today.ToString("yyyy-MM-dd");
+            if ((string)call.User["loginRewardDay"] != today)
+            {
+                call.User["loginRewardDay"] = today;
+                call.User["loginRewardTaken"] = 0;
+                call.User["loginRewardNext"] = 0;
+            }
+            int left = Math.Max(0, (int)table["timesPerDay"] - (int)call.User["loginRewardTaken"]);
+            long wait = left == 0 ? 0 : Math.Max(0, (long)call.User["loginRewardNext"] - DateTimeOffset.Now.ToUnixTimeSeconds());
+            call.Reply = new JObject { ["a"] = left.ToString(), ["b"] = wait.ToString() };
         }
 
         // goods_hall_offer -> ShopDiscountInfo {a discount percent}
@@ -308,24 +360,25 @@ namespace GameServer
             call.Reply = new JObject { ["a"] = Flag((bool)_world["goods"]["selfPay"]) };
         }
 
-        // goods_notice_page -> AdvertiseListResponse {a [{a id, b image, c jump event id}]}
+        // goods_notice_page -> AdvertiseListResponse {a [AdvertiseInfo {a image, b jump event id}]}
         private void GoodsNoticePage(ApiCall call)
         {
             JArray list = new JArray();
             foreach (JToken ad in _world["goods"]["advertises"])
             {
-                list.Add(new JObject { ["a"] = (string)ad["id"], ["b"] = (string)ad["img"], ["c"] = ad["jumpEventId"].ToString() });
+                list.Add(new JObject { ["a"] = (string)ad["img"], ["b"] = ad["jumpEventId"].ToString() });
             }
             call.Reply = new JObject { ["a"] = list };
         }
 
-        // goods_switch -> ShopRoleSwitch {a role shop open}
+        // goods_switch -> ShopRoleSwitch, which reads no key: an empty object (a missing "p" would fail its parse).
         private void GoodsSwitch(ApiCall call)
         {
-            call.Reply = new JObject { ["a"] = Flag((bool)_world["goods"]["roleSwitch"]) };
+            call.Reply = new JObject();
         }
 
-        // gashapon_info -> NiudanInfoList {a [{a id, b money type 1 chips / 2 diamonds, c once price, d ten price, e free now, f free left, g seconds to free, h free interval, i least reward}]}
+        // gashapon_info -> NiudanInfoList {a [NiudanInfo {a id, b money type 1 chips / 2 diamonds, c once price, d ten price, e "1" free now,
+        // f free left, g seconds to free, h free interval, i least reward, j level 1..3}]} (NiudanInfoList is not written yet: its "a" to check)
         private void GashaponInfo(ApiCall call)
         {
             JArray eggs = new JArray();
@@ -343,6 +396,7 @@ namespace GameServer
                     ["g"] = "0",
                     ["h"] = egg["freeInterval"].ToString(),
                     ["i"] = egg["rewardMin"].ToString(),
+                    ["j"] = egg["level"].ToString(),
                 });
             }
             call.Reply = new JObject { ["a"] = eggs };
@@ -392,7 +446,7 @@ namespace GameServer
             call.Reply = new JObject { ["a"] = skills };
         }
 
-        // get_using_scene -> UsingThemeSceneParameter {a {a scene id, b image, c seconds left (-1 for ever), d is experience}}
+        // get_using_scene -> UsingThemeSceneParameter {a ThemeSceneInfo} (UsingThemeSceneParameter is not written yet: its "a" to check)
         private void GetUsingScene(ApiCall call)
         {
             JToken scene = FindIn("scenes", (string)call.User["scene"]);
@@ -401,10 +455,7 @@ namespace GameServer
                 call.Reply = new JObject();
                 return;
             }
-            call.Reply = new JObject
-            {
-                ["a"] = new JObject { ["a"] = (string)scene["id"], ["b"] = (string)scene["img"], ["c"] = "-1", ["d"] = "0" },
-            };
+            call.Reply = new JObject { ["a"] = SceneInfo(scene, true, true) };
         }
 
         // ak_apply_game_status -> AKRoomInfo {a room id, b carry min, c carry max, d small blind, e seats, f in room}, or 1701 when not in a game
@@ -419,7 +470,7 @@ namespace GameServer
             call.Reply = RoomInfo(room, true);
         }
 
-        // UserBaseInfo {a id, b name, c sex, d head, e sign, f address, g coins, h diamonds, i {a level, b exp, c max exp}, j novice award, k guide state, l vip}
+        // UserBaseInfo {a id, b name, c sex, d head, e coins, f diamonds, g UserLevelInfo {a level, b exp, c max exp}, h sign, i address, j guide state, k novice award}
         private JObject BaseInfo(JObject user)
         {
             int level = (int)user["level"];
@@ -429,14 +480,13 @@ namespace GameServer
                 ["b"] = (string)user["name"],
                 ["c"] = (string)user["sex"],
                 ["d"] = (string)user["head"],
-                ["e"] = (string)user["sign"],
-                ["f"] = (string)user["address"],
-                ["g"] = user["coins"].ToString(),
-                ["h"] = user["diamonds"].ToString(),
-                ["i"] = new JObject { ["a"] = level.ToString(), ["b"] = user["exp"].ToString(), ["c"] = _world.MaxExp(level).ToString() },
-                ["j"] = user["noviceAward"].ToString(),
-                ["k"] = user["guideState"].ToString(),
-                ["l"] = user["vip"].ToString(),
+                ["e"] = user["coins"].ToString(),
+                ["f"] = user["diamonds"].ToString(),
+                ["g"] = new JObject { ["a"] = level.ToString(), ["b"] = user["exp"].ToString(), ["c"] = _world.MaxExp(level).ToString() },
+                ["h"] = (string)user["sign"],
+                ["i"] = (string)user["address"],
+                ["j"] = user["guideState"].ToString(),
+                ["k"] = user["noviceAward"].ToString(),
             };
         }
 
@@ -466,6 +516,38 @@ namespace GameServer
             };
         }
 
+        // ThemeSceneInfo {a id, b image, c seconds left (-1 for ever), d "1" experience, e name, f "1" unlocked, g "1" in use,
+        // h unlock by 1 money / 2 activity, i money 1 chips / 2 diamonds, j [{a seconds (-1 for ever), b price, c discount percent}],
+        // k activity name, l activity text}
+        private JObject SceneInfo(JToken scene, bool unlocked, bool inUse)
+        {
+            JArray sells = new JArray();
+            foreach (JToken sell in scene["sells"])
+            {
+                sells.Add(new JObject
+                {
+                    ["a"] = sell["seconds"].ToString(),
+                    ["b"] = sell["price"].ToString(),
+                    ["c"] = sell["discount"].ToString(),
+                });
+            }
+            return new JObject
+            {
+                ["a"] = (string)scene["id"],
+                ["b"] = (string)scene["img"],
+                ["c"] = "-1",
+                ["d"] = "0",
+                ["e"] = (string)scene["name"],
+                ["f"] = Flag(unlocked),
+                ["g"] = Flag(inUse),
+                ["h"] = scene["unlockType"].ToString(),
+                ["i"] = scene["moneyType"].ToString(),
+                ["j"] = sells,
+                ["k"] = (string)scene["activityName"],
+                ["l"] = (string)scene["activityDesc"],
+            };
+        }
+
         // AKRoomInfo keys
         private JObject RoomInfo(JToken room, bool inRoom)
         {
@@ -480,7 +562,7 @@ namespace GameServer
             };
         }
 
-        // CommonRewardInfo {a type, b count, c image, d image id, e text}
+        // CommonRewardInfo {a type, b count, c image, d image id, e text, f material level, g role card type, h role card time, i role card rounds}
         private JObject Reward(JToken reward)
         {
             return new JObject
@@ -488,8 +570,12 @@ namespace GameServer
                 ["a"] = (string)reward["type"],
                 ["b"] = reward["count"].ToString(),
                 ["c"] = (string)reward["img"],
-                ["d"] = (string)reward["id"] ?? "",
+                ["d"] = (string)reward["imgId"] ?? "",
                 ["e"] = (string)reward["desc"] ?? "",
+                ["f"] = ((int?)reward["matLevel"] ?? 0).ToString(),
+                ["g"] = ((int?)reward["roleCardType"] ?? 0).ToString(),
+                ["h"] = ((int?)reward["roleCardTime"] ?? 0).ToString(),
+                ["i"] = ((int?)reward["roleCardRounds"] ?? 0).ToString(),
             };
         }
 

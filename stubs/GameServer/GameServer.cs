@@ -81,6 +81,13 @@ namespace GameServer
             return _socket.Push(userId, command, json);
         }
 
+        // Moves the user's socket connections to another gateway address "ip:port".
+        public bool Redirect(string userId, string host)
+        {
+            Record("redirect");
+            return _socket.Redirect(userId, host);
+        }
+
         private void HttpLoop()
         {
             HttpListener http = _http;

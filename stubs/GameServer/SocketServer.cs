@@ -11,6 +11,10 @@ namespace GameServer
 {
     public class SocketServer
     {
+        // The client (RoomSocketClient) heartbeats every 5 s once authenticated and gives up after 15 s without an ack;
+        // a connection that sends nothing for this long is closed.
+        public const int IdleTimeoutMs = 30000;
+
         private readonly int _port;
         private readonly Func<string, string> _authenticate;
         private readonly Action<string> _log;
@@ -45,7 +49,8 @@ namespace GameServer
             }
         }
 
-        // Sends a notification {"a":command,"p":json} to each connection of the user; false when the user has none.
+        // Sends a notification, a CMD_DATA packet {"a":command,"p":json}, to each authenticated connection of the user;
+        // the client acks it with CMD_DATA_ACK under the same sequence id. False when the user has no connection.
         public bool Push(string userId, string command, string json)
         {
             JObject packet = new JObject();
@@ -53,16 +58,12 @@ namespace GameServer
             packet["p"] = string.IsNullOrEmpty(json) ? new JObject() : JToken.Parse(json);
             string payload = packet.ToString(Newtonsoft.Json.Formatting.None);
 
-            List<SocketSession> targets;
-            lock (_sessions)
-            {
-                targets = _sessions.FindAll(s => s.UserId == userId);
-            }
+            List<SocketSession> targets = SessionsOf(userId);
             foreach (SocketSession session in targets)
             {
                 try
                 {
-                    session.Push(payload);
+                    session.Push(SocketFrame.CmdData, payload);
                 }
                 catch (IOException)
                 {
@@ -71,6 +72,34 @@ namespace GameServer
             }
             _log(string.Format("TCP push u={0} {1} {2} -> {3} connection(s)", userId, command, payload, targets.Count));
             return targets.Count > 0;
+        }
+
+        // Sends CMD_REDIRECT {"h":"ip:port"} to each connection of the user: the client acks, closes and connects there.
+        public bool Redirect(string userId, string host)
+        {
+            string payload = new JObject { ["h"] = host }.ToString(Newtonsoft.Json.Formatting.None);
+            List<SocketSession> targets = SessionsOf(userId);
+            foreach (SocketSession session in targets)
+            {
+                try
+                {
+                    session.Push(SocketFrame.CmdRedirect, payload);
+                }
+                catch (IOException)
+                {
+                    session.Close();
+                }
+            }
+            _log(string.Format("TCP redirect u={0} {1} -> {2} connection(s)", userId, payload, targets.Count));
+            return targets.Count > 0;
+        }
+
+        private List<SocketSession> SessionsOf(string userId)
+        {
+            lock (_sessions)
+            {
+                return _sessions.FindAll(s => s.UserId != null && s.UserId == userId);
+            }
         }
 
         private void AcceptLoop()
@@ -86,6 +115,7 @@ namespace GameServer
                 {
                     return;
                 }
+                client.ReceiveTimeout = IdleTimeoutMs;
                 SocketSession session = new SocketSession(client);
                 lock (_sessions)
                 {
@@ -119,38 +149,57 @@ namespace GameServer
             }
         }
 
+        // What RoomSocketClient sends: CMD_AUTH {"k":token,"d":device code,"r":room id}, answered CMD_AUTH_ACK {"r":"0"}
+        // (else {"r":"401"} and the connection is closed); then CMD_HEARTBEAT every 5 s (empty), answered CMD_HEARTBEAT_ACK
+        // (empty) under the same sequence id; and the acks of what the server sends (CMD_DATA_ACK, CMD_MULTI_DATA_ACK,
+        // CMD_PING_ACK, CMD_AUTH_FINISH_ACK, CMD_REDIRECT_ACK), each under the sequence id of the packet it acks.
         // False when the connection is to be closed.
         private bool Handle(SocketSession session, SocketFrame frame)
         {
             switch (frame.Cmd)
             {
                 case SocketFrame.CmdAuth:
-                    string token = TokenOf(frame.Text);
+                    JObject auth = AuthOf(frame.Text);
+                    string token = (string)auth["k"] ?? "";
+                    session.DeviceCode = (string)auth["d"] ?? "";
+                    session.RoomId = (string)auth["r"] ?? "";
                     string userId = _authenticate(token);
                     if (userId == null)
                     {
-                        _log("TCP auth refused, token " + token);
+                        _log(string.Format("TCP auth refused, token '{0}' d={1}", token, session.DeviceCode));
                         session.Send(SocketFrame.CmdAuthAck, frame.Seq, "{\"r\":\"" + Apis.CodeTokenInvalid + "\"}");
                         return false;
                     }
                     session.UserId = userId;
-                    _log("TCP auth u=" + userId);
-                    session.Send(SocketFrame.CmdAuthAck, frame.Seq, "{\"r\":\"0\",\"p\":{\"u\":\"" + userId + "\"}}");
+                    _log(string.Format("TCP auth u={0} d={1} r={2}", userId, session.DeviceCode, session.RoomId));
+                    session.Send(SocketFrame.CmdAuthAck, frame.Seq, "{\"r\":\"0\"}");
                     break;
                 case SocketFrame.CmdHeartbeat:
+                    if (session.UserId == null)
+                    {
+                        _log("TCP heartbeat before auth, closed");
+                        return false;
+                    }
                     session.Send(SocketFrame.CmdHeartbeatAck, frame.Seq, null);
                     break;
-                case SocketFrame.CmdPing:
-                    session.Send(SocketFrame.CmdPingAck, frame.Seq, frame.Text);
-                    break;
                 case SocketFrame.CmdData:
+                    // RoomSocketClient sends no data of its own; a data packet is acked and logged.
                     _log(string.Format("TCP data u={0} {1}", session.UserId, frame.Text));
                     session.Send(SocketFrame.CmdDataAck, frame.Seq, null);
                     break;
                 case SocketFrame.CmdDataAck:
                 case SocketFrame.CmdMultiDataAck:
+                case SocketFrame.CmdPingAck:
                 case SocketFrame.CmdAuthFinishAck:
+                    if (!session.Acked(frame.Seq))
+                    {
+                        _log(string.Format("TCP ack {0} of unknown sequence id {1} u={2}", frame.Cmd, frame.Seq, session.UserId));
+                    }
                     break;
+                case SocketFrame.CmdRedirectAck:
+                    session.Acked(frame.Seq);
+                    _log("TCP redirect acked u=" + session.UserId);
+                    return false;
                 default:
                     _log(string.Format("TCP command {0} not handled u={1}", frame.Cmd, session.UserId));
                     break;
@@ -158,23 +207,17 @@ namespace GameServer
             return true;
         }
 
-        // The auth payload is the token, either bare or as JSON {"k":token,...} like the HTTP package.
-        private static string TokenOf(string payload)
+        // The auth payload: {"k":token,"d":device code,"r":room id}; anything else reads as no token.
+        private static JObject AuthOf(string payload)
         {
-            string text = payload.Trim();
-            if (text.StartsWith("{"))
+            try
             {
-                try
-                {
-                    JObject auth = JObject.Parse(text);
-                    return (string)(auth["k"] ?? auth["token"]) ?? "";
-                }
-                catch (Newtonsoft.Json.JsonException)
-                {
-                    return "";
-                }
+                return JObject.Parse(payload);
             }
-            return text;
+            catch (Newtonsoft.Json.JsonException)
+            {
+                return new JObject();
+            }
         }
     }
 }

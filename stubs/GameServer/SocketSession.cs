@@ -1,4 +1,5 @@
 // The game server stand-in: one client socket connection and the account it authenticated as (stands in for a session on the game's socket gateway).
+using System.Collections.Generic;
 using System.Net.Sockets;
 using System.Text;
 
@@ -9,6 +10,7 @@ namespace GameServer
         private readonly TcpClient _client;
         private readonly NetworkStream _stream;
         private readonly object _sendLock = new object();
+        private readonly HashSet<uint> _unacked = new HashSet<uint>();
         private uint _pushSeq;
 
         public SocketSession(TcpClient client)
@@ -18,6 +20,11 @@ namespace GameServer
         }
 
         public string UserId { get; set; }
+
+        // From the auth packet: the client's device code and the room it says it is in ("" for none).
+        public string DeviceCode { get; set; }
+
+        public string RoomId { get; set; }
 
         public NetworkStream Stream
         {
@@ -37,15 +44,25 @@ namespace GameServer
             }
         }
 
-        // A packet the server starts (a notification) gets the session's next sequence id.
-        public void Push(string payload)
+        // A packet the server starts (a notification, a redirect) gets the session's next sequence id, and waits for its ack.
+        public void Push(byte cmd, string payload)
         {
             uint seq;
             lock (_sendLock)
             {
                 seq = ++_pushSeq;
+                _unacked.Add(seq);
             }
-            Send(SocketFrame.CmdData, seq, payload);
+            Send(cmd, seq, payload);
+        }
+
+        // The client acked the packet of this sequence id; false when no such packet waits for an ack.
+        public bool Acked(uint seq)
+        {
+            lock (_sendLock)
+            {
+                return _unacked.Remove(seq);
+            }
         }
 
         public void Close()

@@ -31,6 +31,7 @@ namespace VELLAVO.ApiModel
         public enum EM_RoleUsingState
         {
             NotUse  = 0,      //未使用
+            Owned   = NotUse, //已拥有(未使用)
             InUse   = 1,       //使用中
             CanUnlock   = 2,    //可解锁
             ComingSoon  = 3,    //即将上线

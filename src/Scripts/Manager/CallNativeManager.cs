@@ -23,6 +23,51 @@ namespace VELLAVO.Manager
             CallJava("InitTelcoInfo", param);
         }
 
+        // 取cpu等设备状态：结果回调 PropertyRecordManager.GetDeviceStatusCallback
+        public void CallGetDeviceStatus()
+        {
+            CallJava("GetDeviceStatus");
+        }
+
+        // 查询Google商品详情：结果回调 objName.methodName(json)
+        public void CallGoogleGoodsDetail(string split, string goodsIds, string objName, string methodName)
+        {
+            CallJava("GoogleGoodsDetail", split, goodsIds, objName, methodName);
+        }
+
+        // Google支付：info = {商品id, 订单号, 回调对象名, 成功回调, 失败回调}
+        public void CallStartGooglePay(string[] info)
+        {
+            CallJava("StartGooglePay", info);
+        }
+
+        public void CallStartWebPay(string url)
+        {
+            CallJava("StartWebPay", url);
+        }
+
+        public void CallStartMimopay(string json)
+        {
+            CallJava("StartMimopay", json);
+        }
+
+        public void CallStartCodaPay(string json)
+        {
+            CallJava("StartCodaPay", json);
+        }
+
+        // BluePay短信支付：info = {短信号码, 短信内容}
+        public void CallDealBluePaySms(string[] info)
+        {
+            CallJava("DealBluePaySms", info);
+        }
+
+        // 分享图片到应用：param = {应用名, 图片目录, 图片文件名}
+        public void ShareApplicationImage(string[] param)
+        {
+            CallJava("ShareApplicationImage", param);
+        }
+
         public void CallJava(string methodName, params object[] args)
         {
             try

@@ -724,8 +724,8 @@ namespace VELLAVO.Views
             _btnMainAnim = this.gameObject.GetComponent<Animation>();
             _btnMainAnim.Rewind();
 
-            ClickListenerEvent.Get(gameObject).onDown = OnPressed;
-            ClickListenerEvent.Get(gameObject).onUp = OnUp;           
+            EventTriggerListener.Get(gameObject).onDown = OnPressed;
+            EventTriggerListener.Get(gameObject).onUp = OnUp;           
         }
 
         public void OnPressed(GameObject go)

@@ -1,10 +1,8 @@
 using UnityEngine;
 using strange.extensions.mediation.api;
 using UnityEngine.UI;
-using VELLAVO.Assistant;
 using DG.Tweening;
 using VELLAVO.Manager;
-using VELLAVO.Configs;
 using VELLAVO.ApiModel;
 using VELLAVO.Utils;
 

@@ -1,5 +1,4 @@
 using VELLAVO.Manager;
-using VELLAVO.Setting;
 using UnityEngine;
 using UnityEngine.UI;
 

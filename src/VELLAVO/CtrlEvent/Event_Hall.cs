@@ -44,6 +44,8 @@ namespace VELLAVO.CtrlEvent
 
         public const string ShowRecallAwardView = "ShowRecallAwardView";
 
+        public const string ShowRegistAwardView = "ShowRegistAwardView";
+
         public const string ShowFirstHallEnterAnimOver = "ShowFirstHallEnterAnimOver";
 
         public const string HallPopLoadAllChildWinFinish = "HallPopLoadAllChildWinFinish";

@@ -23,6 +23,32 @@ namespace VELLAVO.Utils
             }
         }
 
+        // StringBuilder 槽位
+        public static class SBU
+        {
+            public const int SLOT_0 = 0;
+        }
+
+        private static readonly StringBuilder[] _slots = { new StringBuilder(256), new StringBuilder(256), new StringBuilder(256), new StringBuilder(256) };
+
+        // 用第 slot 个 StringBuilder 拼接
+        public static string GetString(int slot, params string[] strs)
+        {
+            StringBuilder sb = _slots[slot];
+            lock (sb)
+            {
+                sb.Length = 0;
+                if (strs != null)
+                {
+                    for (int i = 0; i < strs.Length; i++)
+                    {
+                        sb.Append(strs[i]);
+                    }
+                }
+                return sb.ToString();
+            }
+        }
+
         public static string GetPathStringFormat(string format, params object[] args)
         {
             lock (_sb)

@@ -11,7 +11,10 @@ namespace UnityEngine
 
         public AndroidJavaObject(string className, params object[] args) { _className = className; }
 
-        public void Call(string methodName, params object[] args) { Skip(methodName); }
+        public void Call(string methodName, params object[] args)
+        {
+            if (!AndroidActivity.Answer(_className, methodName, args)) Skip(methodName);
+        }
 
         public T Call<T>(string methodName, params object[] args)
         {

@@ -124,16 +124,18 @@ namespace UnityEngine
             return c;
         }
 
-        /// <summary>Null serialized object fields of a behaviour on a placeholder become placeholder children.</summary>
+        /// <summary>Null serialized object fields of a behaviour on a placeholder become placeholder children or blank
+        /// assets, as the prefab would have set them; the engine's own components get their object references too.</summary>
         internal void FillPlaceholders(Component c)
         {
-            if (!(c is MonoBehaviour) || _placeholderDepth > 6) return;
-            for (var type = c.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType)
+            if (!(c is Behaviour) || _placeholderDepth > 6) return;
+            for (var type = c.GetType(); type != null && type != typeof(Behaviour) && type != typeof(MonoBehaviour); type = type.BaseType)
             {
+                bool engineType = type.Assembly == typeof(Object).Assembly;
                 foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-                    if (f.IsInitOnly || f.GetValue(c) != null) continue;
+                    if (!engineType && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                    if (f.IsInitOnly || f.IsNotSerialized || f.GetValue(c) != null) continue;
                     var ft = f.FieldType;
                     if (ft == typeof(GameObject))
                         f.SetValue(c, PlaceholderChild(f.Name).gameObject);
@@ -142,10 +144,12 @@ namespace UnityEngine
                         var child = PlaceholderChild(f.Name);
                         f.SetValue(c, ft == typeof(Transform) || ft == typeof(RectTransform) ? child : child.gameObject.GetComponent(ft));
                     }
-                    else if (typeof(Object).IsAssignableFrom(ft))
+                    else if (typeof(Object).IsAssignableFrom(ft) && !typeof(Component).IsAssignableFrom(ft))
                         f.SetValue(c, BlankAsset.Create(ft, f.Name));
                     else if (ft == typeof(AnimationCurve))
                         f.SetValue(c, new AnimationCurve(new Keyframe(0, 0, 0, 1), new Keyframe(1, 1, 1, 0)));
+                    else if (engineType)
+                        continue;
                     else if (ft == typeof(string))
                         f.SetValue(c, "");
                     else if (ft.IsArray)

@@ -151,6 +151,11 @@ namespace UnityEngine
         public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
         public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
+        public void Rotate(Vector3 eulers, Space relativeTo)
+        {
+            if (relativeTo == Space.Self) Rotate(eulers);
+            else rotation = Quaternion.Euler(eulers) * rotation;
+        }
         public void LookAt(Transform target) { }
         public void LookAt(Vector3 worldPosition) { }
 

@@ -830,7 +830,7 @@ namespace VELLAVO.ApiModel
                     {
                         m_ListPlaySkillSuccessSeatIndex.Add(v_ListSkillDetail[i].v_SeatID);
                     }
-                    else if (v_ListSkillDetail[i].v_Result == AkFollowSkillResultDetail.EM_Result.Fail)//失败
+                    else if (v_ListSkillDetail[i].v_Result == AkFollowSkillResultDetail.EM_Result.Failure)//失败
                     {
                         m_ListPlaySkillFailSeatIndex.Add(v_ListSkillDetail[i].v_SeatID);
                     }

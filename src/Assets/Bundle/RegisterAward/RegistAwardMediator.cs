@@ -140,7 +140,7 @@ namespace VELLAVO.Views {
 				rewardInfo.m_desc = CommonRewardUtil.SplicingChip(commonRsp.DiscountPrice);
 				long chipAmount = -1;
 				long.TryParse(commonRsp.DiscountPrice, out chipAmount);
-				rewardInfo.m_imgId = chipAmount.ChipImgId();
+				rewardInfo.m_imgId = FormatUtil.ChipImgId(chipAmount);
 
 				List<CommonRewardInfo> rewardList = new List<CommonRewardInfo>();
 				rewardList.Add(rewardInfo);

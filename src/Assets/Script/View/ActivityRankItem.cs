@@ -5,9 +5,7 @@ using VELLAVO.Common;
 using UnityEngine;
 using UnityEngine.UI;
 using VELLAVO.Manager;
-using VELLAVO.Proto;
 using VELLAVO.Utils;
-using LocalizationSystem;
 
 namespace VELLAVO.Views
 {
@@ -202,7 +200,7 @@ namespace VELLAVO.Views
 				SetIcoinColor(pData.play.isSelf == 1 && pData.play.rank > 3);
 				_nickNameText.StringIntercept(pData.play.userName, "...");
 				if(Math.Abs(long.Parse(pData.play.iconCount)) >= 1000)
-					_iconText.text = FormatUtil.GetFormatCount(pData.play.iconCount);
+					_iconText.text = FormatUtil.GetFormatSize(pData.play.iconCount);
 				else
 					_iconText.text = pData.play.iconCount;
 			}

@@ -5,5 +5,8 @@ namespace VELLAVO.Manager
     {
         public const string CommonClickBtn = "CommonClickBtn";
         public const string CommonClosePopWindow = "CommonClosePopWindow";
+        public const string CommonOpenPopWindow = "CommonOpenPopWindow";
+        public const string Table_AddFriend = "Table_AddFriend";
+        public const string Table_AddFriendComplete = "Table_AddFriendComplete";
     }
 }

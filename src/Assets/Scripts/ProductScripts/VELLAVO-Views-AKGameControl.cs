@@ -538,7 +538,7 @@ namespace VELLAVO.Views
                     if (UserInfoManager.Instance()._userId != joinPlayer._userID)
                     {
                         AKPlayerJoin player = new AKPlayerJoin().SyncFrom(joinPlayer);
-                        _subCtrlHelper.SendPreCmd(seatId, AKGamePlayerInOutAnimator.PreCmd.PreWaitJoinInForGameStart, player);
+                        _subCtrlHelper.SendPreCmd(seatId, AKGamePlayerInOutAnimator.PreCmd.PreWaitJoinInForGameStart, new object[] { player });
                         CoroutineSynTask waitJoinIn = _subCtrlHelper.WaitPlayerJoinIn(player);
                         joinTaskGroup.Add(waitJoinIn);
                     }

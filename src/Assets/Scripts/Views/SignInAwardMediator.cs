@@ -7,7 +7,6 @@ using strange.extensions.mediation.api;
 using VELLAVO.ApiModel;
 using VELLAVO.Manager;
 using UnityEngine;
-using VELLAVO.Socket.WebSocket;
 using VELLAVO.Utils;
 
 namespace VELLAVO.Views

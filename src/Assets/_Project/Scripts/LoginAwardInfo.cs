@@ -7,6 +7,7 @@ namespace VELLAVO.ApiModel
     {
         public int LeftCount { get; set; }
         public int OutTime { get; set; }
+        public int ResetAwardOutTime { get; set; }
 
         public override bool FromDictionary(IDictionary dict)
         {
@@ -16,6 +17,7 @@ namespace VELLAVO.ApiModel
             }
             LeftCount = ApiParamHelper.GetIntFromIDict(dict, "a", 0);
             OutTime = ApiParamHelper.GetIntFromIDict(dict, "b", 0);
+            ResetAwardOutTime = ApiParamHelper.GetIntFromIDict(dict, "c", 0);
             return true;
         }
     }

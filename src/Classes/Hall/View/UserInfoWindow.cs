@@ -10,7 +10,7 @@ using System.Text.RegularExpressions;
 using VELLAVO.Manager;
 using VELLAVO.ApiModel;
 using VELLAVO.Role;
-using PropHelper;
+using static VELLAVO.Views.PropHelper;
 
 namespace VELLAVO.Views
 {
@@ -502,7 +502,7 @@ namespace VELLAVO.Views
                             usePropInfo.Clear();
                         }
                           
-                        usePropInfo.propId = PropHelper.PropHelper.Instance.GetPropTypeByName(propBtn.name);
+                        usePropInfo.propId = PropHelper.Instance.GetPropTypeByName(propBtn.name);
 
                         //添加发送道具和接收道具的ID
                         usePropInfo.sendUserId = UserInfoManager.Instance()._selfBaseInfo._userID;

@@ -39,7 +39,7 @@ public class RolePropertyUnlockMediator : NetworkMediator
 		string groupId = RoleManager.GetInstance().SelectedGroupID;
 		m_view.ShowDataLoading();
         IWWWPackage request = ApiPackage.Builder().Url(WWWManager.Instance().GetApiHost()).ApiModule("bag.direct").ApiRoute("bag").ApiName("buy_role").ApiToken(AccountManager.Instance().GetUserToken()).ApiParameter(apiParam).CallTimeout(20f).Build();
-        WWWApiCall(request, _callback: (apiResponse) =>
+        WWWApiCall(request, (apiResponse) =>
         {
             m_view.HideDataLoading();
 			if (apiResponse.ApiCallSuccess())
@@ -116,7 +116,7 @@ public class RolePropertyUnlockMediator : NetworkMediator
 		apiParam.skin_id = arrays[1].ToString();
 		m_view.ShowDataLoading();
         IWWWPackage request = ApiPackage.Builder().Url(WWWManager.Instance().GetApiHost()).ApiModule("bag.direct").ApiRoute("bag").ApiName("unlock_skin").ApiToken(AccountManager.Instance().GetUserToken()).ApiParameter(apiParam).CallTimeout(20f).Build();
-        WWWApiCall(request, _callback: (apiResponse) =>
+        WWWApiCall(request, (apiResponse) =>
         {
             m_view.HideDataLoading();
             if (apiResponse.ApiCallSuccess())

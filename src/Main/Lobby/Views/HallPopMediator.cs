@@ -6,14 +6,10 @@ using strange.extensions.dispatcher.eventdispatcher.api;
 using System.Collections;
 using System.Collections.Generic;
 using VELLAVO.Manager;
-using VELLAVO.Const;
 using VELLAVO.Utils;
 using VELLAVO.ApiModel;
-using VELLAVO.UI;
+using VELLAVO.CtrlEvent;
 using UnityEngine.Networking;
-using VELLAVO.Model;
-using VELLAVO.Domain.Login.ViewParam;
-using VELLAVO.Domain.OnlineLevelReward;
 
 namespace VELLAVO.Views
 {
@@ -37,62 +33,62 @@ namespace VELLAVO.Views
         protected override void UpdateListener(bool toAdd)
         {
             base.UpdateListener(toAdd);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowSelfInfoWindow, this.OnShowSelfPersonalInfoWindow);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowOtherInfoWindow, this.OnShowOtherPersonalInfoWindow);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowMessageWindow, this.OnShowMessageCenterView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowFriendListView, this.OnShowFriendListView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowBackpackView, this.OnShowBackpackView);
+            this.dispatcher.UpdateListener(toAdd, PersonalInfoEvent.ShowSelfInfoWindow, this.OnShowSelfPersonalInfoWindow);
+            this.dispatcher.UpdateListener(toAdd, PersonalInfoEvent.ShowOtherInfoWindow, this.OnShowOtherPersonalInfoWindow);
+            this.dispatcher.UpdateListener(toAdd, MessageCenterEvent.ShowMessageWindow, this.OnShowMessageCenterView);
+            this.dispatcher.UpdateListener(toAdd, FriendListEvent.ShowFriendListView, this.OnShowFriendListView);
+            this.dispatcher.UpdateListener(toAdd, BackpackEvent.ShowBackpackView, this.OnShowBackpackView);
 
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowRoleSystemView, this.OnShowRoleSystemView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowRolePropertyUnlockView, this.OnShowRolePropertyUnlockView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowRolePropertySelectMatsView, this.OnShowRolePropertySelectMatsView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowSettingView, this.OnShowSettingView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowVersionUpdateView, this.OnShowVersionUpdateView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowCDKeyView, this.OnShowCDKeyView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowHelpView, this.OnShowHelpView);
+            this.dispatcher.UpdateListener(toAdd, RoleSystemEvent.ShowRoleSystemView, this.OnShowRoleSystemView);
+            this.dispatcher.UpdateListener(toAdd, RoleSystemEvent.ShowRolePropertyUnlockView, this.OnShowRolePropertyUnlockView);
+            this.dispatcher.UpdateListener(toAdd, RoleSystemEvent.ShowRolePropertySelectMatsView, this.OnShowRolePropertySelectMatsView);
+            this.dispatcher.UpdateListener(toAdd, SettingEvent.ShowSettingView, this.OnShowSettingView);
+            this.dispatcher.UpdateListener(toAdd, SettingEvent.ShowVersionUpdateView, this.OnShowVersionUpdateView);
+            this.dispatcher.UpdateListener(toAdd, SettingEvent.ShowCDKeyView, this.OnShowCDKeyView);
+            this.dispatcher.UpdateListener(toAdd, SettingEvent.ShowHelpView, this.OnShowHelpView);
 
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowServiceView, this.OnShowUserFeedbackView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowRoomListView, this.OnShowRoomListView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowShopView, this.OnShowShopView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowFBInvitePromptView, this.OnShowFBInvitePromptView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowRecallAwardView, this.OnShowRecallAwardView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowLoginAwardView, this.OnShowLoginAward);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowGiftPackDetailView, this.OnShowGiftPackDetailView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowRegistAwardView, this.OnShowRegistAwardView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowSignInAwardView, this.OnShowSignInAwardView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowSignInExchangeView, this.OnShowSignInExchangeView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowSignInHelpView, this.OnShowSignInHelpView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowBankruptcyPayView, this.OnShowBankruptcyPayView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.HideBankruptcyPayView, this.OnHideBankruptcyPayView);
-            VELLAVO.Manager.UserInfoManager.Instance().UpdateListener(toAdd, p_eventCode.ShowBankruptcyPayView, this.OnShowBankruptcyPayView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.LobbyGuideFinish, this.OnLobbyGuideFinish);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowFirstHallEnterAnimOver, this.OnHallEnterAnimOver);
-            ContinuPopViewManager.Instance().UpdateListener(toAdd, p_eventCode.ShowContinuPopupView, this.OnShowContinuPopupView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowLevelUpAnimation, this.OnShowLevelUpAnimation);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowFeedbackView, this.OnShowFeedbackView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowActivityWindow, this.OnShowActivityWindow);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowRankWindow, this.OnShowActivityRankView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowIntegralHelpWindow, this.OnShowActivityHelpView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowChestView, this.OnShowChestView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowChestDetailView, this.OnShowChestDetailView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.HideChestDetailView, this.OnHideChestDetailView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowChestHelpView, this.OnShowChestHelpView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowChestRewardView, this.OnShowChestRewardView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowGetNewChestView, this.OnShowGetNewChestView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowExchangeCoinsView, this.OnShowExchangeCoinsView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowRechargeSuccessView, this.OnShowRechargeSuccessView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.HallPopLoadAllChildWinFinish, this.OnPopLoadFinish);
+            this.dispatcher.UpdateListener(toAdd, SettingEvent.ShowServiceView, this.OnShowUserFeedbackView);
+            this.dispatcher.UpdateListener(toAdd, RoomListEvent.ShowRoomListView, this.OnShowRoomListView);
+            this.dispatcher.UpdateListener(toAdd, ShopEvent.ShowShopView, this.OnShowShopView);
+            this.dispatcher.UpdateListener(toAdd, HallEvent.ShowFBInvitePromptView, this.OnShowFBInvitePromptView);
+            this.dispatcher.UpdateListener(toAdd, HallEvent.ShowRecallAwardView, this.OnShowRecallAwardView);
+            this.dispatcher.UpdateListener(toAdd, LoginAwardEvent.ShowLoginAwardView, this.OnShowLoginAward);
+            this.dispatcher.UpdateListener(toAdd, ShopEvent.ShowGiftPackDetailView, this.OnShowGiftPackDetailView);
+            this.dispatcher.UpdateListener(toAdd, HallEvent.ShowRegistAwardView, this.OnShowRegistAwardView);
+            this.dispatcher.UpdateListener(toAdd, SignInEvent.ShowSignInAwardView, this.OnShowSignInAwardView);
+            this.dispatcher.UpdateListener(toAdd, SignInEvent.ShowSignInExchangeView, this.OnShowSignInExchangeView);
+            this.dispatcher.UpdateListener(toAdd, SignInEvent.ShowSignInHelpView, this.OnShowSignInHelpView);
+            this.dispatcher.UpdateListener(toAdd, ShopEvent.ShowBankruptcyPayView, this.OnShowBankruptcyPayView);
+            this.dispatcher.UpdateListener(toAdd, ShopEvent.HideBankruptcyPayView, this.OnHideBankruptcyPayView);
+            VELLAVO.Manager.UserInfoManager.Instance().UpdateListener(toAdd, ShopEvent.ShowBankruptcyPayView, this.OnShowBankruptcyPayView);
+            this.dispatcher.UpdateListener(toAdd, GuideEvent.LobbyGuideFinish, this.OnLobbyGuideFinish);
+            this.dispatcher.UpdateListener(toAdd, HallEvent.ShowFirstHallEnterAnimOver, this.OnHallEnterAnimOver);
+            ContinuPopViewManager.Instance().UpdateListener(toAdd, ContinuPopEvent.ShowContinuPopupView, this.OnShowContinuPopupView);
+            this.dispatcher.UpdateListener(toAdd, PersonalInfoEvent.ShowLevelUpAnimation, this.OnShowLevelUpAnimation);
+            this.dispatcher.UpdateListener(toAdd, SettingEvent.ShowFeedbackView, this.OnShowFeedbackView);
+            this.dispatcher.UpdateListener(toAdd, ActivityCenterEvent.ShowActivityWindow, this.OnShowActivityWindow);
+            this.dispatcher.UpdateListener(toAdd, ActivityCenterEvent.ShowRankWindow, this.OnShowActivityRankView);
+            this.dispatcher.UpdateListener(toAdd, ActivityCenterEvent.ShowIntegralHelpWindow, this.OnShowActivityHelpView);
+            this.dispatcher.UpdateListener(toAdd, ChestSystemEvent.ShowChestView, this.OnShowChestView);
+            this.dispatcher.UpdateListener(toAdd, ChestSystemEvent.ShowChestDetailView, this.OnShowChestDetailView);
+            this.dispatcher.UpdateListener(toAdd, ChestSystemEvent.HideChestDetailView, this.OnHideChestDetailView);
+            this.dispatcher.UpdateListener(toAdd, ChestSystemEvent.ShowChestHelpView, this.OnShowChestHelpView);
+            this.dispatcher.UpdateListener(toAdd, ChestSystemEvent.ShowChestRewardView, this.OnShowChestRewardView);
+            this.dispatcher.UpdateListener(toAdd, ChestSystemEvent.ShowGetNewChestView, this.OnShowGetNewChestView);
+            this.dispatcher.UpdateListener(toAdd, ShopEvent.ShowExchangeCoinsView, this.OnShowExchangeCoinsView);
+            this.dispatcher.UpdateListener(toAdd, ShopEvent.ShowRechargeSuccessView, this.OnShowRechargeSuccessView);
+            this.dispatcher.UpdateListener(toAdd, HallEvent.HallPopLoadAllChildWinFinish, this.OnPopLoadFinish);
 
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowShopHelpView, this.OnShowShopHelpView);
+            this.dispatcher.UpdateListener(toAdd, ShopEvent.ShowShopHelpView, this.OnShowShopHelpView);
 
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowPropShopView, this.OnShowPropShopView);
-			this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowEggRewardView, this.OnShowEggRewardView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.ShowSceneUnlockView, this.OnShowSceneUnlockView);
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.HideSceneUnlockView, this.OnHideSceneUnlockView);
+            this.dispatcher.UpdateListener(toAdd, PropShopEvent.ShowPropShopView, this.OnShowPropShopView);
+			this.dispatcher.UpdateListener(toAdd, PropShopEvent.ShowEggRewardView, this.OnShowEggRewardView);
+            this.dispatcher.UpdateListener(toAdd, PropShopEvent.ShowSceneUnlockView, this.OnShowSceneUnlockView);
+            this.dispatcher.UpdateListener(toAdd, PropShopEvent.HideSceneUnlockView, this.OnHideSceneUnlockView);
 
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.SetBackgroundScene, this.OnSetBackgroundScene);
+            this.dispatcher.UpdateListener(toAdd, PropShopEvent.SetBackgroundScene, this.OnSetBackgroundScene);
             
-            this.dispatcher.UpdateListener(toAdd, p_eventCode.GetUsingScene, this.OnGetUsingScene);
+            this.dispatcher.UpdateListener(toAdd, PropShopEvent.GetUsingScene, this.OnGetUsingScene);
         }
 
         private IEnumerator _waitRegisterPopUpWindow()
@@ -139,20 +135,20 @@ namespace VELLAVO.Views
             RegistRewardInfo regController = RegisterAwardModel.Instance._regAwardInfo;
             if (regController == null || !regController.hasAward)
             {
-                ContinuPopViewManager.Instance().SetWindowDicState(p_eventCode.ShowRegistAwardView, PopViewState.State_Finished, null);
-                dispatcher.Dispatch(p_eventCode.ShowLobbyGuideView, false);
+                ContinuPopViewManager.Instance().SetWindowDicState(HallEvent.ShowRegistAwardView, PopViewState.State_Finished, null);
+                dispatcher.Dispatch(HallEvent.ShowLobbyGuideView, false);
             }
             else
             {
                 if ((NoviceGuideData.GetInstance().HaveGuided(ENoviceGuideStage.KnapsackStage) && (int)NoviceGuideData.GetInstance()._lobbyFeedbackGuideReason == 0) ||
                     NoviceGuideData.GetInstance().HaveGuided(ENoviceGuideStage.LobbyFeedbackStage))
                 {
-                    ContinuPopViewManager.Instance().SetWindowDicState(p_eventCode.ShowRegistAwardView, PopViewState.State_Ready, regController);
+                    ContinuPopViewManager.Instance().SetWindowDicState(HallEvent.ShowRegistAwardView, PopViewState.State_Ready, regController);
                 }
                 else
                 {
-                    this.dispatcher.Dispatch(p_eventCode.ShowRegistAwardView, regController);
-                    ContinuPopViewManager.Instance().SetWindowDicState(p_eventCode.ShowRegistAwardView, PopViewState.State_Finished, regController);
+                    this.dispatcher.Dispatch(HallEvent.ShowRegistAwardView, regController);
+                    ContinuPopViewManager.Instance().SetWindowDicState(HallEvent.ShowRegistAwardView, PopViewState.State_Finished, regController);
                 }
             }
         }
@@ -161,45 +157,45 @@ namespace VELLAVO.Views
         {
             if (UserInfoManager.Instance()._recallAwardInfo != null)
             {
-                ContinuPopViewManager.Instance().SetWindowDicState(p_eventCode.ShowRecallAwardView, PopViewState.State_Ready, UserInfoManager.Instance()._recallAwardInfo);
+                ContinuPopViewManager.Instance().SetWindowDicState(HallEvent.ShowRecallAwardView, PopViewState.State_Ready, UserInfoManager.Instance()._recallAwardInfo);
                 UserInfoManager.Instance()._recallAwardInfo = null;
             }
             else
             {
-                ContinuPopViewManager.Instance().SetWindowDicState(p_eventCode.ShowRecallAwardView, PopViewState.State_Finished);
+                ContinuPopViewManager.Instance().SetWindowDicState(HallEvent.ShowRecallAwardView, PopViewState.State_Finished);
             }
         }
 
         private void JudgeBankruptStatus()
         {
-            var lastSceneName = PlayerPrefs.GetString(PlayerPrefKeys.LAST_SCENE_NAME, "");
-            if (SceneManagerExtension.SceneName_AKGameRoom.Equals(lastSceneName))
+            var lastSceneName = PlayerPrefs.GetString(PrefsKey.ksLastSceneName, "");
+            if ("AKGameRoom".Equals(lastSceneName))
             {
                 if(UserInfoManager.Instance().GetBankruptPayNtfy() != null && !UserInfoManager.Instance()._bankruptNotifyShowFlag)
                 {
                     UserInfoManager.Instance()._bankruptNotifyShowFlag = true;
-                    ContinuPopViewManager.Instance().SetWindowDicState(p_eventCode.ShowBankruptcyPayView, PopViewState.State_Ready);
+                    ContinuPopViewManager.Instance().SetWindowDicState(ShopEvent.ShowBankruptcyPayView, PopViewState.State_Ready);
                 }
                 else
                 {
-                    ContinuPopViewManager.Instance().SetWindowDicState(p_eventCode.ShowBankruptcyPayView, PopViewState.State_Finished);
+                    ContinuPopViewManager.Instance().SetWindowDicState(ShopEvent.ShowBankruptcyPayView, PopViewState.State_Finished);
                 }
 
                 if (UserInfoManager.Instance()._bankruptAwardNtfy != null)
                 {
                     BankruptAwardNotify parm = UserInfoManager.Instance()._bankruptAwardNtfy;
-                    ContinuPopViewManager.Instance().SetWindowDicState(p_eventCode.ShowBankruptAwardTip, PopViewState.State_Ready, parm);
+                    ContinuPopViewManager.Instance().SetWindowDicState(ShopEvent.ShowBankruptAwardTip, PopViewState.State_Ready, parm);
                     UserInfoManager.Instance()._bankruptAwardNtfy = null;
                 }
                 else
                 {
-                    ContinuPopViewManager.Instance().SetWindowDicState(p_eventCode.ShowBankruptAwardTip, PopViewState.State_Finished);
+                    ContinuPopViewManager.Instance().SetWindowDicState(ShopEvent.ShowBankruptAwardTip, PopViewState.State_Finished);
                 }
             }
             else
             {
-                ContinuPopViewManager.Instance().SetWindowDicState(p_eventCode.ShowBankruptAwardTip, PopViewState.State_Finished);
-                ContinuPopViewManager.Instance().SetWindowDicState(p_eventCode.ShowBankruptcyPayView, PopViewState.State_Finished);
+                ContinuPopViewManager.Instance().SetWindowDicState(ShopEvent.ShowBankruptAwardTip, PopViewState.State_Finished);
+                ContinuPopViewManager.Instance().SetWindowDicState(ShopEvent.ShowBankruptcyPayView, PopViewState.State_Finished);
             }
         }
 
@@ -208,12 +204,12 @@ namespace VELLAVO.Views
             SelfLevelUp opt = LevelUpModel.Instance.GetLevelUpInfo();
             if (opt != null && !LevelUpModel.Instance.GetLevelUpInfoStatus(opt))
             {
-                ContinuPopViewManager.Instance().SetWindowDicState(p_eventCode.ShowLevelUpAnimation, PopViewState.State_Ready, opt);
+                ContinuPopViewManager.Instance().SetWindowDicState(PersonalInfoEvent.ShowLevelUpAnimation, PopViewState.State_Ready, opt);
                 LevelUpModel.Instance.SetLevelUpInfo(LevelUpModel.Instance.GetLevelUpInfo(), true);
             }
             else
             {
-                ContinuPopViewManager.Instance().SetWindowDicState(p_eventCode.ShowLevelUpAnimation, PopViewState.State_Finished);
+                ContinuPopViewManager.Instance().SetWindowDicState(PersonalInfoEvent.ShowLevelUpAnimation, PopViewState.State_Finished);
             }
         }
 
@@ -221,14 +217,14 @@ namespace VELLAVO.Views
         {
             if (!VELLAVO.Manager.UserInfoManager.Instance().IsSignAwardEnable())
             {
-                ContinuPopViewManager.Instance().SetWindowDicState(p_eventCode.ShowSignInAwardView, PopViewState.State_Finished);
+                ContinuPopViewManager.Instance().SetWindowDicState(SignInEvent.ShowSignInAwardView, PopViewState.State_Finished);
                 return;
             }
-            this.dispatcher.Dispatch(p_eventCode.SignInIconAnimation);
+            this.dispatcher.Dispatch(SignInEvent.SignInIconAnimation);
             bool isHaveSignInAward = VELLAVO.ApiModel.SignInAwardModel.Instance.IsHaveSignInAward();
             bool isHavaSignInFreeNum = VELLAVO.ApiModel.SignInAwardModel.Instance.IsHavaSignInFreeNum();
             PopViewState state = (isHaveSignInAward || isHavaSignInFreeNum) ? PopViewState.State_Ready : PopViewState.State_Finished;
-            ContinuPopViewManager.Instance().SetWindowDicState(p_eventCode.ShowSignInAwardView, state);
+            ContinuPopViewManager.Instance().SetWindowDicState(SignInEvent.ShowSignInAwardView, state);
         }
 
         private void OpenActivityView()
@@ -263,10 +259,10 @@ namespace VELLAVO.Views
                     return;
                 }
                 ActivityRedPointModel.Instance().redPointCount = resp.m_redPointCount;
-                this.dispatcher.Dispatch(p_eventCode.RefreshHallAnimation);
+                this.dispatcher.Dispatch(ActivityCenterEvent.RefreshHallAnimation);
 
             });
-            ContinuPopViewManager.Instance().SetWindowDicState(p_eventCode.ShowActivityWindow, PopViewState.State_Ready);
+            ContinuPopViewManager.Instance().SetWindowDicState(ActivityCenterEvent.ShowActivityWindow, PopViewState.State_Ready);
         }
 
         private void OnShowLevelUpAnimation(IEvent evt)
@@ -314,7 +310,7 @@ namespace VELLAVO.Views
                 string roleID = (string)evt.data;
                 _hallPopWindow.ShowRoleSystemView(roleID);
             }
-            dispatcher.Dispatch(p_eventCode.AppRequestGroupInfo, true);
+            dispatcher.Dispatch(RoleSystemEvent.AppRequestGroupInfo, true);
         }
         private void OnShowRolePropertyUnlockView(IEvent evt)
         {
@@ -433,7 +429,7 @@ namespace VELLAVO.Views
             {
                 roomType = evt.data as Dictionary<string, object>;
             }
-            dispatcher.Dispatch(p_eventCode.EnterRoomList, roomType);
+            dispatcher.Dispatch(RoomListEvent.EnterRoomList, roomType);
         }
         private void OnShowShopView(IEvent evt)
         {

@@ -1,12 +1,10 @@
 using VELLAVO.ApiModel;
-using VELLAVO.EventModel;
 using VELLAVO.Manager;
 using UnityEngine;
 
 
 using UnityEngine.UI;
 using strange.extensions.dispatcher.api;
-using context;
 using VELLAVO.Utils;
 
 namespace VELLAVO.Views

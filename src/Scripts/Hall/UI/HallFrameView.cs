@@ -1,7 +1,5 @@
-using VELLAVO.Models;
 using UnityEngine;
 using System.Collections;
-using VELLAVO.Utilities;
 
 namespace VELLAVO.Views
 {

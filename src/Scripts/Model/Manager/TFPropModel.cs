@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using VELLAVO.Utils;
-using PigAssist.Debug;
 
 namespace VELLAVO.ApiModel
 {

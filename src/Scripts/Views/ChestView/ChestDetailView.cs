@@ -1,3 +1,4 @@
+using VELLAVO.ApiModel;
 using VELLAVO.Manager;
 using UnityEngine;
 using UnityEngine.UI;

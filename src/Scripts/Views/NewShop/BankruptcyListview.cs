@@ -50,7 +50,7 @@ namespace VELLAVO.Views
                 {
                     _ckickBtn.onClick.AddListener(delegate ()
                     {
-                        Manager.SoundManager.Instance().PlayActionSound(SoundDefine.CommonClickBtn);
+                        Manager.SoundManager.Instance().PlayActionSound(Manager.AudioClipType.Common_ClickBtn);
                         dispatcher.Dispatch(ViewEvent.LoadChannelGoods, _channel);
                         dispatcher.Dispatch(ViewEvent.HideBankruptChannelChoose);
                     });

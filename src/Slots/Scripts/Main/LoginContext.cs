@@ -1,5 +1,7 @@
+using strange.extensions.context.api;
 using strange.extensions.context.impl;
 using UnityEngine;
+using VELLAVO.Views;
 
 namespace VELLAVO.Main
 {
@@ -13,7 +15,12 @@ namespace VELLAVO.Main
         protected override void mapBindings()
         {
             base.mapBindings();
-            // 登录界面的view/mediator与ContextEvent.START的启动命令在这里绑定
+
+            mediationBinder.Bind<LoginMainView>().To<LoginMainMediator>();
+            mediationBinder.Bind<LoginPopWindow>().To<LoginPopMediator>();
+            mediationBinder.Bind<DataLoadingView>().To<DataLoadingMediator>();
+
+            commandBinder.Bind(ContextEvent.START).To<LoginStartCommand>().Once();
         }
     }
 }

@@ -20,6 +20,8 @@ namespace VELLAVO.Role
         Say,                    //笑     13
         SuperPlay,              //豹子    14
 		Specidle,			    //空闲动作  随机待机动作 动作混合区间 15
+        Gift,                   //收到礼物道具
+        Naughty,                //被扔恶搞道具
         RoomCount,              //房间内 角色动画的数量 16
 
         //大厅专属动作

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using VELLAVO.Modles;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -15,7 +15,7 @@ public class TestExpression : Dropdown
         List<OptionData> optList = new List<OptionData>();
         if (SceneManager.GetActiveScene().name.Equals("AKGameRoom"))
         {
-            for (EM_RoleAnimType type = EM_RoleAnimType.Idle; type < EM_RoleAnimType.Max; type ++)
+            for (EM_RoleAnimType type = EM_RoleAnimType.Idle; type < EM_RoleAnimType.RoomCount; type ++)
             {
                 OptionData option = new OptionData();
                 option.text = type.ToString();

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using strange.extensions.dispatcher.api;
 using strange.extensions.mediation.impl;
 using VELLAVO.ApiModel;
-using VELLAVO.Data.Models.Role;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
@@ -230,7 +229,7 @@ namespace VELLAVO.Views
         {
             if (null != m_DetailView)
             {
-                m_DetailView.RefreshAfterAddMat(info);
+                m_DetailView.RefreshAfterQuickAddMat(info);
             }
         }
 
@@ -297,7 +296,7 @@ namespace VELLAVO.Views
             m_curSelectRoleId = role_id;
             if (null != m_DetailView)
             {
-                m_DetailView.Refresh(role_id, oneGroupCfg, pIsDetailChange);
+                m_DetailView.RefreshView(role_id, oneGroupCfg);
             }
 
             if (null != goLevelPanel && goLevelPanel.activeInHierarchy)
@@ -329,7 +328,7 @@ namespace VELLAVO.Views
         {
             if (null != m_DetailView)
             {
-                m_DetailView.SetButtonEventEnable(enable);
+                m_DetailView.EnableOperateBtn(enable);
             }
         } 
 

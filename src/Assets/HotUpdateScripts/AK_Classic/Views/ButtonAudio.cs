@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using VELLAVO.Configs;
 using VELLAVO.Manager;
 using UnityEngine.EventSystems;
 

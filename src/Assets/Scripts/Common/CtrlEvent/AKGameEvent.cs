@@ -1,6 +1,4 @@
 using VELLAVO.Common;
-using TW.Log;
-using APMsg;
 
 
 namespace VELLAVO.CtrlEvent

@@ -2,7 +2,6 @@ using DG.Tweening;
 using UnityEngine;
 using Spine;
 using Spine.Unity;
-using Spine.Unity.Modules;
 
 public class CommonAnimManagerHelper
 {

@@ -58,7 +58,7 @@ namespace VELLAVO.Views
             }
             if(null != m_btnSendFailed)
             {
-                ClickListenerEvent.Get(m_btnSendFailed.gameObject).onClick = (go) =>
+                EventTriggerListener.Get(m_btnSendFailed.gameObject).onClick = (go) =>
                 {
                     SoundManager.Instance().PlayActionSound("CommonClickBtn");
                     m_info.m_bSendSuccess = "1";
@@ -74,7 +74,7 @@ namespace VELLAVO.Views
             }
             if(null != m_imgUpload)
             {
-                ClickListenerEvent.Get(m_goUploadPicture).onClick = (go) =>
+                EventTriggerListener.Get(m_goUploadPicture).onClick = (go) =>
                 {
                     SoundManager.Instance().PlayActionSound("CommonClickBtn");
                     if (m_imgUpload.gameObject.activeSelf)

@@ -106,7 +106,7 @@ namespace VELLAVO.Views
                         textQues.transform.SetAsLastSibling();
                         textQues.text = m_info.m_queslist[listKeys[i]];
 
-                        ClickListenerEvent.Get(textQues.gameObject).onClick = (go) =>
+                        EventTriggerListener.Get(textQues.gameObject).onClick = (go) =>
                         {
                             SoundManager.Instance().PlayActionSound("CommonClickBtn");
                             string strQuesId = _getQuesId(textQues.text);
@@ -180,7 +180,7 @@ namespace VELLAVO.Views
                             goReplyImageContent.SetActive(ret);
                         });
 
-                        ClickListenerEvent.Get(imgReplyPicture.gameObject).onClick = (go) =>
+                        EventTriggerListener.Get(imgReplyPicture.gameObject).onClick = (go) =>
                         {
                             SoundManager.Instance().PlayActionSound("CommonClickBtn");
                             if (null != m_feedbackView)
@@ -324,7 +324,7 @@ namespace VELLAVO.Views
             m_goAnswerHelp.SetActive(bShowHelp);            
             if(bShowHelp)
             {
-                ClickListenerEvent.Get(m_goAnswerHelp).onClick = (go) =>
+                EventTriggerListener.Get(m_goAnswerHelp).onClick = (go) =>
                 {
                     SoundManager.Instance().PlayActionSound("CommonClickBtn");
                     FeedBackPlayerMsgInfo question = new FeedBackPlayerMsgInfo();

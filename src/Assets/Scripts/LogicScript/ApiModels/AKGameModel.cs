@@ -1,11 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-//座位上玩家
-public class AKSeatedPlayer : OtherBaseInfo
-{
-}
-
 namespace VELLAVO.ApiModel
 {
     public class AKJoinLeavePresentInfo

@@ -4,7 +4,6 @@ using strange.extensions.mediation.impl;
 using UnityEngine;
 using VELLAVO.ApiModel;
 using VELLAVO.Common;
-using VELLAVO.Model;
 using DG.Tweening;
 
 namespace VELLAVO.Views

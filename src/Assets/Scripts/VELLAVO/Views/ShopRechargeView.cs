@@ -11,9 +11,7 @@ using VELLAVO.Manager;
 using strange.extensions.injector;
 using strange.extensions.dispatcher.api;
 using VELLAVO.Utils;
-using VELLAVO.Interface;
 using VELLAVO.Common;
-using SuperScrollView;
 
 namespace VELLAVO.Views
 {

@@ -128,7 +128,7 @@ namespace VELLAVO.Views {
                 _button = gameObject.GetComponent<Button>();
 
                 _button.onClick.AddListener(() => {
-                    SoundManager.Instance().PlayActionSound(ActionSoundKeys.CommonClickBtn);
+                    SoundManager.Instance().PlayActionSound(SoundNames.CommonClickBtn);
                     if (_advertiseInfo != null) {
                         this.dispatcher.Dispatch("JumpShopAreaEvent", _advertiseInfo);
                     }

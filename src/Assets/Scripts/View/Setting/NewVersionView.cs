@@ -36,22 +36,22 @@ namespace VELLAVO.Views
         {
 			if (null != m_btnClosePanel) {
 				m_btnClosePanel.onClick.AddListener(() => {
-					SoundManager.Instance().PlayActionSound(ActionSoundKeys.CommonClosePopWindow);
+					SoundManager.Instance().PlayActionSound(SoundNames.CommonClosePopWindow);
                     FadeOut();
 				});
 			}
 
 			if (null != m_btnCancleBtn) {
                 m_btnCancleBtn.onClick.AddListener(() => {
-					SoundManager.Instance().PlayActionSound(ActionSoundKeys.CommonClosePopWindow);
+					SoundManager.Instance().PlayActionSound(SoundNames.CommonClosePopWindow);
                     FadeOut();
 				});
 			}
 
 			if (null != m_btnUpdateBtn) {
                 m_btnUpdateBtn.onClick.AddListener(() => {
-                    SoundManager.Instance().PlayActionSound(ActionSoundKeys.CommonClickBtn);
-                    if (Constant.VersionUpdateType.GOOGLE_PLAY == info.m_versionUpdateType) {
+                    SoundManager.Instance().PlayActionSound(SoundNames.CommonClickBtn);
+                    if (VersionInfo.VersionUpdateType.GOOGLE_PLAY == info.m_versionUpdateType) {
 					    VersionUpdateHelper.GoToAppStoreMainPage();
                     }
 				});
@@ -99,7 +99,7 @@ namespace VELLAVO.Views
 			}
 
 			if (null != m_textRigthBtnDesc) {
-                if (Constant.VersionUpdateType.GOOGLE_PLAY == info.m_versionUpdateType) {
+                if (VersionInfo.VersionUpdateType.GOOGLE_PLAY == info.m_versionUpdateType) {
                     m_textRigthBtnDesc.text = "Google Play";
                 } else {
 				    m_textRigthBtnDesc.text = "อัพเดทในเกม";

@@ -50,41 +50,41 @@ namespace VELLAVO.Views
             if (null != m_btnClosePanel) {
                 m_btnClosePanel.onClick.AddListener(() => {
                     this.FadeOut();
-					SoundManager.Instance().PlayActionSound(ActionSoundKeys.CommonClosePopWindow);
+					SoundManager.Instance().PlayActionSound(SoundNames.CommonClosePopWindow);
 				});
 			}
 
             if (null != m_btnSwitchAccount) {
                 m_btnSwitchAccount.onClick.AddListener(() => {
                     dispatcher.Dispatch("ApplyOutCurrentScene");
-					SoundManager.Instance().PlayActionSound(ActionSoundKeys.CommonClickBtn);
+					SoundManager.Instance().PlayActionSound(SoundNames.CommonClickBtn);
 				});
 			}
 
             if (null != m_btnFeedback) {
                 m_btnFeedback.onClick.AddListener(() => {
 					dispatcher.Dispatch("ShowFeedbackView");
-					SoundManager.Instance().PlayActionSound(ActionSoundKeys.CommonOpenPopWindow);
+					SoundManager.Instance().PlayActionSound(SoundNames.CommonOpenPopWindow);
 				});
 			}
 
             if (null != m_btnExchange) {
                 m_btnExchange.onClick.AddListener(() => {
                     dispatcher.Dispatch("ShowCDKeyView");
-					SoundManager.Instance().PlayActionSound(ActionSoundKeys.CommonOpenPopWindow);
+					SoundManager.Instance().PlayActionSound(SoundNames.CommonOpenPopWindow);
 				});
 			}
 
             if (null != m_btnFansPage) {
                 m_btnFansPage.onClick.AddListener(() => {
-					SoundManager.Instance().PlayActionSound(ActionSoundKeys.CommonClickBtn);
+					SoundManager.Instance().PlayActionSound(SoundNames.CommonClickBtn);
 					FBUtils.FBOpenFanPage();
                 });
 			}
             
             if (null != m_btnSoundEffectSwitch) {
                 m_btnSoundEffectSwitch.onClick.AddListener(() => {
-					SoundManager.Instance().PlayActionSound(ActionSoundKeys.CommonClickBtn);
+					SoundManager.Instance().PlayActionSound(SoundNames.CommonClickBtn);
 					var bOpen = SoundManager.Instance()._actionSoundOpen;
                     SoundManager.Instance().SetSwitch(SettingSwitchKeys.GameActionEffect, !bOpen);
                     _showSwitch(m_btnSoundEffectSwitch, !bOpen);
@@ -93,7 +93,7 @@ namespace VELLAVO.Views
             
             if (null != m_btnBgSoundSwitch) {
                 m_btnBgSoundSwitch.onClick.AddListener(() => {
-					SoundManager.Instance().PlayActionSound(ActionSoundKeys.CommonClickBtn);
+					SoundManager.Instance().PlayActionSound(SoundNames.CommonClickBtn);
 					var bOpen = SoundManager.Instance()._backgroundSoundOpen;
                     SoundManager.Instance().SetSwitch(SettingSwitchKeys.GameBgMusic, !bOpen);
 					if (bOpen) {
@@ -122,7 +122,7 @@ namespace VELLAVO.Views
                     PlayerPrefs.SetFloat(SettingSwitchKeys.ScreenQuality, bHighLevel ? 0 : 1);
 
                     _showSwitch(m_btnScreenQuality, !bHighLevel);
-                    SoundManager.Instance().PlayActionSound(ActionSoundKeys.CommonClickBtn);
+                    SoundManager.Instance().PlayActionSound(SoundNames.CommonClickBtn);
 
                     var level = (GameQualityManager.QualityLevel)(bHighLevel ? GameQualityManager.LOW_QUALITY_LEVEL : GameQualityManager.HIGHT_QUALITY_LEVEL);
                     StartCoroutine(waitTime(0.5f, level));
@@ -132,7 +132,7 @@ namespace VELLAVO.Views
 			if (null != m_btnHelp) {
                 m_btnHelp.onClick.AddListener(() => {
 					dispatcher.Dispatch("ShowHelpPopView");
-					SoundManager.Instance().PlayActionSound(ActionSoundKeys.CommonOpenPopWindow);
+					SoundManager.Instance().PlayActionSound(SoundNames.CommonOpenPopWindow);
 				});
 			}
 
@@ -140,10 +140,10 @@ namespace VELLAVO.Views
                 m_btnVersionUpdate.onClick.AddListener(() => {
                     var count = UserInfoManager.Instance().GetVersionUpdateCount();
                     if (count > 0) {
-                        SoundManager.Instance().PlayActionSound(ActionSoundKeys.CommonOpenPopWindow);
+                        SoundManager.Instance().PlayActionSound(SoundNames.CommonOpenPopWindow);
                         dispatcher.Dispatch("ShowVersionUpdateView");
                     } else {
-                        SoundManager.Instance().PlayActionSound(ActionSoundKeys.CommonClickBtn);
+                        SoundManager.Instance().PlayActionSound(SoundNames.CommonClickBtn);
                         var paramConfig = new TipParamConfig(Type_Common_Tip.Type_Middle_Common_Tip);
                         paramConfig.Content = LocalizationManager.Instance().GetLocalizationText("Setting_VersionIsNewest");
                         dispatcher.Dispatch("ShowCommonTip", paramConfig);

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using strange.extensions.dispatcher.api;
 using VELLAVO.ApiModel;
-using VELLAVO.Client;
-using VELLAVO.Input;
 using VELLAVO.Manager;
 using UnityEngine;
 using UnityEngine.UI;
@@ -372,14 +370,14 @@ namespace VELLAVO.Views
         }
 
 
-        public void SetLeftBar(ActivityNoticeType type, List<ActivityLeftBarListData> pList,int pId)
+        public void SetLeftBar(ActType type, List<ActivityLeftBarListData> pList,int pId)
         {
             if (_leftBarList == null || pList == null)
             {
                 Debug.Log("ActivityCenterView#SetLeftBar#_leftBarList = null");
                 return;
             }
-            if(type == ActivityNoticeType.Activity)
+            if(type == ActType.Activity)
             {
                 _activityLeftBarData = pList;
             }
@@ -473,7 +471,7 @@ namespace VELLAVO.Views
                     {
                         for (int j = 0; j < taskData.Count; j++)
                         {
-                            if (taskData[j].taskStage == (int)ActivityPlayStage.Reward)
+                            if (taskData[j].taskStage == (int)PlayActivityBar.EButtonStage.Receive)
                             {
                                 return true;
                             }

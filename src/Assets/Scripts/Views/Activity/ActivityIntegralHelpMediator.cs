@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using VELLAVO.ApiModel;
 using strange.extensions.dispatcher.eventdispatcher.api;
-using VELLAVO.Net;
 using strange.extensions.context.api;
 
 namespace VELLAVO.Views

@@ -1,6 +1,4 @@
 using VELLAVO.ApiModel;
-using VELLAVO.Client;
-using VELLAVO.Input;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;

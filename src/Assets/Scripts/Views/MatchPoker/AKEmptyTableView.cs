@@ -88,7 +88,7 @@ namespace VELLAVO.Views
 
         void OnClickPlayNow()
         {
-            SoundManager.Instance().PlayActionSound(SoundConstants.CommonClickBtn);
+            SoundManager.Instance().PlayActionSound(SoundNames.CommonClickBtn);
 
             if(v_CurEmptyDeskNotify != null && v_CurEmptyDeskNotify._roomBlindInfo._roomBlind != 0L)
             {
@@ -102,7 +102,7 @@ namespace VELLAVO.Views
 
         void OnClickShowRoomList()
         {
-            SoundManager.Instance().PlayActionSound(SoundConstants.CommonClickBtn);
+            SoundManager.Instance().PlayActionSound(SoundNames.CommonClickBtn);
 
             m_CurWaitStatus = EmptyTableStatus.SelectBlind;
             SetStatus(m_CurWaitStatus);

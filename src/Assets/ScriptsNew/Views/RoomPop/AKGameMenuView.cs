@@ -94,7 +94,7 @@ namespace VELLAVO.Views {
         }
 
         private void _ExitBtnClick() {
-            SoundManager.Instance().PlayActionSound(SoundEnum.CommonClickBtn);
+            SoundManager.Instance().PlayActionSound(SoundNames.CommonClickBtn);
             if (_gameDesk != null) {
                 //未参与(旁观/吃位)
                 if (_gameDesk.IsSelfNotPlayingGame()) {
@@ -118,7 +118,7 @@ namespace VELLAVO.Views {
         }
 
         private void _ChangeBtnClick() {
-            SoundManager.Instance().PlayActionSound(SoundEnum.CommonClickBtn);
+            SoundManager.Instance().PlayActionSound(SoundNames.CommonClickBtn);
             if (_gameDesk != null) {
                 //游戏中&&玩家参与游戏
                 if (_gameDesk.IsGaming && !_gameDesk.IsSelfNotPlayingGame()) {
@@ -139,22 +139,22 @@ namespace VELLAVO.Views {
         }
 
         private void _HelpBtnClick() {
-            SoundManager.Instance().PlayActionSound(SoundEnum.CommonOpenPopWindow);
+            SoundManager.Instance().PlayActionSound(SoundNames.CommonOpenPopWindow);
             dispatcher.Dispatch(ControlEvent.ShowHelpPopView);
         }
 
         private void _FeedBackBtnClick() {
-            SoundManager.Instance().PlayActionSound(SoundEnum.CommonOpenPopWindow);
+            SoundManager.Instance().PlayActionSound(SoundNames.CommonOpenPopWindow);
             dispatcher.Dispatch(ControlEvent.ShowFeedbackView);
         }
 
         private void _MenuBgBtnClick() {
-            SoundManager.Instance().PlayActionSound(SoundEnum.CommonClosePopWindow);
+            SoundManager.Instance().PlayActionSound(SoundNames.CommonClosePopWindow);
             FadeOut();
         }
 
         private void _AudioBtnClick() {
-            SoundManager.Instance().PlayActionSound(SoundEnum.CommonClickBtn);
+            SoundManager.Instance().PlayActionSound(SoundNames.CommonClickBtn);
             bool isOpen = SoundManager.Instance()._backgroundSoundOpen;
             SoundManager.Instance().SetSwitch("GameBgMusic", !isOpen);
             if (isOpen) {
@@ -184,7 +184,7 @@ namespace VELLAVO.Views {
         /// </summary>
         private void _InteractiveBtnClick()
         {
-            SoundManager.Instance().PlayActionSound(SoundEnum.CommonClickBtn);
+            SoundManager.Instance().PlayActionSound(SoundNames.CommonClickBtn);
             bool isOpen = RoomInteractiveStatusData.isRoomInteractiveStatus;
             UserInfoManager.SelfPlayerPrefs.SetInt(RoomInteractiveStatusData.RoomInteractiveSwitch, isOpen?0:1);
             _ShowInteractiveSwitch(!isOpen);

@@ -115,7 +115,7 @@ namespace VELLAVO.Views {
                 _onCompletePlayAddFriend(goAddFriend, group);
             });
 
-            SoundManager.Instance().PlayActionSound(SoundEnum.Table_AddFriend);
+            SoundManager.Instance().PlayActionSound(SoundNames.Table_AddFriend);
         }
 
         /// <summary>
@@ -145,7 +145,7 @@ namespace VELLAVO.Views {
             {
                 return;
             }
-            SoundManager.Instance().PlayActionSound(SoundEnum.Table_AddFriendComplete);
+            SoundManager.Instance().PlayActionSound(SoundNames.Table_AddFriendComplete);
 
             //淡化后消失
             float fLerpTime = 0.5f;

@@ -4,7 +4,6 @@ using VELLAVO.Utils;
 using UnityEngine;
 using UnityEngine.UI;
 using strange.extensions.signal.impl;
-using AssetBundles;
 using VELLAVO.Common;
 
 namespace VELLAVO.Views
@@ -230,6 +229,13 @@ namespace VELLAVO.Views
                 _InputField.text = maxCount.ToString();
             }
             CheckOperationButtonState(maxCount);
+        }
+
+        /// <summary>
+        /// 点击出售：出售功能暂不上线(按钮已隐藏，服务器无出售接口)，同装扮按钮只响应点击音效
+        /// </summary>
+        private void OnClickedSell()
+        {
         }
 
         /// <summary>

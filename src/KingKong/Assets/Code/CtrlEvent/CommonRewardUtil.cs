@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using VELLAVO.Manager;
 using VELLAVO.ApiModel;
 using VELLAVO.Utils;
-using VELLAVO.Enum;
 
 
 namespace VELLAVO.CtrlEvent

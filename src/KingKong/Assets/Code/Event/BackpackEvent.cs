@@ -1,7 +1,5 @@
 using VELLAVO.ApiModel;
 using VELLAVO.Manager;
-using VELLAVO.Model;
-using VELLAVO.UI;
 using VELLAVO.Utils;
 
 namespace VELLAVO.CtrlEvent

@@ -1,7 +1,6 @@
 using UnityEngine;
 using VELLAVO.ApiModel;
 using VELLAVO.Manager;
-using VELLAVO.Enum;
 
 namespace VELLAVO.CtrlEvent
 {

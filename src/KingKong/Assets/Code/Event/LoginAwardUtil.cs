@@ -1,7 +1,6 @@
 using UnityEngine;
 using VELLAVO.ApiModel;
 using VELLAVO.Manager;
-using VELLAVO.UI;
 using VELLAVO.Utils;
 
 namespace VELLAVO.CtrlEvent

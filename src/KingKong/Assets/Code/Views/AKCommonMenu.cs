@@ -6,18 +6,13 @@ using System.Collections.Generic;
 using System.Collections;
 using VELLAVO.Basement;
 using VELLAVO.Manager;
-using VELLAVO.Model;
 using VELLAVO.Utils;
-using VELLAVO.UI;
 using VELLAVO.CtrlEvent;
 using strange.extensions.mediation.impl;
-using VELLAVO.Enum;
 using strange.extensions.command.impl;
 using strange.extensions.command.api;
 using strange.extensions.context.api;
 using VELLAVO.ApiModel;
-using VELLAVO.API;
-using Assets.Scripts.Manager;
 using VELLAVO;
 
 namespace VELLAVO.Views

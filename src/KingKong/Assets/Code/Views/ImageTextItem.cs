@@ -5,12 +5,9 @@ using System.Collections.Generic;
 using VELLAVO.Basement;
 using VELLAVO.Manager;
 using VELLAVO.Utils;
-using VELLAVO.Model;
 using VELLAVO.CtrlEvent;
 using VELLAVO.ApiModel;
-using VELLAVO.UI;
 using DG.Tweening;
-using Assets.Scripts.Manager;
 
 namespace VELLAVO.Views
 {

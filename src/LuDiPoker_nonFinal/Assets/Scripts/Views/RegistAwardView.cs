@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using strange.extensions.mediation.impl;
 using VELLAVO.Manager;
-using Utilities;
 using DG.Tweening;
 using VELLAVO.ApiModel;
 

@@ -4,7 +4,6 @@ using UnityEngine;
 using VELLAVO.Manager;
 using UnityEngine.UI;
 using VELLAVO.Utils;
-using LitJson;
 using strange.extensions.mediation.api;
 using strange.extensions.mediation.impl;
 using VELLAVO.Common;

@@ -163,11 +163,11 @@ namespace VELLAVO.Views
              {
                  return;
              }
-             PropTabType newTab = (PropTabType)(int)tabType;
+             TFPropData.PropTabType newTab = (TFPropData.PropTabType)(int)tabType;
              TFPropModel.Instance._curSelectedIndex = newTab;
              switch (newTab)
              {
-                 case PropTabType.NormalType:     // 普通道具
+                 case TFPropData.PropTabType.NormalProp:     // 普通道具
                      Debug.Log("OnTabChange NormalType");
                      _backpackView.ShowPropView(true);
                      // 道具数据正在加载中，请求回来后会更新界面，此处不作其他处理
@@ -186,7 +186,7 @@ namespace VELLAVO.Views
                          RefreshPropListView();
                      }
                      break;
-                 case PropTabType.UpgradeType:    // 升级材料
+                 case TFPropData.PropTabType.UpgradeProp:    // 升级材料
                      Debug.Log("OnTabChange UpgradeType");
                      if (_propsLoadDataStuta != LoadDataStuta.Loading)
                      {

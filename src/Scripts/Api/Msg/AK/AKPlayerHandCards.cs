@@ -10,7 +10,7 @@ namespace VELLAVO.ApiModel
 
         public string _userID;
         public int _seatID;
-        public IList<DKPokerCard> _handCards;
+        public IList<AKPokerCard> _handCards;
         public int _combCardsMask;
         public int _combType;
         public bool _isMaxComb;
@@ -29,11 +29,11 @@ namespace VELLAVO.ApiModel
 
             _userID = dict["a"] as string;
             _seatID = int.Parse(dict["b"] as string);
-            _handCards = new List<DKPokerCard>();
+            _handCards = new List<AKPokerCard>();
             IList listCards = dict["c"] as IList;
             foreach (var data in listCards)
             {
-                DKPokerCard pokerCard = new DKPokerCard();
+                AKPokerCard pokerCard = new AKPokerCard();
                 if (!pokerCard.FromObject(data))
                 {
                     Debug.Log("invalid data");

@@ -3,14 +3,19 @@ using UnityEngine;
 using UnityEngine.UI;
 using strange.extensions.dispatcher.eventdispatcher.api;
 using strange.extensions.dispatcher.eventdispatcher.impl;
+using strange.extensions.context.api;
 using strange.extensions.mediation.impl;
 using VELLAVO.Manager;
 
 namespace VELLAVO.Views
 {
     // base of all views: child lookup, child window loading, show/hide and fade in/out
-    public class UIView : EventView
+    public class UIView : View
     {
+        // views publish to the context's bus, where the mediators listen
+        [Inject(ContextKeys.CONTEXT_DISPATCHER)]
+        public IEventDispatcher dispatcher { get; set; }
+
         public enum PopUpViewType
         {
             MiddleType = 0,         // 居中弹窗，有遮罩
@@ -88,6 +93,75 @@ namespace VELLAVO.Views
             FadeOut();
         }
 
+        #region 数据加载
+
+        private GameObject _dataLoading;
+        private Coroutine _dataLoadingCoroutine;
+
+        // 等待数据时，waitTime秒后在position处(零为原处)显示加载圈，isShowMask时挡住点击
+        public virtual void ShowDataLoading(bool isShowMask = false, Vector3 position = new Vector3(), float waitTime = 0.5f)
+        {
+            if (_dataLoading == null)
+            {
+                _dataLoading = LoadChildGameObjSync("DataLoadingView", false);
+                if (_dataLoading == null)
+                {
+                    return;
+                }
+            }
+            _dataLoading.transform.SetAsLastSibling();
+            if (position != Vector3.zero)
+            {
+                _dataLoading.transform.position = position;
+            }
+            Transform mask = _dataLoading.transform.Find("Mask");
+            if (mask != null)
+            {
+                mask.gameObject.SetActive(isShowMask);
+            }
+
+            StopDataLoadingCoroutine();
+            if (waitTime > 0f && gameObject.activeInHierarchy)
+            {
+                _dataLoadingCoroutine = StartCoroutine(DelayShowDataLoading(waitTime));
+            }
+            else
+            {
+                _dataLoading.SetActive(true);
+            }
+        }
+
+        // isStrongTurn: 强制关闭
+        public virtual void HideDataLoading(bool isStrongTurn = false)
+        {
+            StopDataLoadingCoroutine();
+            if (_dataLoading != null)
+            {
+                _dataLoading.SetActive(false);
+            }
+        }
+
+        private IEnumerator DelayShowDataLoading(float waitTime)
+        {
+            yield return new WaitForSeconds(waitTime);
+            _dataLoadingCoroutine = null;
+            if (_dataLoading != null)
+            {
+                _dataLoading.SetActive(true);
+            }
+        }
+
+        private void StopDataLoadingCoroutine()
+        {
+            if (_dataLoadingCoroutine != null)
+            {
+                StopCoroutine(_dataLoadingCoroutine);
+                _dataLoadingCoroutine = null;
+            }
+        }
+
+        #endregion
+
         #region 子节点
 
         public Transform GetChildTransform(string path)
@@ -132,6 +206,16 @@ namespace VELLAVO.Views
             return GetChildComponent<RawImage>(path);
         }
 
+        public VELLAVO.Common.TFInputField GetChildUITFInputField(string path)
+        {
+            return GetChildComponent<VELLAVO.Common.TFInputField>(path);
+        }
+
+        public VELLAVO.Common.BaseImage GetChildUIBaseImage(string path)
+        {
+            return GetChildComponent<VELLAVO.Common.BaseImage>(path);
+        }
+
         public Toggle GetChildUIToggle(string path)
         {
             return GetChildComponent<Toggle>(path);
@@ -160,6 +244,22 @@ namespace VELLAVO.Views
         public Animation GetChildAnimation(string path)
         {
             return GetChildComponent<Animation>(path);
+        }
+
+        // 子节点上取组件，没有则添加
+        public T AddComponent<T>(string path) where T : Component
+        {
+            GameObject child = GetChildGameObject(path);
+            if (child == null)
+            {
+                return null;
+            }
+            T component = child.GetComponent<T>();
+            if (component == null)
+            {
+                component = child.AddComponent<T>();
+            }
+            return component;
         }
 
         #endregion

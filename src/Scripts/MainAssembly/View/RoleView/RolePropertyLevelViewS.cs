@@ -3,7 +3,7 @@ namespace VELLAVO.Views
     /// <summary>
     /// 角色属性页签等级页面
     /// </summary>
-    public class RolePropertyLevelViewS : UIView
+    public class RolePropertyDetailView : UIView
     {
 
         #region ///UI
@@ -910,6 +910,23 @@ namespace VELLAVO.Views
 
             // 左下角操作按钮
             this._updateOperateBtnInfo();
+        }
+
+        // 清除已选材料后，恢复未加材料时的显示
+        public void RefreshAfterClearAddedMat()
+        {
+            this._updateLevelInfo();
+            this._updateExpInfo();
+            this._updateAddMatState();
+            this._updateOperateBtnInfo();
+        }
+
+        // 升级、升星后刷新星级、等级和经验
+        public void RefreshStarLevelExpInfo()
+        {
+            this._updateLevelInfo();
+            this._updateStarInfo();
+            this._updateExpInfo();
         }
 
         private void _updateRoleName()

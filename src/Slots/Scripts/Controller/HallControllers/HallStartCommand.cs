@@ -3,7 +3,6 @@ using strange.extensions.command.impl;
 using strange.extensions.context.api;
 using VELLAVO.Views;
 using VELLAVO.Manager;
-using VELLAVO.Data;
 using VELLAVO.Utils;
 
 namespace VELLAVO.Main

@@ -41,13 +41,13 @@ namespace VELLAVO.Views
             _curPrice = GetChildUIText("Panel/Commodity_information/Price/Text_Favorable_Price/Text_unit");
             GetChildUIButton("Panel/button_Close").onClick.AddListener(() =>
             {
-                SoundManager.Instance().PlayActionSound(SoundNames.CommonClosePopWindow,loop:true);
+                SoundManager.Instance().PlayActionSound(SoundNames.CommonClosePopWindow, playAtSameTime: true);
                 this.FadeOut();
             });
             _comfirmBtn = GetChildUIButton("Panel/button");
             _comfirmBtn.onClick.AddListener(() =>
             {
-                SoundManager.Instance().PlayActionSound(SoundNames.CommonClosePopWindow, loop: true);
+                SoundManager.Instance().PlayActionSound(SoundNames.CommonClosePopWindow, playAtSameTime: true);
                 this.FadeOut();
                 if (_windowInfo == null || _windowInfo._confirmEvent == null)
                 {
@@ -66,7 +66,7 @@ namespace VELLAVO.Views
             Button mask = gameObject.AddComponent<Button>();
             if (mask != null)
                 mask.onClick.AddListener(()=>{
-                    SoundManager.Instance().PlayActionSound(SoundNames.CommonClosePopWindow, loop: true);
+                    SoundManager.Instance().PlayActionSound(SoundNames.CommonClosePopWindow, playAtSameTime: true);
                     this.FadeOut(false);
                 });
         }

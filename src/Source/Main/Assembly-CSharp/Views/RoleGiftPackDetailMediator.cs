@@ -5,7 +5,6 @@ using VELLAVO.Manager;
 using UnityEngine;
 using VELLAVO.Define;
 using VELLAVO.Utils;
-using VELLAVO.ProceduralFlow;
 
 namespace VELLAVO.Views
 {

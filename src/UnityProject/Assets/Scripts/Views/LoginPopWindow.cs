@@ -5,7 +5,6 @@ using VELLAVO.ApiModel;
 using System;
 using strange.extensions.injector.api;
 using strange.extensions.injector.impl;
-using VELLAVO.Models;
 
 namespace VELLAVO.Views
 {
@@ -63,7 +62,7 @@ namespace VELLAVO.Views
 			var flag = PlayerPrefs.GetFloat("ScreenQuality", 1f) == 1f;
 			if (null != GameQualityManager.Instance())
 			{
-				GameQualityManager.Instance().SetQuality(flag ? GameQualityManager.QualityLevel.High : GameQualityManager.QualityLevel.Middle);
+				GameQualityManager.Instance().SetQuality(flag ? GameQualityManager.QualityLevel.High : GameQualityManager.QualityLevel.Low);
 			}
         }
 

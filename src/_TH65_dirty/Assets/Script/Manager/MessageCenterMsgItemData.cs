@@ -8,7 +8,7 @@ namespace VELLAVO.ApiModel
     {
         public string _msgID = "";
         public string _msgType = "0";       // "0"普通 "1"奖励
-        public string _msgStatus = "0";     // "0"未读 "1"已读 "2"已领奖
+        public string _msgStatus = "0";     // "0"未读 "1"已读 "3"已领奖
         public string _msgTitle = "";
         public string _msgContent = "";
         public string _msgTimestamp = "";

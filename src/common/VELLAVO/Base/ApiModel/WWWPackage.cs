@@ -190,7 +190,7 @@ namespace VELLAVO.ApiModel
                 _request = new ApiPackage();
             }
 
-            public IWWWPackage Build()
+            public ApiPackage Build()
             {
                 if (string.IsNullOrEmpty(_request._url))
                 {

@@ -6,7 +6,6 @@ using strange.extensions.dispatcher.api;
 using strange.extensions.dispatcher.eventdispatcher.api;
 using VELLAVO.ApiModel;
 using VELLAVO.Manager;
-using VELLAVO.Models;
 using VELLAVO.Utils;
 using UnityEngine;
 

@@ -16,7 +16,7 @@ public class RoleExperienceManager : MonoBehaviour {
 
     public enum ExperienceTimeOutType : int
     {
-        LessThanThreeMin,
+        LessThanThreeMins,
         LessThanOnce,
         TimeOut
     }
@@ -130,7 +130,7 @@ public class RoleExperienceManager : MonoBehaviour {
         {
             ExperienceTimeOutTip tip = new ExperienceTimeOutTip();
             tip._roleName = UserInfoManager.Instance()._roleInfo.RoleName;
-            tip._type = ExperienceTimeOutType.LessThanThreeMin;
+            tip._type = ExperienceTimeOutType.LessThanThreeMins;
             _dispatcher.Dispatch("EventExperienceCardTimeOut", tip);
         }
     }

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using VELLAVO.ApiModel;
 using UnityEngine.EventSystems;
 using UnityEngine.Serialization;
-using UnityEngine.UI.Extensions;
 using System;
 using VELLAVO.Manager;
 using UnityEngine.Events;
@@ -195,7 +194,7 @@ namespace VELLAVO.Views
             long coin = -1;
             long.TryParse(_goodsInfo._buyCoinsCount, out coin);
 
-            if (_goodsInfo._payType == MoneyType.GAMECOIN)
+            if (_goodsInfo._payType == MoneyType.Coins)
             {
                 string resName = FormatUtil.ChipImgId(coin);
                 string iconName = LocalImageLoader.GetSpiriteNameByRewardType("1", resName);

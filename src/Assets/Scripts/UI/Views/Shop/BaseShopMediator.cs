@@ -6,11 +6,9 @@ using MiniJSON;
 using DG.Tweening;
 using VELLAVO.Utils;
 using VELLAVO.Common;
-using VELLAVO.TBL;
 using VELLAVO.Manager;
 using VELLAVO.ApiModel;
 using strange.extensions.dispatcher.eventdispatcher.api;
-using VELLAVO.AssetBundle;
 
 namespace VELLAVO.Views
 {

@@ -8,10 +8,7 @@ using System.Collections.Generic;
 using VELLAVO.Manager;
 using VELLAVO.ApiModel;
 using VELLAVO.CtrlEvent;
-using VELLAVO.Keys;
-using VELLAVO.Api;
 using DG.Tweening;
-using VELLAVO.Dialog;
 using System;
 
 namespace VELLAVO.Views
@@ -343,7 +340,7 @@ namespace VELLAVO.Views
             SetLobbyBtnStatus(true);
             _canHandleRoleAnimFlag = true;
             yield return Yielders.EndOfFrame;
-            if (PlayerPrefs.GetString(PlayerKey.LASTSCENENAME, "").Equals(GlobalConst.SceneMachine_GameRoom))
+            if (PlayerPrefs.GetString(PrefsKey.ksLastSceneName, "").Equals("AKGameRoom"))
             {
                 dispatcher.Dispatch(ViewEvent.ShowLobbyGuideView);
             }

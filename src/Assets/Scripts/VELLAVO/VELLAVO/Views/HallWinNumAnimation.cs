@@ -2,8 +2,6 @@ using VELLAVO.Manager;
 using strange.extensions.injector.api;
 using UnityEngine;
 using UnityEngine.UI;
-using VELLAVO.Keys;
-using VELLAVO.Api;
 using VELLAVO.ApiModel;
 using VELLAVO.CtrlEvent;
 using strange.extensions.dispatcher.eventdispatcher.api;

@@ -3,8 +3,6 @@ using strange.extensions.injector.api;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using VELLAVO.Keys;
-using VELLAVO.Api;
 using VELLAVO.ApiModel;
 using VELLAVO.CtrlEvent;
 using VELLAVO.Manager;

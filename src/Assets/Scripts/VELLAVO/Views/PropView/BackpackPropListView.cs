@@ -56,7 +56,7 @@ namespace VELLAVO.Views
             _noContent.SetActive(bIsShow);
             if (bIsShow)
             {
-                if (TFPropModel.Instance._curSelectedIndex == PropTabType.NormalType)
+                if (TFPropModel.Instance._curSelectedIndex == TFPropData.PropTabType.NormalProp)
                 {
                     _noContentText.text = LocalizationManager.Instance().GetLocalizationText("NoNormalPropTip");
                 }

@@ -37,11 +37,11 @@ namespace VELLAVO.Views
         /// </summary>
         public void RefreshView()
         {
-            if (TFPropModel.Instance._curSelectedIndex == PropTabType.NormalType)
+            if (TFPropModel.Instance._curSelectedIndex == TFPropData.PropTabType.NormalProp)
             {
                 _listPropData = TFPropModel.Instance.NormalPropDataList;
             }
-            else if (TFPropModel.Instance._curSelectedIndex == PropTabType.UpgradeType)
+            else if (TFPropModel.Instance._curSelectedIndex == TFPropData.PropTabType.UpgradeProp)
             {
                 _listPropData = TFPropModel.Instance.UpgradePropDataList;
             }

@@ -5,7 +5,6 @@ using VELLAVO.ApiModel;
 using VELLAVO.Common;
 using VELLAVO.Manager;
 using VELLAVO.Utils;
-using MelsaNix;
 using UnityEngine;
 using UnityEngine.UI;
 using System;

@@ -52,7 +52,7 @@ namespace VELLAVO.Views
             }
         }
 
-        override internal void Init()
+        internal void Init()
         {
             _initView();
             _initClickEvent();
@@ -143,7 +143,7 @@ namespace VELLAVO.Views
                 m_btnDeleteReadMsg.onClick.AddListener(delegate ()
                 {
                     SoundManager.Instance().PlayActionSound("Common_DeleteItem");
-                    ConfirmWindow.WindowInfo window = new ConfirmWindow.WindowInfo();
+                    IConfirmWindowInfo window = ConfirmWindow.WindowInfo();
                     window.Content(LocalizationManager.Instance().GetLocalizationText("DeleteAllMessage")).OKText(LocalizationManager.Instance().GetLocalizationText("OK")).ShowTwoBtn(false).ShowClose(true).ShowBlackBg(true).OKEvent("RequestDeleteReadMsg").OKParameter(_selectIndex.ToString());
                     dispatcher.Dispatch("ShowConfirmWindow", window);
                 });

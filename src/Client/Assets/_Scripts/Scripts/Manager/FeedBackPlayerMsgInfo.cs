@@ -14,6 +14,8 @@ namespace VELLAVO.ApiModel
         public string localImageFileName = "";
         public string m_bSendSuccess = "0";
         public string _time = "";
+        public bool m_bQuickManualQues = false;         // 从客服回复里点"转人工"发出的问题
+        public bool m_bRefreshImgImmediately = false;   // 带本地图片，显示时立即刷新
 
         public override bool FromDictionary(IDictionary dict)
         {

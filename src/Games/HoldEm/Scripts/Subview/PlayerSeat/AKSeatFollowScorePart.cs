@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System;
 using DG.Tweening;
 using VELLAVO.Utils;
-using VELLAVO.Utils.UITween;
 using VELLAVO.Manager;
 public class AKSeatFollowScorePart : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using DG.Tweening;
-using Game;
 using VELLAVO.ApiModel;
 using VELLAVO.Utils;
 using UnityEngine;

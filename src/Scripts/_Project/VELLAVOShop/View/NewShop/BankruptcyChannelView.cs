@@ -257,7 +257,7 @@ namespace VELLAVO.Views
                 {
                     if (_channel != null)
                     {
-                        Manager.SoundManager.Instance().PlayActionSound(SoundDefine.CommonClickBtn);
+                        Manager.SoundManager.Instance().PlayActionSound(Manager.AudioClipType.Common_ClickBtn);
                         _view.SetSelectItem(this);
                         dispatcher.Dispatch(ViewEvent.LoadChannelGoods, _channel);
                         dispatcher.Dispatch(ViewEvent.HideBankruptChannelChoose);

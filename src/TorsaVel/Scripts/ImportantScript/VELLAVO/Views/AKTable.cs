@@ -389,7 +389,7 @@ namespace VELLAVO.Views
 
         void OnClickChangeRoom()
         {
-            dispatcher.Dispatch(EM_Event.AKMenuChangeRoom);
+            dispatcher.Dispatch(ControlEvent.AKMenuChangeRoom);
         }
 
         private void OnCountDownUpdate(int pInterval)

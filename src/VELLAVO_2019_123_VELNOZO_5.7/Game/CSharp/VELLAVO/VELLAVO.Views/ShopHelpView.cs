@@ -5,11 +5,8 @@ using VELLAVO;
 using UnityEngine;
 using VELLAVO.Common;
 using VELLAVO.Manager;
-using VELLAVOCommon.Global;
 using VELLAVO.Utils;
 using UnityEngine.EventSystems;
-using BELRONIX.Guide;
-using MessageID = VELLAVO.Network.MessageID;
 
 namespace VELLAVO.Views
 {

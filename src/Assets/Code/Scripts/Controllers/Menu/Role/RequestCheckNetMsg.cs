@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using VELLAVO.ApiModel;
-using VELLAVO.Data.Models.Role;
-using VELLAVO.Data.Models.User;
 using UnityEngine;
 
 namespace VELLAVO.Views

@@ -259,10 +259,10 @@ namespace VELLAVO.Views
 				rewardInfo.m_desc = currentDetail.m_rewardName;
 				rewardInfo.count = currentDetail.rewardCount;
 
-				rewardInfo.roleCardType = currentDetail.roleCardType;
+				rewardInfo.roleCardType = (int)currentDetail.roleCardType;
 				rewardInfo.roleCardTime = currentDetail.roleCardTime;
 				rewardInfo.roleCardRound = currentDetail.roleCardRound;
-				rewardInfo.m_matLevel = currentDetail.matLevel;
+				rewardInfo.m_matLevel = (int)currentDetail.matLevel;
 				_rewardInfolist.Add(rewardInfo);
 				if(currentDetail.haveTwoReward)//第二个奖励
 				{
@@ -272,10 +272,10 @@ namespace VELLAVO.Views
 					rewardInfo2.m_desc = currentDetail.m_rewardName2;
 					rewardInfo2.count = currentDetail.rewardCount2;
 
-					rewardInfo2.roleCardType = currentDetail.roleCardType2;
+					rewardInfo2.roleCardType = (int)currentDetail.roleCardType2;
 					rewardInfo2.roleCardTime = currentDetail.roleCardTime2;
 					rewardInfo2.roleCardRound = currentDetail.roleCardRound2;
-					rewardInfo2.m_matLevel = currentDetail.matLevel2;
+					rewardInfo2.m_matLevel = (int)currentDetail.matLevel2;
 					_rewardInfolist.Add(rewardInfo2);
 				}
 				CommonRewardWindow rewardWin =new CommonRewardWindow();

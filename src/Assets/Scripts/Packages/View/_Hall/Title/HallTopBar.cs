@@ -4,7 +4,6 @@ namespace VELLAVO.Views
 	using VELLAVO;
 	using VELLAVO.ApiModel;
 	using VELLAVO.CtrlEvent;
-	using VELLAVO.Event;
 	using VELLAVO.Manager;
 	using VELLAVO.Utils;
 	using UnityEngine;

@@ -1,9 +1,7 @@
-using Common.Tool;
 using strange.extensions.dispatcher.eventdispatcher.api;
 using VELLAVO.ApiModel;
 using VELLAVO.Config;
 using VELLAVO.Manager;
-using VELLAVO.Model;
 using VELLAVO.Utils;
 using UnityEngine;
 using UnityEngine.UI;
@@ -96,7 +94,7 @@ namespace VELLAVO.Views
             }
             Vector3 feedbackPos = (Vector3)evt.data;
             if (!_guideData.HaveGuided(ENoviceGuideStage.StoreFeedbackStage) &&
-                NoviceGuideData.GetInstance()._shopGuideReason != GuideStoreGuideReason.None)
+                NoviceGuideData.GetInstance()._shopGuideReason != ShopGuideReason.None)
             {
                 _guideView.StoreFeedbackStage(feedbackPos);
             }
@@ -113,7 +111,7 @@ namespace VELLAVO.Views
             }
             Vector3 feedbackPos = (Vector3)evt.data;
             if (!_guideData.HaveGuided(ENoviceGuideStage.SettingFeedbackStage) &&
-                NoviceGuideData.GetInstance()._settingGuideReason != GuideLobbySettingReason.None)
+                NoviceGuideData.GetInstance()._settingGuideReason != SettingGuideReason.None)
             {
                 _guideView.SettingFeedbackStage(feedbackPos);
             }

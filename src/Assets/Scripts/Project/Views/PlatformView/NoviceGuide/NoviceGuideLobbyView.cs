@@ -4,10 +4,7 @@ using VELLAVO.Config;
 using VELLAVO.Manager;
 using VELLAVO.Utils;
 using UnityEngine;
-using VELLAVO.Controllers;
 using UnityEngine.UI;
-using VELLAVO.Model;
-using Common.Tool;
 
 namespace VELLAVO.Views
 {
@@ -101,7 +98,7 @@ namespace VELLAVO.Views
                 _guideData._currentGuideStage = ENoviceGuideStage.KnapsackStage;
             }
             else if (!_guideData.HaveGuided(ENoviceGuideStage.LobbyFeedbackStage) && (!isHaveRegist) &&
-                NoviceGuideData.GetInstance()._lobbyFeedbackGuideReason != GuideLobbyFeedBackReason.None)
+                NoviceGuideData.GetInstance()._lobbyFeedbackGuideReason != LobbyFeedbackGuideReason.None)
             {
                 //大厅反馈按钮引导
                 LobbyFeedbackStage();
@@ -272,7 +269,7 @@ namespace VELLAVO.Views
             }
             HideGuideView();
             if ((_guideData._currentGuideStage == ENoviceGuideStage.KnapsackStage &&
-                NoviceGuideData.GetInstance()._lobbyFeedbackGuideReason == GuideLobbyFeedBackReason.None) ||
+                NoviceGuideData.GetInstance()._lobbyFeedbackGuideReason == LobbyFeedbackGuideReason.None) ||
                 _guideData._currentGuideStage == ENoviceGuideStage.LobbyFeedbackStage)
             {
                 _guideData._currentGuideStage = ENoviceGuideStage.None;

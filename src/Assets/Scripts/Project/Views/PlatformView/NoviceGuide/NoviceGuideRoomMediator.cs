@@ -1,13 +1,10 @@
-using Common.Tool;
 using strange.extensions.dispatcher.eventdispatcher.api;
 using VELLAVO.ApiModel;
 using VELLAVO.Config;
 using VELLAVO.Manager;
-using VELLAVO.Model;
 using VELLAVO.Utils;
 using UnityEngine;
 using UnityEngine.UI;
-using VELLAVO.Controllers;
 
 namespace VELLAVO.Views
 {

@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using System.Collections;
 
 using UnityEngine;
-using Json.LitJson;
 
 #region utils
 
 using VELLAVO.Basement;
 using VELLAVO.ApiModel;
 using VELLAVO.Utils;
-using VELLAVO.DynamicData;
 using VELLAVO.Manager;
 
 #endregion utils

@@ -109,13 +109,13 @@ namespace VELLAVO.Views
             clickRaycastBtn.interactable = true;
             clickRaycastBtn.onClick.AddListener(() =>
             {
-                SoundManager.Instance().PlayActionSound("CommonClosePopWindow", closeSound: true);
+                SoundManager.Instance().PlayActionSound("CommonClosePopWindow", playAtSameTime: true);
                 FadeOut();
             });
 
 			_popDownBtn = GetChildUIButton ("StoreUI/Payment_Provider_BG");
 			_popDownBtn.onClick.AddListener (() => {
-				SoundManager.Instance().PlayActionSound ("CommonClickBtn", closeSound: true);
+				SoundManager.Instance().PlayActionSound ("CommonClickBtn", playAtSameTime: true);
 				if(_popDownView.activeInHierarchy){
 					HidePopDownView();
 				}else{
@@ -126,7 +126,7 @@ namespace VELLAVO.Views
 
 			_cardRechargeBtn = GetChildUIButton("StoreUI/CardPaymentCode/Button");
 			_cardRechargeBtn.onClick.AddListener(()=>{
-				SoundManager.Instance ().PlayActionSound ("CommonClickBtn", closeSound: true);
+				SoundManager.Instance ().PlayActionSound ("CommonClickBtn", playAtSameTime: true);
 				string cardId = _inputField.text;
 				if (!string.IsNullOrEmpty(cardId)) {
 					Goods goods = new Goods ();
@@ -608,7 +608,7 @@ namespace VELLAVO.Views
             bool result = base.onItemOnUp(index);
             if (result)
             {
-                SoundManager.Instance().PlayActionSound("Common_SwitchTabBtn", closeSound: true);
+                SoundManager.Instance().PlayActionSound("Common_SwitchTabBtn", playAtSameTime: true);
             }
             return result;
         }

@@ -439,7 +439,7 @@ namespace VELLAVO.Views
             if (RoleManager.GetInstance().SelectedGroupID != groupID)
             {
                 dispatcher.Dispatch("SaveLevelInfoAfterAddMat");
-                m_view.ShowRolePropertyDefaultTab();
+                m_view.ShowRolePropertyDefaultTab(0);
             }
             RoleManager.GetInstance().SelectedGroupID = groupID;
             m_view.RefreshGroupInExhibitionView(groupID);

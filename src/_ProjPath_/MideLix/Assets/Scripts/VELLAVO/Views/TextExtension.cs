@@ -39,5 +39,15 @@ namespace VELLAVO.Views
             }
             text.text = suffix;
         }
+
+        // 按Text自身的宽度截断
+        public static void StringIntercept(this Text text, string content, string suffix = "...")
+        {
+            if (text == null)
+            {
+                return;
+            }
+            StringIntercept(text, Mathf.FloorToInt(text.rectTransform.rect.width), content, suffix);
+        }
     }
 }

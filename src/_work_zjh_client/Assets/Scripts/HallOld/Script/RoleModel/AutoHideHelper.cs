@@ -10,7 +10,7 @@ public class AutoHideHelper : MonoBehaviour
     private Action _freeCallback = null;
 
     // 到时隐藏；bStartNow为false时等下次激活才开始计时
-    public void InitHideTime(float hideTime, bool bStartNow)
+    public void InitHideTime(float hideTime, bool bStartNow = false)
     {
         _freeCallback = null;
         Init(hideTime, bStartNow);

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using strange.extensions.dispatcher.api;
-using VELLAVO.Facebook;
 using VELLAVO.Manager;
 using VELLAVO.ApiModel;
 using DG.Tweening;

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using VELLAVO.ApiModel;
-using VELLAVO.Game;
 using VELLAVO.Manager;
 using VELLAVO.Utils;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using VELLAVO.ApiModel;
-using VELLAVO.Network;
 using UnityEngine;
 
 namespace VELLAVO.Views {

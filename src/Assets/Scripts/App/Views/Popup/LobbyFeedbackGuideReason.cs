@@ -1,0 +1,9 @@
+namespace VELLAVO.Views
+{
+    // 为何引导玩家去大厅反馈 (NoviceGuideData._lobbyFeedbackGuideReason)
+    public enum LobbyFeedbackGuideReason
+    {
+        None = 0,
+        Resume_NewbiePhase,   // 回到新手阶段
+    }
+}

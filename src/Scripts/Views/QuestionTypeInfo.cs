@@ -1,0 +1,22 @@
+using System.Collections;
+
+namespace VELLAVO.ApiModel
+{
+    // 反馈的问题分类
+    public class QuestionTypeInfo : ApiParameter
+    {
+        public string m_typeId = "";
+        public string m_content = "";
+
+        public override bool FromDictionary(IDictionary dict)
+        {
+            if (dict == null)
+            {
+                return false;
+            }
+            m_typeId = ApiParamHelper.GetStringFromIDict(dict, "a", "");
+            m_content = ApiParamHelper.GetStringFromIDict(dict, "b", "");
+            return true;
+        }
+    }
+}

@@ -1,0 +1,5 @@
+namespace VELLAVO.Views
+{
+    // TAB选项回调
+    public delegate void TabCallback(int index);
+}
