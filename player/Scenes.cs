@@ -23,9 +23,9 @@ namespace Player
         public static void Start()
         {
             SceneManager.RegisterBuilder("Login", BuildLogin);
-            SceneManager.RegisterBuilder("Lobby", () => BuildRoot<HallRoot>("HallRoot"));
+            SceneManager.RegisterBuilder("Lobby", BuildLobby);
             SceneManager.RegisterBuilder("AKGameRoom", () => BuildRoot<AKRoot>("AKRoot"));
-            SceneManager.RegisterBuilder("Guide", () => BuildRoot<GuideRoot>("GuideRoot"));
+            SceneManager.RegisterBuilder("Guide", BuildGuide);
             SceneManager.Open("Login");
         }
 
@@ -33,7 +33,7 @@ namespace Player
         private static GameObject Prefab<T>(string name, Action<T> setup = null) where T : Component
         {
             var go = GameObject.PlaceholderPrefab(name);
-            var component = go.AddComponent<T>();
+            var component = go.GetComponent<T>(); // a placeholder adds the prefab's T, its fields set as the prefab would
             setup?.Invoke(component);
             return go;
         }
@@ -75,6 +75,24 @@ namespace Player
         {
             var root = SceneObject<T>(name, null);
             MainView(root.transform);
+            root.gameObject.SetActive(true);
+        }
+
+        /// <summary>The scene "Lobby": its root, and the tip windows' layer beside the pop windows, which the pop window finds by name (GameObject.Find("TipWindows")).</summary>
+        public static void BuildLobby()
+        {
+            var root = SceneObject<HallRoot>("HallRoot", null);
+            MainView(root.transform);
+            root.transform.Find("MainView/TipWindows");
+            root.gameObject.SetActive(true);
+        }
+
+        /// <summary>The scene "Guide": its root, and the tip windows' layer that its pop window finds by name (GameObject.Find("TipWindows")).</summary>
+        public static void BuildGuide()
+        {
+            var root = SceneObject<GuideRoot>("GuideRoot", null);
+            MainView(root.transform);
+            root.transform.Find("MainView/GuideCanvas/TipWindows");
             root.gameObject.SetActive(true);
         }
 

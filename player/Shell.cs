@@ -90,6 +90,8 @@ namespace Player
         {
             var words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) return "";
+            // a path may hold spaces, as object names do ("SkeletonGraphic (98K_GiftBox)"): tree and click take the rest of the line
+            string rest = line.Trim().Substring(words[0].Length).Trim();
             switch (words[0])
             {
                 case "quit":
@@ -98,14 +100,14 @@ namespace Player
                     RunFor(words.Length > 1 ? double.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture) : 1);
                     return "";
                 case "tree":
-                    return Tree(words.Length > 1 ? words[1] : "");
+                    return Tree(rest);
                 case "click":
                 {
-                    var go = words.Length > 1 ? Find(words[1]) : null;
-                    if (go == null) return "no active object at " + (words.Length > 1 ? words[1] : "") + "\n";
+                    var go = rest.Length > 0 ? Find(rest) : null;
+                    if (go == null) return "no active object at " + rest + "\n";
                     bool taken = UserInput.Click(go);
                     RunFor(0.1);
-                    return taken ? "" : "nothing took the click at " + words[1] + "\n";
+                    return taken ? "" : "nothing took the click at " + rest + "\n";
                 }
                 case "type":
                 {

@@ -13,11 +13,19 @@ namespace GameServer
         public const string CodeTokenInvalid = "401";   // as the socket's kickout type 401: log in again
         public const string CodeUnknownApi = "404";
         public const string CodeNotInGame = "1701";     // ak_apply_game_status: the player is not in a game
+        public const string CodeMaintenance = "405";    // login: the server is under maintenance
+        public const string CodeUpdateNeeded = "406";   // login: the client's version is no longer served
 
         private readonly World _world;
         private readonly int _httpPort;
         private readonly int _tcpPort;
         private readonly Dictionary<string, Action<ApiCall>> _handlers = new Dictionary<string, Action<ApiCall>>();
+
+        // Socket push to a user's connections (userId, command, json), set by GameServer.
+        public Func<string, string, string, bool> Push { get; set; }
+
+        // What the parts push to a user whose socket has just authenticated (added by their Register<Part>).
+        private readonly List<Action<JObject>> _connected = new List<Action<JObject>>();
 
         // APIs answered without a valid token.
         private readonly HashSet<string> _noToken = new HashSet<string> { "login", "is_fb_trouble", "get_host_config", "get_url_config", "get_loading_tips" };
@@ -60,6 +68,33 @@ namespace GameServer
             _handlers["ak_apply_game_status"] = AkApplyGameStatus;
 
             // each part of the game answers its own APIs (Apis.<Part>.cs)
+            RegisterSettings();
+            RegisterLobby();
+            RegisterActivity();
+            RegisterTable();
+            RegisterShop();
+            RegisterSignIn();
+            RegisterFriend();
+            RegisterChest();
+            RegisterMessage();
+            RegisterRooms();
+            RegisterInfo();
+            RegisterRoom();
+            RegisterBag();
+        }
+
+        // A user's socket has authenticated: each part pushes what the client hears on connecting.
+        public void Connected(string userId)
+        {
+            JObject user = _world.FindById(userId);
+            if (user == null)
+            {
+                return;
+            }
+            foreach (Action<JObject> connected in _connected)
+            {
+                connected(user);
+            }
         }
 
         public bool Knows(string name)
@@ -98,6 +133,22 @@ namespace GameServer
                 return;
             }
 
+            // A client older than the lowest version served must update first (406: the forced UpdateAnnounceView);
+            // while the server is under maintenance no one logs in (405: its notice in a ConfirmWindow).
+            JToken server = _world["server"];
+            if (OlderVersion(call.Param("v"), (string)server["minVersion"]))
+            {
+                call.Code = CodeUpdateNeeded;
+                call.Reply = new JObject { ["c"] = (string)server["latestVersion"], ["f"] = (string)server["updateContent"] };
+                return;
+            }
+            if ((string)server["maintenance"] != "")
+            {
+                call.Code = CodeMaintenance;
+                call.Reply = new JObject { ["g"] = (string)server["maintenance"] };
+                return;
+            }
+
             JObject user = _world.FindByLogin(type, key);
             bool isNew = user == null;
             if (isNew)
@@ -117,7 +168,6 @@ namespace GameServer
             }
             call.User = user;
 
-            JToken server = _world["server"];
             JObject p = new JObject();
             p["u"] = (string)user["id"];
             if ((string)user["forbidden"] != "")
@@ -139,13 +189,41 @@ namespace GameServer
             p["k"] = (string)user["token"];
             p["n"] = Flag(isNew);
             p["a"] = "0";
-            p["b"] = Flag(!isNew && away >= (int)_world["recallReward"]["afterDays"]);
+            bool recall = !isNew && away >= (int)_world["recallReward"]["afterDays"];
+            if (recall)
+            {
+                // the recall award comes with the login that brings it: get_recall_login_reward shows what was given
+                user["coins"] = (long)user["coins"] + (long)_world["recallReward"]["coins"];
+            }
+            p["b"] = Flag(recall);
             p["d"] = Flag((bool)server["gameLogicSwitch"]);
             p["e"] = Flag((bool)server["fpsSwitch"]);
             p["c"] = (string)server["latestVersion"];
             p["f"] = (string)server["updateContent"];
             p["g"] = (string)server["stopServing"];
             call.Reply = p;
+        }
+
+        // Dotted versions compared number by number ("1.9.0" is older than "1.10.0"); an empty one is not older.
+        private static bool OlderVersion(string version, string than)
+        {
+            if (string.IsNullOrEmpty(version) || string.IsNullOrEmpty(than))
+            {
+                return false;
+            }
+            string[] a = version.TrimStart('v', 'V').Split('.');
+            string[] b = than.TrimStart('v', 'V').Split('.');
+            for (int i = 0; i < Math.Max(a.Length, b.Length); i++)
+            {
+                int x, y;
+                int.TryParse(i < a.Length ? a[i] : "0", out x);
+                int.TryParse(i < b.Length ? b[i] : "0", out y);
+                if (x != y)
+                {
+                    return x < y;
+                }
+            }
+            return false;
         }
 
         // is_fb_trouble -> FBLoginTrouble {a}
@@ -219,7 +297,7 @@ namespace GameServer
             }
             call.Reply = new JObject
             {
-                ["a"] = Flag(taken < days.Count && taken < sinceRegister),
+                ["a"] = Flag(taken < sinceRegister && RegRewardDue(call.User)),
                 ["b"] = Math.Min(taken + 1, days.Count).ToString(),
                 ["c"] = role == null ? "" : (string)role["id"],
                 ["d"] = role == null ? "" : (string)role["name"],
@@ -230,63 +308,31 @@ namespace GameServer
             };
         }
 
-        // finish_guide: p {a guide step} (GuideData is not written yet: the key to check against its ToDictionary)
+        // finish_guide: GuideData p {a the guide stages done, ENoviceGuideStage bits}: the stages are added to the player's guide state
+        // (UserBaseInfo j), which the next login takes over (LoginMainMediator.OnLoadRequiredFinish).
         private void FinishGuide(ApiCall call)
         {
             int step;
-            if (!int.TryParse(call.Param("a"), out step))
+            if (!int.TryParse(call.Param("a"), out step) || step < 0)
             {
                 call.Fail(CodeBadParameter);
                 return;
             }
-            if (step > (int)call.User["guideState"])
-            {
-                call.User["guideState"] = step;
-            }
+            call.User["guideState"] = (int)call.User["guideState"] | step;
         }
 
-        // finish_op_guide: the player has come in once; the novice award is given the first time.
+        // finish_op_guide: the new player has come in once (UserBaseInfo k "1"): the Guide scene, whose gift box shows
+        // the chips the player starts with, is not shown again.
         private void FinishOpGuide(ApiCall call)
         {
-            if ((int)call.User["noviceAward"] == 0)
-            {
-                call.User["noviceAward"] = 1;
-                call.User["coins"] = (long)call.User["coins"] + (long)_world["noviceAwardCoins"];
-            }
+            call.User["noviceAward"] = 1;
         }
 
-        // get_signin_reward_info -> SignInDetailInfoResponse {a coins, b [{a day time, b status 1 later / 2 taken / 3 take today, c total, d basic, e added, f day number, g 0 last day, h image}]}
+        // get_signin_reward_info -> SignInDetailInfoResponse {a coins, b [yesterday, today, tomorrow: SignInDaysAward (Apis.SignIn.cs)]},
+        // the three days SignInDaysListView shows in its Yesterday/Today/Tomorrow places.
         private void GetSigninRewardInfo(ApiCall call)
         {
-            JArray table = (JArray)_world["signin"]["days"];
-            DateTime today = DateTime.Today;
-            string last = (string)call.User["signinLast"];
-            bool signedToday = last == today.ToString("yyyy-MM-dd");
-            bool signedYesterday = last == today.AddDays(-1).ToString("yyyy-MM-dd");
-            int streak = signedToday || signedYesterday ? (int)call.User["signinDays"] : 0;
-            if (streak >= table.Count && !signedToday)
-            {
-                streak = 0;
-            }
-            DateTime first = today.AddDays(signedToday ? 1 - streak : -streak);
-
-            JArray list = new JArray();
-            for (int i = 0; i < table.Count; i++)
-            {
-                JToken day = table[i];
-                string status = i < streak ? "2" : (i == streak && !signedToday ? "3" : "1");
-                list.Add(new JObject
-                {
-                    ["a"] = Timestamp(first.AddDays(i).AddHours(12)).ToString(),
-                    ["b"] = status,
-                    ["c"] = ((long)day["coins"] + (long)day["add"]).ToString(),
-                    ["d"] = day["coins"].ToString(),
-                    ["e"] = day["add"].ToString(),
-                    ["f"] = (i + 1).ToString(),
-                    ["g"] = i == table.Count - 1 ? "0" : "1",
-                    ["h"] = (string)day["img"],
-                });
-            }
+            JArray list = new JArray { SigninDay(call.User, -1), SigninDay(call.User, 0), SigninDay(call.User, 1) };
             call.Reply = new JObject { ["a"] = call.User["coins"].ToString(), ["b"] = list };
         }
 
@@ -312,7 +358,7 @@ namespace GameServer
             }
             call.Reply = new JObject
             {
-                ["c"] = call.User["freeSpins"].ToString(),
+                ["c"] = SigninFreeSpins(call.User).ToString(),
                 ["d"] = signin["spinCost"].ToString(),
                 ["e"] = awards,
                 ["f"] = signin["multiSpinCount"].ToString(),

@@ -28,7 +28,9 @@ namespace GameServer
             TcpPort = tcpPort;
             _world = new World(worldPath);
             _apis = new Apis(_world, httpPort, tcpPort);
+            _apis.Push = Push;
             _socket = new SocketServer(tcpPort, Authenticate, Write);
+            _socket.Authenticated = Connected;
         }
 
         public int HttpPort { get; private set; }
@@ -55,6 +57,11 @@ namespace GameServer
             get { return _world; }
         }
 
+        public Apis Apis
+        {
+            get { return _apis; }
+        }
+
         public void Start()
         {
             _http = new HttpListener();
@@ -73,6 +80,7 @@ namespace GameServer
                 _http = null;
             }
             _socket.Stop();
+            _apis.StopTables();
         }
 
         public bool Push(string userId, string command, string json)
@@ -126,6 +134,13 @@ namespace GameServer
                 else if (path.EndsWith("/ping"))
                 {
                     Reply(context, Ping(body));
+                }
+                else if (path.StartsWith("/upload"))
+                {
+                    // the image host's post (?u=token&f=name): taken and answered; its GET answers the blank image
+                    Record("upload");
+                    Write("HTTP upload " + context.Request.QueryString["f"]);
+                    Reply(context, "text/plain; charset=utf-8", Encoding.UTF8.GetBytes("ok"));
                 }
                 else if (path.StartsWith("/pay"))
                 {
@@ -226,6 +241,15 @@ namespace GameServer
             {
                 JObject user = _world.FindByToken(token);
                 return user == null ? null : (string)user["id"];
+            }
+        }
+
+        // A user's socket has authenticated: the server pushes what the client hears on connecting (the message red point…).
+        private void Connected(string userId)
+        {
+            lock (_gate)
+            {
+                _apis.Connected(userId);
             }
         }
 

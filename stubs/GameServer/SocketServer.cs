@@ -21,6 +21,9 @@ namespace GameServer
         private readonly List<SocketSession> _sessions = new List<SocketSession>();
         private TcpListener _listener;
 
+        // Called with the user id when a connection has authenticated (after its ack).
+        public Action<string> Authenticated { get; set; }
+
         // authenticate: token -> user id, or null for an unknown token.
         public SocketServer(int port, Func<string, string> authenticate, Action<string> log)
         {
@@ -173,6 +176,10 @@ namespace GameServer
                     session.UserId = userId;
                     _log(string.Format("TCP auth u={0} d={1} r={2}", userId, session.DeviceCode, session.RoomId));
                     session.Send(SocketFrame.CmdAuthAck, frame.Seq, "{\"r\":\"0\"}");
+                    if (Authenticated != null)
+                    {
+                        Authenticated(userId);
+                    }
                     break;
                 case SocketFrame.CmdHeartbeat:
                     if (session.UserId == null)

@@ -23,6 +23,8 @@ namespace GameServer
             get { return _data[section]; }
         }
 
+        public IReadOnlyList<JObject> Accounts => _accounts;
+
         public JObject FindByToken(string token)
         {
             if (string.IsNullOrEmpty(token))
@@ -30,6 +32,15 @@ namespace GameServer
                 return null;
             }
             return _accounts.Find(a => (string)a["token"] == token);
+        }
+
+        public JObject FindById(string id)
+        {
+            if (string.IsNullOrEmpty(id))
+            {
+                return null;
+            }
+            return _accounts.Find(a => (string)a["id"] == id);
         }
 
         // An account is found by its login type ("0" guest, "1" Facebook) and key (device code or Facebook id).

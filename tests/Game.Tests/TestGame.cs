@@ -15,6 +15,7 @@ namespace Game.Tests
         public TestGame(string dataPath = null)
         {
             EngineLoop.Reset();
+            NewProcess();
             DataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "ak-test-" + Guid.NewGuid().ToString("N"));
             Application.persistentDataPath = DataPath;
             PlayerPrefs.Reload();
@@ -23,6 +24,30 @@ namespace Game.Tests
             Player.Scenes.HttpPort = Server.HttpPort;
             Player.Scenes.TcpPort = Server.TcpPort;
             Player.Scenes.Start();
+        }
+
+        /// <summary>The game's static flags as a new process has them (the engine's state is reset by EngineLoop.Reset):
+        /// without this, a start after another in the same process skips the asset and config loading it waits for.</summary>
+        public static void NewProcess()
+        {
+            VELLAVO.Views.LoginMainView._isResourceComplete = false;
+            AssetBundleInitHelper._ParseXmlCompleted = false;
+            foreach (string list in new[] { "m_ListPreCommonAssetBundleName", "m_ListLastCommonAssetBundleName", "m_DictSceneToAssetBundleName", "m_DictSceneToLastAssetBundleName" })
+            {
+                // its parse adds to these: a new process has them empty
+                typeof(AssetBundleInitHelper).GetField(list, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            }
+            RoleModelInitHelper._ParseXmlCompleted = false;
+            RoleSkinInitHelper._ParseXmlCompleted = false;
+            // the first lobby opens the socket channel as a reconnection (HallMediator): a new process starts "retrying"
+            VELLAVO.Views.NetReconnectState.IsRetryConnecting = true;
+            VELLAVO.Views.NetReconnectState.IsShowFailedWindow = false;
+            // the local database (messages, feedback) is opened once a process, in the data path of that start
+            typeof(VELLAVO.Manager.UserInfoManager).Assembly.GetType("VELLAVO.Manager.DBManager").GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            // tweens live for the process
+            DG.Tweening.DOTween.Clear(true);
+            // the lobby's pop-up chain keeps its windows for the process
+            typeof(VELLAVO.Manager.ContinuPopViewManager).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         }
 
         private static int FreePort()

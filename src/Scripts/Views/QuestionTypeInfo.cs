@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 
 namespace VELLAVO.ApiModel
 {
@@ -17,6 +18,14 @@ namespace VELLAVO.ApiModel
             m_typeId = ApiParamHelper.GetStringFromIDict(dict, "a", "");
             m_content = ApiParamHelper.GetStringFromIDict(dict, "b", "");
             return true;
+        }
+
+        // get_question_list 按分类取常见问题
+        public override IDictionary ToDictionary()
+        {
+            IDictionary dict = new Dictionary<string, string>();
+            dict["a"] = m_typeId;
+            return dict;
         }
     }
 }

@@ -75,6 +75,7 @@ namespace UnityEngine
             _watched.Clear();
             lock (_mainThread) _mainThread.Clear();
             SceneManagement.SceneManager.Reset();
+            AssetBundle.UnloadAllAssetBundles(true);
         }
 
         private static bool Live(MonoBehaviour mb) { return !mb._destroyed && mb.enabled && mb.gameObject != null && mb.gameObject.activeInHierarchy; }

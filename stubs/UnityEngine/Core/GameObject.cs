@@ -106,12 +106,16 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-        public Component AddComponent(Type componentType)
+        public Component AddComponent(Type componentType) { return AddComponent(componentType, false); }
+
+        /// <summary>prefabContent: the component stands for one the prefab holds (GetComponent on a placeholder found none);
+        /// one that the code adds at run time keeps its fields of the project's behaviours null, as Unity leaves them.</summary>
+        private Component AddComponent(Type componentType, bool prefabContent)
         {
             var c = (Component)Activator.CreateInstance(componentType, true);
             c.Attach(this);
             _components.Add(c);
-            if (_placeholder) FillPlaceholders(c);
+            if (_placeholder) FillPlaceholders(c, prefabContent);
             if (c is MonoBehaviour mb && activeInHierarchy) mb.Activate();
             return c;
         }
@@ -126,7 +130,7 @@ namespace UnityEngine
 
         /// <summary>Null serialized object fields of a behaviour on a placeholder become placeholder children or blank
         /// assets, as the prefab would have set them; the engine's own components get their object references too.</summary>
-        internal void FillPlaceholders(Component c)
+        internal void FillPlaceholders(Component c, bool prefabContent = true)
         {
             if (!(c is Behaviour) || _placeholderDepth > 6) return;
             for (var type = c.GetType(); type != null && type != typeof(Behaviour) && type != typeof(MonoBehaviour); type = type.BaseType)
@@ -137,6 +141,11 @@ namespace UnityEngine
                     if (!engineType && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                     if (f.IsInitOnly || f.IsNotSerialized || f.GetValue(c) != null) continue;
                     var ft = f.FieldType;
+                    // a toggle's group is shared by its sibling toggles and often none: a placeholder group per toggle would keep each one on
+                    if (ft == typeof(UI.ToggleGroup)) continue;
+                    // a scroll rect's scrollbar is often none too: a prefab's is set by its part line
+                    if (ft == typeof(UI.Scrollbar) && c is UI.ScrollRect) continue;
+                    if (!prefabContent && typeof(Behaviour).IsAssignableFrom(ft) && ft.Assembly != typeof(Object).Assembly) continue;
                     if (ft == typeof(GameObject))
                         f.SetValue(c, PlaceholderChild(f.Name).gameObject);
                     else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)
@@ -148,6 +157,9 @@ namespace UnityEngine
                         f.SetValue(c, BlankAsset.Create(ft, f.Name));
                     else if (ft == typeof(AnimationCurve))
                         f.SetValue(c, new AnimationCurve(new Keyframe(0, 0, 0, 1), new Keyframe(1, 1, 1, 0)));
+                    // Unity gives a serialized UnityEvent field an instance
+                    else if (typeof(Events.UnityEventBase).IsAssignableFrom(ft) && !ft.IsAbstract && ft.GetConstructor(Type.EmptyTypes) != null)
+                        f.SetValue(c, Activator.CreateInstance(ft));
                     else if (engineType)
                         continue;
                     else if (ft == typeof(string))
@@ -183,7 +195,7 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             foreach (var c in _components) if (type.IsInstanceOfType(c)) return c;
-            if (_placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface) return AddComponent(type);
+            if (_placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface) return AddComponent(type, true);
             return null;
         }
 
@@ -268,11 +280,14 @@ namespace UnityEngine
                 if (!root.activeInHierarchy) continue;
                 if (name.Contains("/"))
                 {
+                    // "/a/b": a is a root; "a/b": a may have a parent (as Unity's Find)
                     var path = name.TrimStart('/');
                     int slash = path.IndexOf('/');
-                    if (root.name == path.Substring(0, slash))
+                    var starts = name.StartsWith("/") ? new List<GameObject> { root } : new List<GameObject>(root.SelfAndDescendants());
+                    foreach (var start in starts)
                     {
-                        var t = root.transform.Find(path.Substring(slash + 1));
+                        if (!start.activeInHierarchy || start.name != path.Substring(0, slash)) continue;
+                        var t = start.transform.Find(path.Substring(slash + 1));
                         if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
                     }
                     continue;

@@ -107,6 +107,8 @@ namespace UnityEngine
         private static object Remap(object value, Dictionary<Object, Object> map)
         {
             if (value is Object o) return map.TryGetValue(o, out var m) ? m : o;
+            // a serialized UnityEvent is copied with its persistent calls (none here), not with the listeners added at run time
+            if (value is Events.UnityEventBase e) return Activator.CreateInstance(e.GetType());
             if (value is Array arr && typeof(Object).IsAssignableFrom(arr.GetType().GetElementType()))
             {
                 var copy = (Array)arr.Clone();

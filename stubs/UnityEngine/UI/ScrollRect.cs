@@ -1,4 +1,5 @@
-// Stand-in for Unity's ScrollRect: content, settings and normalized position held (onValueChanged when it changes); a drag moves the content.
+// Stand-in for Unity's ScrollRect: content, settings and normalized position held (onValueChanged when it changes); a drag moves the content,
+// and so does its horizontal scrollbar's value.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -14,6 +15,7 @@ namespace UnityEngine.UI
         [SerializeField] private bool m_Vertical = true;
         [SerializeField] private bool m_Inertia = true;
         [SerializeField] private Vector2 m_NormalizedPosition = new Vector2(0, 1);
+        [SerializeField] private Scrollbar m_HorizontalScrollbar;
         [NonSerialized] private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
         private Vector2 _velocity;
         private bool _dragging;
@@ -23,6 +25,40 @@ namespace UnityEngine.UI
         public bool inertia { get => m_Inertia; set => m_Inertia = value; }
         public Vector2 velocity { get => _velocity; set => _velocity = value; }
         public ScrollRectEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+
+        public Scrollbar horizontalScrollbar
+        {
+            get => m_HorizontalScrollbar;
+            set
+            {
+                if (isActiveAndEnabled && m_HorizontalScrollbar != null) m_HorizontalScrollbar.onValueChanged.RemoveListener(SetHorizontalFromScrollbar);
+                m_HorizontalScrollbar = value;
+                if (isActiveAndEnabled && m_HorizontalScrollbar != null) m_HorizontalScrollbar.onValueChanged.AddListener(SetHorizontalFromScrollbar);
+            }
+        }
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            if (m_HorizontalScrollbar != null) m_HorizontalScrollbar.onValueChanged.AddListener(SetHorizontalFromScrollbar);
+        }
+
+        protected override void OnDisable()
+        {
+            if (m_HorizontalScrollbar != null) m_HorizontalScrollbar.onValueChanged.RemoveListener(SetHorizontalFromScrollbar);
+            base.OnDisable();
+        }
+
+        /// <summary>The scrollbar's value moves the content over the width the view does not show.</summary>
+        private void SetHorizontalFromScrollbar(float value)
+        {
+            if (m_Content != null)
+            {
+                var hidden = m_Content.rect.width - ((RectTransform)transform).rect.width;
+                m_Content.anchoredPosition = new Vector2(hidden > 0 ? -hidden * value : 0, m_Content.anchoredPosition.y);
+            }
+            horizontalNormalizedPosition = value;
+        }
 
         private void SetNormalizedPosition(Vector2 value)
         {

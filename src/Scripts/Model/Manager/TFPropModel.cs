@@ -152,7 +152,7 @@ namespace VELLAVO.ApiModel
                 if (count == tempPropData.PropCount)
                 {
                     this.PropDataList.RemoveAt(reducePropInfo.PropIndex);
-                    ResetPropIndex();
+                    SetSelectTypePropDataList();
                 }
                 else
                 {

@@ -29,10 +29,12 @@ namespace VELLAVO.Main
             mediationBinder.Bind<ChestView>().To<ChestMediator>();
             mediationBinder.Bind<ChestDetailView>().To<ChestDetailMediator>();
             mediationBinder.Bind<UserInfoWindow>().To<UserInfoMediator>();
+            mediationBinder.Bind<PersonalInfoView>().To<PersonalInfoMediator>();
             mediationBinder.Bind<GameRecordView>().To<GameRecordMediator>();
             mediationBinder.Bind<GameRecordShareView>().To<GameRecordShareMediator>();
             mediationBinder.Bind<NoviceGuideRoomView>().To<NoviceGuideRoomMediator>();
             mediationBinder.Bind<DataLoadingView>().To<DataLoadingMediator>();
+            mediationBinder.Bind<CommonTipWindows>().To<CommonTipMediator>();
 
             commandBinder.Bind(ContextEvent.START).To<AKStartCommand>().Once();
         }

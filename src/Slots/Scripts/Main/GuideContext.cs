@@ -19,6 +19,7 @@ namespace VELLAVO.Main
             mediationBinder.Bind<PopupBoxStageView>().To<PopupBoxStageMediator>();
             mediationBinder.Bind<GuidePopWindow>().To<GuidePopMediator>();
             mediationBinder.Bind<DataLoadingView>().To<DataLoadingMediator>();
+            mediationBinder.Bind<CommonTipWindows>().To<CommonTipMediator>();
 
             commandBinder.Bind(ContextEvent.START).To<GuideStartCommand>().Once();
         }

@@ -45,8 +45,10 @@ namespace VELLAVO.Main
             mediationBinder.Bind<GameRecordShareView>().To<GameRecordShareMediator>();
             mediationBinder.Bind<SettingView>().To<SettingMediator>();
             mediationBinder.Bind<CDKeyView>().To<CDKeyMediator>();
+            mediationBinder.Bind<FeedbackView>().To<FeedbackMediator>();
             mediationBinder.Bind<NoviceGuideLobbyView>().To<NoviceGuideLobbyMediator>();
             mediationBinder.Bind<DataLoadingView>().To<DataLoadingMediator>();
+            mediationBinder.Bind<CommonTipWindows>().To<CommonTipMediator>();
 
             commandBinder.Bind(ContextEvent.START).To<HallStartCommand>().Once();
         }

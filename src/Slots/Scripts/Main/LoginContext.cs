@@ -19,6 +19,7 @@ namespace VELLAVO.Main
             mediationBinder.Bind<LoginMainView>().To<LoginMainMediator>();
             mediationBinder.Bind<LoginPopWindow>().To<LoginPopMediator>();
             mediationBinder.Bind<DataLoadingView>().To<DataLoadingMediator>();
+            mediationBinder.Bind<CommonTipWindows>().To<CommonTipMediator>();
 
             commandBinder.Bind(ContextEvent.START).To<LoginStartCommand>().Once();
         }

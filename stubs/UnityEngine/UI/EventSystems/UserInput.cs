@@ -55,6 +55,15 @@ namespace UnityEngine.EventSystems
         {
             if (go == null || !go.activeInHierarchy) return false;
             var fields = go.GetComponents<InputField>();
+            if (fields.Length > 0 && fields[0].IsActive() && !fields[0].interactable && fields[0] is IPointerClickHandler native)
+            {
+                // a field that opens the device's own edit box when tapped (the game's TFInputField): the user types there
+                AndroidActivity.EditBoxText = text;
+                native.OnPointerClick(new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, pointerPress = go });
+                bool opened = AndroidActivity.EditBoxText == null;
+                AndroidActivity.EditBoxText = null;
+                if (opened) return true;
+            }
             if (fields.Length == 0 || !fields[0].IsActive() || !fields[0].IsInteractable()) return false;
             EventSystem.current.SetSelectedGameObject(go);
             fields[0].TypeText(text);

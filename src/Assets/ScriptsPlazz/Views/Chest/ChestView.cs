@@ -45,6 +45,17 @@ namespace VELLAVO.Views
                     SoundManager.Instance().PlayActionSound("CommonClosePopWindow");
                 });
             }
+
+            // 宝箱规则说明 (ChestHelpView, shown by the pop window)
+            Button btnHelp = GetChildUIButton("Panel/Button_Help");
+            if (null != btnHelp)
+            {
+                btnHelp.onClick.AddListener(delegate ()
+                {
+                    Dispatcher.Dispatch("ShowChestHelpView");
+                    SoundManager.Instance().PlayActionSound("CommonOpenPopWindow");
+                });
+            }
         }
 
         public ChestItem GetChestItem(int index)

@@ -17,6 +17,8 @@ namespace VELLAVO.Views
 
         public void Init()
         {
+            // the bar comes from the pool hidden; the room shows it
+            gameObject.SetActive(true);
             _rightButtons = new GameObject[C_RIGHT_BUTTONS.Length];
             for (int i = 0; i < C_RIGHT_BUTTONS.Length; i++)
             {

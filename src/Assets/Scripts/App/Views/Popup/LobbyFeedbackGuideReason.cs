@@ -4,6 +4,6 @@ namespace VELLAVO.Views
     public enum LobbyFeedbackGuideReason
     {
         None = 0,
-        Resume_NewbiePhase,   // 回到新手阶段
+        Resume_NewbiePhase = 0,   // 回到新手阶段: 没有去反馈的理由 (HallPopMediator 以 0 判断)
     }
 }

@@ -23,6 +23,7 @@ namespace VELLAVO.Views
         public GameObject m_goNew;
         public Button m_btnReceiveReward;
         public Button m_btnDetail;
+        public Button m_btnDelete;
         public GameObject m_goSpread;
         public GameObject m_goFold;
         public GameObject m_goDescMask;
@@ -56,6 +57,7 @@ namespace VELLAVO.Views
 
             m_btnReceiveReward = GetChildUIButton("Image_BG/IgnoreLayout/GetReward/Button_Reward");
             m_btnDetail = GetChildUIButton("Image_BG/IgnoreLayout/Button_Spread");
+            m_btnDelete = GetChildUIButton("Button_Delete");
             m_goRewardIconParent = GetChildGameObject("Image_BG/RewardIcon");
 
             m_goRewardIcon = GetChildGameObject("Image_BG/RewardIcon/Reward");
@@ -100,6 +102,16 @@ namespace VELLAVO.Views
             if (null != m_btnDetail)
             {
                 m_btnDetail.onClick.AddListener(OnClickDetails);
+            }
+
+            // 删除单条消息
+            if (null != m_btnDelete)
+            {
+                m_btnDelete.onClick.AddListener(delegate ()
+                {
+                    SoundManager.Instance().PlayActionSound("Common_DeleteItem");
+                    dispatcher.Dispatch("RequestDeleteMsg", this);
+                });
             }
         }
 

@@ -144,6 +144,11 @@ namespace VELLAVO.Manager
             {
                 return;
             }
+            // 被其他独占窗口暂时盖住(不通知弹窗管理)时不算关闭，之后还会再显示
+            if (!_showingWindow._view._publishFadeOut)
+            {
+                return;
+            }
             _showingWindow = null;
             if (_isPopping)
             {
