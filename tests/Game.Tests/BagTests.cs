@@ -29,26 +29,10 @@ namespace Game.Tests
             game.Do("click " + Tourist);
             for (int settled = 0; settled < 2; settled++)
             {
-                Assert.True(game.RunUntil(() => !CloseTopPopUp(game) && Shell.Find(Entry) != null, 30));
+                Assert.True(game.RunUntil(() => !game.CloseTopPopUp() && Shell.Find(Entry) != null, 30));
                 game.Do("wait 1");
             }
             return game.Server.World.FindByToken(AccountManager.Instance().GetUserToken());
-        }
-
-        private static bool CloseTopPopUp(TestGame game)
-        {
-            var pops = Shell.Find(PopWindows);
-            if (pops == null) return false;
-            foreach (Transform pop in pops.transform)
-            {
-                string close = PopWindows + "/" + pop.name + "/Panel/Button_Close";
-                if (Shell.Find(close) != null)
-                {
-                    game.Do("click " + close);
-                    return true;
-                }
-            }
-            return false;
         }
 
         // The backpack opened from the lobby's down bar, its props listed once the server's answer is in.

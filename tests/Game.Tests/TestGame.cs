@@ -73,6 +73,24 @@ namespace Game.Tests
 
         public string Do(string line) { return Player.Shell.Execute(line); }
 
+        /// <summary>Closes the lobby pop-up that shows a close button, as a player does; false when none shows.</summary>
+        public bool CloseTopPopUp()
+        {
+            const string popWindows = "HallRoot/MainView/PopWindows";
+            var pops = Player.Shell.Find(popWindows);
+            if (pops == null) return false;
+            foreach (Transform pop in pops.transform)
+            {
+                string close = popWindows + "/" + pop.name + "/Panel/Button_Close";
+                if (Player.Shell.Find(close) != null)
+                {
+                    Do("click " + close);
+                    return true;
+                }
+            }
+            return false;
+        }
+
         public void Dispose()
         {
             EngineLoop.Reset();
