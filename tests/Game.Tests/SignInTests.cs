@@ -26,7 +26,7 @@ namespace Game.Tests
             {
                 // an account past the novice guide, its register rewards taken; the wheel gives 800 coins
                 game.Server.World["player"]["noviceAward"] = 1;
-                game.Server.World["player"]["guideState"] = 100;
+                game.Server.World["player"]["guideState"] = 16383;
                 game.Server.World["player"]["regRewardDays"] = 3;
                 foreach (var award in game.Server.World["signin"]["spinAwards"]) award["weight"] = (string)award["id"] == "7" ? 1 : 0;
                 VELLAVO.ApiModel.SignInAwardModel.Instance.Clear();
@@ -34,15 +34,8 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => Shown("LoginRoot/MainView/Canvas/Login/Button_Tourist"), 15));
                 game.Do("click LoginRoot/MainView/Canvas/Login/Button_Tourist");
 
-                // the lobby opens the sign-in view (its pop-ups in turn, or its button)
-                Assert.True(game.RunUntil(() =>
-                {
-                    if (Shown("HallRoot/MainView/PopWindows/SignInAward")) return true;
-                    foreach (var button in new[] { "HallRoot/MainView/PopWindows/RegistAward/Panel/GetReward/Button_GetAward",
-                        "HallRoot/MainView/RootHallCanvas/HallUI_Panel/HallTopBar/Panel/Icon/SignIn/Button_SignInAward" })
-                        if (Shown(button)) game.Do("click " + button);
-                    return false;
-                }, 30));
+                // the lobby's pop-ups in turn open the sign-in view
+                Assert.True(game.RunUntil(() => Shown("HallRoot/MainView/PopWindows/SignInAward"), 30));
                 var user = game.Server.World.FindById(game.Server.World["server"]["firstUserId"].ToString());
                 // today's reward, the first day's 1000 coins, is taken as the view opens
                 Assert.True(game.RunUntil(() => TextAt(SignIn + "Bean_Assets/Text") == "51K", 10));
