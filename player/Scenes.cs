@@ -24,7 +24,7 @@ namespace Player
         {
             SceneManager.RegisterBuilder("Login", BuildLogin);
             SceneManager.RegisterBuilder("Lobby", BuildLobby);
-            SceneManager.RegisterBuilder("AKGameRoom", () => BuildRoot<AKRoot>("AKRoot"));
+            SceneManager.RegisterBuilder("AKGameRoom", BuildAKGameRoom);
             SceneManager.RegisterBuilder("Guide", BuildGuide);
             SceneManager.Open("Login");
         }
@@ -68,6 +68,13 @@ namespace Player
         private static void MainView(Transform root)
         {
             GameObject.Placeholder("MainView").transform.SetParent(root, false);
+        }
+
+        /// <summary>The table scene: its root, and the camera of the 3D models, whose RayToRole sends a tap on a seated role to its seat.</summary>
+        private static void BuildAKGameRoom()
+        {
+            BuildRoot<AKRoot>("AKRoot");
+            SceneObject<Camera>("Camera_Model", c => c.gameObject.AddComponent<RayToRole>()).gameObject.SetActive(true);
         }
 
         /// <summary>A scene of one root: its ContextView with the MainView child.</summary>

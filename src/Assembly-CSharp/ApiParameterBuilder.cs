@@ -42,6 +42,7 @@ namespace VELLAVO.ApiModel
             { "ak_empty_desk", typeof(AKEmptyDeskNotify) },
             { "ak_skill_desc", typeof(AkSkillDescApi) },
             { "ak_change_role", typeof(AKChangeRoleNotify) },
+            { "room_activity_hint", typeof(AKGameActivityTipInfo) },
             { "player_room_chat", typeof(RoomChatData) },
             { "player_expression", typeof(PlayerExpression) },
         };

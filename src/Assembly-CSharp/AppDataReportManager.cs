@@ -194,7 +194,7 @@ public class AppDataReportManager : NetworkMediator
         .ApiRoute("astat")
         .ApiName("upload_node_data")
         .ApiToken(AccountManager.Instance().GetUserToken())
-        .ApiParameter(_gameLogicData)
+        .ApiSyncParameter(_gameLogicData)
         .CallTimeout(5)
         .RetryTimes(3)
         .Build();
@@ -301,7 +301,7 @@ public class AppDataReportManager : NetworkMediator
         .ApiRoute("astat")
         .ApiName("upload_fps_data")
         .ApiToken(AccountManager.Instance().GetUserToken())
-        .ApiParameter(_fpsData)
+        .ApiSyncParameter(_fpsData)
         .CallTimeout(5)
         .RetryTimes(3)
         .Build();

@@ -18,6 +18,7 @@ namespace VELLAVO.Manager
         private const int CONNECT_TIMEOUT_MS = 5000;
         private const float HEARTBEAT_INTERVAL = 5f;    // 心跳间隔(秒)
         private const float HEARTBEAT_TIMEOUT = 15f;    // 多久没收到心跳回包算超时(秒)
+        private const int RECONNECT_INTERVAL_MS = 3000; // 断线后隔多久自动重连
 
         public string _currentHost = "";    // "ip:port"
         public string _userToken = "";
@@ -115,8 +116,22 @@ namespace VELLAVO.Manager
 
         #region 网络线程
 
+        // 断线后自动重连：每次失败都派发ConnectionFailed，NetReconnectManager计数，自动重连次数用完后CloseChannel停止
         private void Run(int generation, string host, int port, string token, string deviceCode, string roomID)
         {
+            while (Connect(generation, host, port, token, deviceCode, roomID))
+            {
+                Thread.Sleep(RECONNECT_INTERVAL_MS);
+                if (!_running || generation != _generation)
+                {
+                    return;
+                }
+            }
+        }
+
+        private bool Connect(int generation, string host, int port, string token, string deviceCode, string roomID)
+        {
+            bool failed = false;
             try
             {
                 TcpClient client = new TcpClient();
@@ -130,7 +145,7 @@ namespace VELLAVO.Manager
                     if (generation != _generation)
                     {
                         client.Close();
-                        return;
+                        return false;
                     }
                     _tcpClient = client;
                     _stream = client.GetStream();
@@ -188,7 +203,7 @@ namespace VELLAVO.Manager
                             {
                                 Debug.LogErrorFormat("RoomSocketClient | auth failed: {0}", PayloadText(package));
                                 PostEvent(generation, SocketManger.ConnectionEvent.ConnectionFailed, null);
-                                return;
+                                return false;
                             }
                             break;
                         case SocketCommand.CMD_HEARTBEAT_ACK:
@@ -218,7 +233,7 @@ namespace VELLAVO.Manager
                         case SocketCommand.CMD_REDIRECT:
                             Send(SocketCommand.CMD_REDIRECT_ACK, null, package._sequenceid);
                             HandleRedirect(generation, PayloadText(package));
-                            return;
+                            return false;
                         default:
                             break;
                     }
@@ -230,6 +245,7 @@ namespace VELLAVO.Manager
                 {
                     Debug.LogWarningFormat("RoomSocketClient | connection error: {0}", e.Message);
                     PostEvent(generation, SocketManger.ConnectionEvent.ConnectionFailed, null);
+                    failed = true;
                 }
             }
             finally
@@ -239,6 +255,7 @@ namespace VELLAVO.Manager
                     CloseSocket();
                 }
             }
+            return failed;
         }
 
         // 推送数据：{"a":接口名,"p":参数}

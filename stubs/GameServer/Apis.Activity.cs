@@ -14,6 +14,8 @@ namespace GameServer
 
         // EActivityLeftBarID of the activities' "kind"
         private static readonly string[] ActivityKinds = { "", "play", "show", "rank", "choice" };
+        // AKActivityDetail.BtnType of a stage's state (0 not reached, 1 due, 2 taken)
+        private static readonly string[] RoomStageButtons = { "2", "1", "4" };
 
         private void RegisterActivity()
         {
@@ -102,15 +104,38 @@ namespace GameServer
             }));
         }
 
-        // an AK round played at this small blind counts for the play and rank activities of that blind
+        // an AK round played at this small blind counts for the play and rank activities of that blind; the room's activity tips
+        // are pushed (room_activity_hint, before the round's game over): [AKGameActivityTipIItem {a icon, b reward, c title, d text,
+        // e done, f needed, g activity id, h stage id}] of the first stage not taken of each play activity of that blind
         private void ActivityRoundPlayed(JObject user, long blind)
         {
             JObject progress = user["activityProgress"] as JObject ?? new JObject();
+            JArray tips = new JArray();
             foreach (JToken activity in _world["activities"].Where(a => a["blinds"] != null && a["blinds"].Any(b => (long)b == blind)))
             {
-                progress[(string)activity["id"]] = ActivityProgress(user, activity) + 1;
+                int done = ActivityProgress(user, activity) + 1;
+                progress[(string)activity["id"]] = done;
+                JToken stage = (string)activity["kind"] == "play" ? activity["stages"].FirstOrDefault(s => !ActivityStageTaken(user, activity, s)) : null;
+                if (stage != null)
+                {
+                    tips.Add(new JObject
+                    {
+                        ["a"] = "",
+                        ["b"] = ((long)stage["reward"]).ToString(),
+                        ["c"] = (string)activity["name"],
+                        ["d"] = (string)activity["desc"],
+                        ["e"] = Math.Min(done, (int)stage["need"]).ToString(),
+                        ["f"] = ((int)stage["need"]).ToString(),
+                        ["g"] = (string)activity["id"],
+                        ["h"] = (string)stage["id"],
+                    });
+                }
             }
             user["activityProgress"] = progress;
+            if (tips.Count > 0 && Push != null)
+            {
+                Push((string)user["id"], "room_activity_hint", tips.ToString(Newtonsoft.Json.Formatting.None));
+            }
         }
 
         // get_activity_detail_of_game: ActivityLabelId {a label id} -> ActivityPlayDataResponse {a [ActivityPlayData {a activity id,
@@ -177,8 +202,8 @@ namespace GameServer
         }
 
         // get_r_act_detail_game_8: {a the room's small blind} -> [AKActivityDetail {a title, b icon, c reward name, d stage text,
-        // e "1" due / "0" not reached / "2" taken, f jump type, g done, h needed, i blinds, j label id, k activity id, l stage id,
-        // o activity type, ae reward type, ac reward count}]: the stages of the play activities of that blind, in the room
+        // e button (AKActivityDetail.BtnType): "1" due / "2" not reached (the progress) / "4" taken, f jump type, g done, h needed,
+        // i blinds, j label id, k activity id, l stage id, o activity type, ae reward type, ac reward count}]: the stages of the play activities of that blind, in the room
         private void GetRoomActivityDetail(ApiCall call)
         {
             long blind;
@@ -197,7 +222,7 @@ namespace GameServer
                         ["b"] = "",
                         ["c"] = ((long)stages[i]["reward"]).ToString(),
                         ["d"] = (string)activity["desc"],
-                        ["e"] = states[i].ToString(),
+                        ["e"] = RoomStageButtons[states[i]],
                         ["f"] = "0",
                         ["g"] = Math.Min(done, (int)stages[i]["need"]).ToString(),
                         ["h"] = ((int)stages[i]["need"]).ToString(),

@@ -122,8 +122,8 @@ namespace GameServer
             JObject other = _world.FindById(toId);
             if (other == null)
             {
-                // a stand-in person of world.json: nobody is there to answer the request
-                if (FindPerson((JArray)_world["friends"], toId) == null && FindPerson((JArray)_world["friendRequests"], toId) == null)
+                // a stand-in person of world.json (friends, requests, table bots): nobody is there to answer the request
+                if (StandInPerson(toId) == null)
                 {
                     call.Fail(CodeBadParameter);
                 }

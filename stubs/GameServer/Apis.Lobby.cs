@@ -165,7 +165,16 @@ namespace GameServer
         // Coins and diamonds given outside a purchase: the account changes and its socket hears of it (HallFrameMediator sets the top bar).
         private void GiveCoins(JObject user, long coins)
         {
-            user["coins"] = (long)user["coins"] + coins;
+            lock (_tables)
+            {
+                // at a table the seat's chips are the account's coins (SaveChips): they get the coins too
+                AkTable table = TableOf((string)user["id"]);
+                if (table != null && table.Human != null)
+                {
+                    table.Human.Chips += coins;
+                }
+                user["coins"] = (long)user["coins"] + coins;
+            }
             if (Push != null)
             {
                 Push((string)user["id"], "coins_change", new JObject { ["a"] = user["coins"].ToString(), ["b"] = coins.ToString(), ["c"] = "0" }.ToString(Formatting.None));

@@ -158,6 +158,7 @@ namespace GameServer
                     {
                         ActivityRoundPlayed(user, (long)room["smallBlind"]);
                     }
+                    RecordRoundPush(user, table, command, p);
                     TablePush(userId, command, p);
                 });
             table.Sit(userId, (string)user["name"], (string)user["head"], (string)user["sex"], (string)user["role"], (long)user["coins"], false);

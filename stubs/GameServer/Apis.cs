@@ -68,6 +68,7 @@ namespace GameServer
             _handlers["ak_apply_game_status"] = AkApplyGameStatus;
 
             // each part of the game answers its own APIs (Apis.<Part>.cs)
+            RegisterRecord();
             RegisterSettings();
             RegisterLobby();
             RegisterActivity();
@@ -81,6 +82,9 @@ namespace GameServer
             RegisterInfo();
             RegisterRoom();
             RegisterBag();
+            RegisterRole();
+            RegisterServices();
+            RegisterPropShop();
         }
 
         // A user's socket has authenticated: each part pushes what the client hears on connecting.
@@ -424,22 +428,24 @@ namespace GameServer
         }
 
         // gashapon_info -> NiudanInfoList {a [NiudanInfo {a id, b money type 1 chips / 2 diamonds, c once price, d ten price, e "1" free now,
-        // f free left, g seconds to free, h free interval, i least reward, j level 1..3}]} (NiudanInfoList is not written yet: its "a" to check)
+        // f free left, g seconds to free, h free interval, i least reward, j level 1..3}]}; the free spins are the account's (Apis.PropShop.cs)
         private void GashaponInfo(ApiCall call)
         {
             JArray eggs = new JArray();
             foreach (JToken egg in _world["gashapon"])
             {
-                int free = (int)egg["freeCount"];
+                JObject state = EggState(call.User, egg);
+                int free = (int)state["left"];
+                long wait = EggWait(state);
                 eggs.Add(new JObject
                 {
                     ["a"] = (string)egg["id"],
                     ["b"] = egg["moneyType"].ToString(),
                     ["c"] = egg["oncePrice"].ToString(),
                     ["d"] = egg["tenPrice"].ToString(),
-                    ["e"] = Flag(free > 0),
+                    ["e"] = Flag(free > 0 && wait == 0),
                     ["f"] = free.ToString(),
-                    ["g"] = "0",
+                    ["g"] = wait.ToString(),
                     ["h"] = egg["freeInterval"].ToString(),
                     ["i"] = egg["rewardMin"].ToString(),
                     ["j"] = egg["level"].ToString(),
@@ -492,16 +498,16 @@ namespace GameServer
             call.Reply = new JObject { ["a"] = skills };
         }
 
-        // get_using_scene -> UsingThemeSceneParameter {a ThemeSceneInfo} (UsingThemeSceneParameter is not written yet: its "a" to check)
+        // get_using_scene -> UsingThemeSceneParameter {a ThemeSceneInfo}
         private void GetUsingScene(ApiCall call)
         {
-            JToken scene = FindIn("scenes", (string)call.User["scene"]);
+            JToken scene = FindIn("scenes", UsingScene(call.User));
             if (scene == null)
             {
                 call.Reply = new JObject();
                 return;
             }
-            call.Reply = new JObject { ["a"] = SceneInfo(scene, true, true) };
+            call.Reply = new JObject { ["a"] = SceneInfo(scene, true, true, SceneLeft(call.User, (string)scene["id"])) };
         }
 
         // ak_apply_game_status -> AKRoomInfo {a room id, b carry min, c carry max, d small blind, e seats, f in room}, or 1701 when not in a game
@@ -562,10 +568,10 @@ namespace GameServer
             };
         }
 
-        // ThemeSceneInfo {a id, b image, c seconds left (-1 for ever), d "1" experience, e name, f "1" unlocked, g "1" in use,
+        // ThemeSceneInfo {a id, b image, c seconds left (-1 for ever), d "1" experience (unlocked for a time), e name, f "1" unlocked, g "1" in use,
         // h unlock by 1 money / 2 activity, i money 1 chips / 2 diamonds, j [{a seconds (-1 for ever), b price, c discount percent}],
         // k activity name, l activity text}
-        private JObject SceneInfo(JToken scene, bool unlocked, bool inUse)
+        private JObject SceneInfo(JToken scene, bool unlocked, bool inUse, long left = -1)
         {
             JArray sells = new JArray();
             foreach (JToken sell in scene["sells"])
@@ -581,8 +587,8 @@ namespace GameServer
             {
                 ["a"] = (string)scene["id"],
                 ["b"] = (string)scene["img"],
-                ["c"] = "-1",
-                ["d"] = "0",
+                ["c"] = left.ToString(),
+                ["d"] = Flag(left > 0),
                 ["e"] = (string)scene["name"],
                 ["f"] = Flag(unlocked),
                 ["g"] = Flag(inUse),

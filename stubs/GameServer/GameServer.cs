@@ -68,6 +68,7 @@ namespace GameServer
             _http.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", HttpPort));
             _http.Start();
             _socket.Start();
+            _apis.StartTables();
             new Thread(HttpLoop) { IsBackground = true, Name = "GameServer HTTP" }.Start();
             Write(string.Format("GameServer listening: HTTP 127.0.0.1:{0}, TCP 127.0.0.1:{1}", HttpPort, TcpPort));
         }

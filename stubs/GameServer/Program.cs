@@ -1,6 +1,7 @@
 // The game server stand-in: the console program that runs it on 127.0.0.1 (stands in for the game's servers).
 using System;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Threading;
 
 namespace GameServer
@@ -31,7 +32,12 @@ namespace GameServer
                 stop.Set();
             };
             AppDomain.CurrentDomain.ProcessExit += (sender, e) => stop.Set();
+            // kill -USR1 stops the listeners (the server is down), kill -USR2 starts them again; the state is kept
+            PosixSignalRegistration down = PosixSignalRegistration.Create((PosixSignal)10, e => { e.Cancel = true; server.Stop(); server.Log("GameServer stopped"); });
+            PosixSignalRegistration up = PosixSignalRegistration.Create((PosixSignal)12, e => { e.Cancel = true; server.Start(); });
             stop.WaitOne();
+            GC.KeepAlive(down);
+            GC.KeepAlive(up);
             server.Stop();
             return 0;
         }

@@ -117,6 +117,57 @@ namespace Game.Tests
             }
         }
 
+        // At the table of room r1 (small blind 100) with 2 rounds of "Daily Rounds": the menu's task button opens the room activity
+        // view with the server's progress; a round played brings the activity tips with the first stage reached, its reward taken
+        // there; the view shows that stage taken and the next one's progress.
+        [Fact]
+        public void RoomActivityViewAndTipsShowTheServersProgressAndTheTipsTakeTheReward()
+        {
+            const string Root = "AKRoot/MainView/UIRoot";
+            const string View = Root + "/CommonPopWindowPanel/Activity_Table";
+            const string Items = View + "/Panel/Activity_Center/ViewPort/Content";
+            const string Tip = Root + "/ActivityTipsPanel/Activity_Table_Pop";
+            using (var game = new TestGame())
+            {
+                JToken player = game.Server.World["player"];
+                player["noviceAward"] = 1;
+                player["guideState"] = 16383;
+                player["room"] = "r1";
+                player["activityProgress"] = new JObject { ["2"] = 2 };
+                game.Server.World["table"]["seed"] = 7;
+                game.Server.World["table"]["botSeconds"] = 0.3;
+                game.Server.World["table"]["startSeconds"] = 2;
+                Assert.True(game.RunUntil(() => Player.Shell.Find(Tourist) != null, 15));
+                game.Do("click " + Tourist);
+                Assert.True(game.RunUntil(() => game.Do("click " + Root + "/CommonMenuPanel/Panel/PfbCommonMenuBtns/Panel/Button_Task") == "", 20));
+                Assert.True(game.RunUntil(() => game.Do("tree " + Items).Contains("Text_Progress \"2/10\"")), game.Do("tree " + Items));
+                string items = game.Do("tree " + Items);
+                Assert.Contains("Item/Normal/BG/Text_Title \"Daily Rounds\"", items);
+                Assert.Contains("Item/Normal/Progress/Text_Progress \"2/3\"", items);
+                Assert.Contains("Item/Reward/Text_Chip \"8000\"", items);
+                Assert.Contains("get_r_act_detail_game_8", game.Server.Calls);
+                game.Do("click " + View);
+                Assert.True(game.RunUntil(() => Player.Shell.Find(View) == null));
+
+                // the round: compare when it is his turn; the tips show the first stage reached, its reward taken there
+                Assert.True(game.RunUntil(() => game.Do("click " + Root + "/SelfHandcardPanel/OperationPanel/Pfb_SelfHandcardBtns(Clone)/Button_Compare") == "", 30));
+                Assert.True(game.RunUntil(() => Player.Shell.Find(Tip + "/Button_GetAward") != null, 10));
+                string tip = game.Do("tree " + Tip);
+                Assert.Contains("Text_Activity_Name \"Daily Rounds\"", tip);
+                Assert.Contains("Reward/Text_Chip \"2000\"", tip);
+                JObject account = Account(game);
+                long coins = (long)account["coins"];
+                game.Do("click " + Tip + "/Button_GetAward");
+                Assert.True(game.RunUntil(() => (long)account["coins"] == coins + 2000, 5));
+                Assert.Equal("2:1", (string)account["activityTaken"][0]);
+
+                // the view again: the first stage taken, the second at 3 of 10
+                Assert.True(game.RunUntil(() => game.Do("click " + Root + "/CommonMenuPanel/Panel/PfbCommonMenuBtns/Panel/Button_Task") == "", 10));
+                Assert.True(game.RunUntil(() => game.Do("tree " + Items).Contains("Text_Progress \"3/10\"")), game.Do("tree " + Items));
+                Assert.Contains("Item/Normal/AlreadyGetAward", game.Do("tree " + Items));
+            }
+        }
+
         [Fact]
         public void ARoundPlayedAtTheTableCountsForTheActivitiesOfItsBlind()
         {

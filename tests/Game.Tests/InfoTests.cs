@@ -137,6 +137,37 @@ namespace Game.Tests
             }
         }
 
+        // At the table (the player's account is in a game at room r1): a tap on an opponent's role model (the model camera's
+        // RayToRole raycast) opens that player's info; its add-friend button sends the request, which reaches that player (an
+        // account seated as the table's first stand-in opponent) and closes the window.
+        [Fact]
+        public void AtTheTableATapOnAnOpponentsModelOpensTheirInfoAndAFriendRequestReachesThem()
+        {
+            using (var game = new TestGame())
+            {
+                JObject other = game.Server.World.CreateAccount("0", "info-table", "Wulan");
+                game.Server.World["table"]["bots"][0]["id"] = other["id"];
+                JToken player = game.Server.World["player"];
+                player["noviceAward"] = 1;
+                player["guideState"] = 16383;
+                player["room"] = "r1";
+                game.Server.World["table"]["startSeconds"] = 30;
+                Assert.True(game.RunUntil(() => Player.Shell.Find(Tourist) != null, 15));
+                game.Do("click " + Tourist);
+
+                const string Model = "AKRoot/MainView/ModelRoot/PlayerModel/Root_1/New Game Object";
+                const string Seen = "AKRoot/MainView/UIRoot/CommonPopWindowPanel/PersonalCenter/Panel/RightBar/Data/Other";
+                Assert.True(game.RunUntil(() => game.Do("click " + Model) == "", 20));
+                Assert.True(game.RunUntil(() => game.Do("tree " + Seen).Contains("Text_UID \"UID:" + other["id"] + "\"")));
+                Assert.Contains(Seen + "/Text_Name \"Wulan\"", game.Do("tree " + Seen));
+
+                Assert.Equal("", game.Do("click " + Seen + "/Button_AddFriend"));
+                string me = (string)Account(game)["id"];
+                Assert.True(game.RunUntil(() => other["friendRequests"] is JArray requests && requests.Any(r => (string)r["id"] == me)));
+                Assert.True(game.RunUntil(() => Player.Shell.Find(Seen) == null));
+            }
+        }
+
         [Fact]
         public void AnEmptyNameIsNotSentAndTheServerRefusesItAnOverLongNameIsCutAtFourteenCharacters()
         {

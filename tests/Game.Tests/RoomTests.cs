@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using GameServer;
 using Newtonsoft.Json.Linq;
 using VELLAVO.ApiModel;
@@ -35,9 +36,9 @@ namespace Game.Tests
         }
 
         // At the table during a game: the chat button, the quick chat tab, a quick chat; the line over the player's seat and in the
-        // chat list, the opponent's answer over his seat.
+        // chat list, the opponent's answer over his seat. Then an emoji, answered the same way.
         [Fact]
-        public void QuickChatShowsInTheChatListAndOverTheSeats()
+        public void QuickChatAndEmojiShowInTheChatListAndOverTheSeats()
         {
             using (var game = new TestGame())
             {
@@ -60,7 +61,28 @@ namespace Game.Tests
                 Assert.Contains(Seats + "/Player_0/Panel/Chat/Chat_Frame_L(Clone)/Panel/Text \"Hello everyone!\"", seats);
                 Assert.Matches("Player_[1-4]/Panel/Chat/Chat_Frame_[LR]\\(Clone\\)/Panel/Text \"Good luck!\"", seats);
                 Assert.Contains("apply_room_chat", game.Server.Calls);
+
+                // an emoji from the emoji tab goes over the player's seat, the opponent's answer over his (the blank art's animation has no
+                // length: each hides again at once)
+                Assert.Equal("", game.Do("click " + Menu + "/Button_Chat"));
+                Assert.Equal("", game.Do("click " + Chat + "/LeftBtns/Expression"));
+                Assert.Equal("", game.Do("click " + Chat + "/Right_View/Viewport/Content/Communication_ExpressionList/Expression3"));
+                Assert.True(game.RunUntil(() => Emojis("Player_0") == "Emoji_3" && Emojis("Player_[1-4]") == "Emoji_2", 5));
+                Assert.Contains("apply_expression", game.Server.Calls);
             }
+        }
+
+        // The emojis put over the seats the pattern names (shown or hidden again).
+        private static string Emojis(string seat)
+        {
+            UnityEngine.Transform seats = Shell.Find(Seats).transform;
+            var emojis = seats.GetComponentsInChildren<Spine.Unity.SkeletonGraphic>(true).Where(e =>
+            {
+                UnityEngine.Transform t = e.transform;
+                while (t.parent != seats) t = t.parent;
+                return e.name == "Emoji" && Regex.IsMatch(t.name, "^" + seat + "$");
+            });
+            return string.Join(",", emojis.Select(e => e.startingAnimation));
         }
 
         private static void PushChat(TestGame game, string userId, string text)
@@ -69,17 +91,20 @@ namespace Game.Tests
             game.Server.Push(me, "player_room_chat", new JObject { ["r"] = "r1", ["u"] = userId, ["c"] = text, ["d"] = "0", ["a"] = "-1" }.ToString());
         }
 
-        // An empty line is left out of the chat list; with the room's interaction switched off (menu) so are the others' lines.
+        // An empty line is left out of the chat list, a typed one shows; with the room's interaction switched off (menu) so are the others' lines.
         [Fact]
         public void EmptyLinesAndLinesWithInteractionOffAreLeftOut()
         {
             using (var game = new TestGame())
             {
                 ToTable(game);
+                Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<AKGameDesk>().GetOtherUserGameSeat("300001") != null, 5));
                 PushChat(game, "300001", "");
-                PushChat(game, "300001", "Hi there");
+                PushChat(game, "300001", "Hi there, who is ready to play?");
                 Assert.True(game.RunUntil(() => UserInfoManager.Instance()._roomChatList.Count > 0, 5));
-                Assert.Equal(new[] { "Hi there" }, UserInfoManager.Instance()._roomChatList.Select(c => c._chatContent));
+                Assert.Equal(new[] { "Hi there, who is ready to play?" }, UserInfoManager.Instance()._roomChatList.Select(c => c._chatContent));
+                // a typed line goes over the seat of its sender (before the game too) in lines of 24 letters
+                Assert.Matches("Player_[1-4]/Panel/Chat/Chat_Frame_[LR]\\(Clone\\)/Panel/Text \"Hi there, who is ready t\\\\no play\\?\"", game.Do("tree " + Seats));
 
                 Assert.Equal("", game.Do("click " + Menu + "/Button_Menu"));
                 Assert.Equal("", game.Do("click " + MenuList + "/Button_Chat"));
@@ -123,6 +148,59 @@ namespace Game.Tests
                 Assert.Contains("ak_apply_leave", game.Server.Calls);
                 JObject account = game.Server.World.FindByToken(AccountManager.Instance().GetUserToken());
                 Assert.Equal("", (string)account["room"]);
+            }
+        }
+
+        // The menu's other entries at the table: the login award's countdown (none left to wait) lights the task book; the shop
+        // lists its coins, the chest view its chests; the menu list's sound switch, help and feedback (its question types).
+        [Fact]
+        public void MenuEntriesOpenTheirViewsAtTheTable()
+        {
+            using (var game = new TestGame())
+            {
+                ToTable(game);
+                const string pop = "AKRoot/MainView/UIRoot/CommonPopWindowPanel";
+                Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<AKCommonMenu>().bCanGetloginReward, 5));
+                Assert.True(Shell.Find(Menu + "/Button_Task").GetComponent<UnityEngine.Animation>()["Task_Highlight"].enabled);
+
+                Assert.Equal("", game.Do("click " + Menu + "/Button_Mall"));
+                Assert.True(game.RunUntil(() => game.Do("tree " + pop + "/PfbStoreUI").Contains("/RoomShopItem/Text_Price \"550,000\""), 5));
+                Assert.Equal("", game.Do("click " + pop + "/PfbStoreUI/Click_RaycastTarget"));
+                Assert.True(game.RunUntil(() => Shell.Find(pop + "/PfbStoreUI") == null, 5));
+                Assert.Equal("", game.Do("click " + Menu + "/Button_TreasureBox"));
+                string chest = pop + "/Popup_SurpriseTreasureChest/Panel/Chests/Chest_1/LockStatus/Time_Label";
+                Assert.True(game.RunUntil(() => game.Do("tree " + chest).StartsWith(chest + " \"8 hour \""), 5));
+                Assert.Equal("", game.Do("click " + pop + "/Popup_SurpriseTreasureChest/Panel/Button_Close"));
+
+                Assert.Equal("", game.Do("click " + Menu + "/Button_Menu"));
+                Assert.Equal("", game.Do("click " + MenuList + "/Button_Volume"));
+                Assert.False(SoundManager.Instance()._backgroundSoundOpen);
+                Assert.Equal("", game.Do("click " + MenuList + "/Button_Help"));
+                Assert.NotNull(Shell.Find(pop + "/HelpPopUp/Panel"));
+                Assert.Equal("", game.Do("click " + pop + "/HelpPopUp/Panel/Image_BG/Button_Close"));
+                Assert.Equal("", game.Do("click " + MenuList + "/Button_FeedBack"));
+                string type = pop + "/Feedback/Panel/LowerArea/QuestionType/Button_Type1/Text";
+                Assert.True(game.RunUntil(() => game.Do("tree " + type).StartsWith(type + " \"Payment\""), 5));
+            }
+        }
+
+        // The next login award due a few seconds after the player sits down: the task book lights only as the menu's countdown ends.
+        [Fact]
+        public void TaskBookLightsWhenTheLoginAwardCountdownEnds()
+        {
+            using (var game = new TestGame())
+            {
+                JToken player = game.Server.World["player"];
+                player["loginRewardDay"] = System.DateTime.Today.ToString("yyyy-MM-dd");
+                player["loginRewardTaken"] = 1;
+                player["loginRewardNext"] = System.DateTimeOffset.Now.ToUnixTimeSeconds() + 6;
+                ToTable(game);
+                Assert.True(game.RunUntil(() => game.Server.Calls.Contains("get_login_reward_time"), 5));
+                AKCommonMenu menu = UnityEngine.Object.FindObjectOfType<AKCommonMenu>();
+                game.RunUntil(() => false, 0.5);
+                Assert.False(menu.bCanGetloginReward);
+                Assert.True(game.RunUntil(() => menu.bCanGetloginReward, 8));
+                Assert.True(Shell.Find(Menu + "/Button_Task").GetComponent<UnityEngine.Animation>()["Task_Highlight"].enabled);
             }
         }
 

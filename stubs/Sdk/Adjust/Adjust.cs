@@ -1,4 +1,4 @@
-// Stand-in for the Adjust SDK: it starts and records nothing; a desktop has no advertising id.
+// Stand-in for the Adjust SDK: it starts and records nothing; the Google advertising id read is this device's stand-in id.
 using System;
 
 namespace com.adjust.sdk
@@ -30,7 +30,7 @@ namespace com.adjust.sdk
         {
             if (onDeviceIdsRead != null)
             {
-                onDeviceIdsRead(string.Empty);
+                onDeviceIdsRead("gaid-" + UnityEngine.SystemInfo.deviceUniqueIdentifier);
             }
         }
     }

@@ -17,6 +17,8 @@ namespace UnityEngine
             { "CheckPermissions", ("1", 1, 2) },
             { "checkGooglePurchasedItems", ("", 0, 1) },
             { "getLocalSavedGoogleOrder", ("", 0, 1) },
+            // Google Play services are there: the activity calls back the push registration (CheckGoogleServices {object, method})
+            { "CheckGoogleServices", ("1", 0, 1) },
         };
 
         /// <summary>What the user types into the edit box the game opens next (StartEditBoxDialog {object, cancel callback,

@@ -1,4 +1,6 @@
-// Stand-in for Unity's Input as on a desktop with no touches and the mouse untouched.
+// Stand-in for Unity's Input as on a desktop with no touches and the mouse untouched, but for the start program's click on
+// a 3D object (one with a Collider, UserInput.Click): in the next frame the mouse button goes down over that object,
+// mousePosition is its position, and Physics.Raycast hits its collider (the object under the pointer).
 namespace UnityEngine
 {
     /// <summary>
@@ -8,9 +10,18 @@ namespace UnityEngine
     {
         public static bool multiTouchEnabled { get; set; } = true;
         public static int touchCount => 0;
-        public static Vector3 mousePosition => Vector3.zero;
+        public static Vector3 mousePosition => Pressed != null ? Pressed.transform.position : Vector3.zero;
 
-        public static bool GetMouseButtonDown(int button) { return false; }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && Pressed != null; }
+
+        private static Collider _pressed;
+        private static int _pressedFrame;
+
+        /// <summary>The collider the mouse went down over in this frame, or null.</summary>
+        internal static Collider Pressed => _pressed != null && Time.frameCount == _pressedFrame ? _pressed : null;
+
+        /// <summary>The mouse goes down over the collider in the next frame.</summary>
+        internal static void Press(Collider collider) { _pressed = collider; _pressedFrame = Time.frameCount + 1; }
 
         /// <summary>There are no touches; code that reads one anyway gets a finger that has already lifted.</summary>
         public static Touch GetTouch(int index) { return new Touch { fingerId = index, phase = TouchPhase.Ended }; }

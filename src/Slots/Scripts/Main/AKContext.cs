@@ -28,6 +28,7 @@ namespace VELLAVO.Main
             mediationBinder.Bind<BankruptcyPayView>().To<BankruptcyPayMediator>();
             mediationBinder.Bind<ChestView>().To<ChestMediator>();
             mediationBinder.Bind<ChestDetailView>().To<ChestDetailMediator>();
+            mediationBinder.Bind<FeedbackView>().To<FeedbackMediator>();
             mediationBinder.Bind<UserInfoWindow>().To<UserInfoMediator>();
             mediationBinder.Bind<PersonalInfoView>().To<PersonalInfoMediator>();
             mediationBinder.Bind<GameRecordView>().To<GameRecordMediator>();

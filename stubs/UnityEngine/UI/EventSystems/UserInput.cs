@@ -1,4 +1,5 @@
 // Stand-in for Unity's input module: the start program's entries for the user's touch on an object and typing into a field.
+// A click on a 3D object (an enabled Collider) is the mouse pressed over it for the game's own raycasts (Input, Physics).
 using UnityEngine.UI;
 
 namespace UnityEngine.EventSystems
@@ -8,10 +9,15 @@ namespace UnityEngine.EventSystems
         /// <summary>
         /// A tap on the object, as a touch: enter, down (to the object or the nearest parent that takes it), up, click, exit.
         /// False when the object cannot be hit (inactive, not a raycast target, under a CanvasGroup that lets touches through)
-        /// or nothing took the press or the click.
+        /// or nothing took the press or the click. On an object with an enabled Collider, the mouse goes down over it in the next frame.
         /// </summary>
         public static bool Click(GameObject go)
         {
+            if (go != null && go.activeInHierarchy && go.TryGetComponent<Collider>(out var collider) && collider.enabled)
+            {
+                Input.Press(collider);
+                return true;
+            }
             var data = Press(go);
             if (data == null) return false;
             bool taken = data.pointerPress != null;

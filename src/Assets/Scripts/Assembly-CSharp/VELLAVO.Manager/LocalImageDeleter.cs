@@ -167,15 +167,16 @@ namespace VELLAVO.Manager
 		#endregion
 	}
 
+	// the most recently used first: what is over the limit, at the end, is the least used
 	public class CompareFileWithAccessTime:IComparer<string>
 	{
 		public int Compare (string x, string y)
 		{
 			long xTime = File.GetLastAccessTime (x).ToFileTime();		
 			long yTime = File.GetLastAccessTime (y).ToFileTime();
-			if (xTime < yTime)
+			if (xTime > yTime)
 				return -1;
-			else if (xTime > yTime)
+			else if (xTime < yTime)
 				return 1;
 	        return 0;
 		}

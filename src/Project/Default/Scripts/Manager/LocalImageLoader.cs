@@ -615,6 +615,11 @@ namespace VELLAVO.Manager
         {
             //检查图片缓存是否存在
             var filePath = StringBuilderHelper.GetPathString(imageCachePath, localImageFileName);
+            if (pNeedSetAccessTime && File.Exists(filePath))
+            {
+                // the cache keeps what is used: its age (LocalImageDeleter) counts from the last access
+                File.SetLastAccessTime(filePath, DateTime.Now);
+            }
             //由于只有线程中才能使用File的操作，而Texture的支持却完全相反。所以这里是在同一线程中使用File和Texture的一种折中方式
             //存在一种问题，就是如果某个设备的缓冲比较小，这两步操作之间有可能此文件被清楚掉了，具体的情况只有在用的时候才能考察
             filePath = StringBuilderHelper.GetPathString("file:///",filePath);

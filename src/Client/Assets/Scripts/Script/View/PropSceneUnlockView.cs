@@ -282,6 +282,8 @@ namespace VELLAVO.Views
 
                     buyMoney = (int)discount * v_CurSceneInfo._sellInfoList[buyIndex]._sellPrice / 100;
                 }
+                long haveMoney = v_CurSceneInfo.GetUnLockMoneyType() == ThemeSceneInfo.UnLockMoneyType.Chip
+                    ? UserInfoManager.Instance()._selfBaseInfo._chipsCount : UserInfoManager.Instance()._selfBaseInfo._diamondsCount;
 
                 if (v_CurSceneInfo.GetUnLockMoneyType() == ThemeSceneInfo.UnLockMoneyType.Chip
                     && (UserInfoManager.Instance()._selfBaseInfo._chipsCount - buyMoney) < 5000L
@@ -294,7 +296,7 @@ namespace VELLAVO.Views
                         .OKText(LocalizationManager.Instance().GetLocalizationText("OK"))
                         .OKCallBack(()=> { RequestUnlock(); }, true).ShowBlackBg(true));
                 }
-                else if (UserInfoManager.Instance()._selfBaseInfo._chipsCount < buyMoney)
+                else if (haveMoney < buyMoney)
                 {
                     bool bChip = v_CurSceneInfo.GetUnLockMoneyType() == ThemeSceneInfo.UnLockMoneyType.Chip ? true : false;
                     ShowNotEnoughMoneyTip(bChip);

@@ -442,7 +442,7 @@ namespace VELLAVO.Views
             {
                 if (null == m_ObjExpressionBonusOne)
                 {
-                    LoadExpressionAsset(seatId, hasStartGame);
+                    LoadExpressionAsset(seatId, true);
                 }
 
                 if (null != m_ObjExpressionBonusOne)
@@ -534,7 +534,7 @@ namespace VELLAVO.Views
             {
                 if (null == m_ObjChatBonusOne)
                 {
-                    LoadChatAsset(seatId, hasStartGame);
+                    LoadChatAsset(seatId, true);
                 }
 
                 if (null != m_ObjChatBonusOne)
