@@ -1,4 +1,3 @@
-using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using VELLAVO.ApiModel;
 using VELLAVO.Manager;
@@ -42,14 +41,8 @@ namespace Game.Tests
         private static string TakeReward(TestGame game, int roomStage = 0)
         {
             ApiParameter param = roomStage == 0 ? (ApiParameter)new ActivityAwardParam { activityId = "2" } : new AKActivityReward { m_actId = 2, m_stageID = roomStage };
-            var package = ApiPackage.Builder().Url("http://127.0.0.1:" + game.Server.HttpPort + "/api").ApiModule("activity.direct")
-                .ApiRoute("activity").ApiName(roomStage == 0 ? "get_activity_all_reward_of_game" : "get_room_activity_reward_of_game")
-                .ApiToken(AccountManager.Instance().GetUserToken()).ApiParameter(param).Build();
-            using (var http = new HttpClient())
-            {
-                var reply = http.PostAsync(package._url + "?s=" + package.Sign(), new StringContent(package.Serialize())).Result;
-                return (string)JObject.Parse(reply.Content.ReadAsStringAsync().Result)["r"];
-            }
+            return (string)game.Call(AccountManager.Instance().GetUserToken(), "activity.direct", "activity",
+                roomStage == 0 ? "get_activity_all_reward_of_game" : "get_room_activity_reward_of_game", param)["r"];
         }
 
         [Fact]

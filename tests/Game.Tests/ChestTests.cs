@@ -180,13 +180,7 @@ namespace Game.Tests
 
         private static JObject Call(TestGame game, string token, string module, string route, string api, JObject p = null)
         {
-            var package = new JObject { ["s"] = "1", ["e"] = module, ["q"] = route, ["k"] = token, ["d"] = new JObject { ["a"] = api } };
-            if (p != null) package["d"]["p"] = p;
-            using (var http = new System.Net.Http.HttpClient())
-            {
-                var reply = http.PostAsync("http://127.0.0.1:" + game.Server.HttpPort + "/api", new System.Net.Http.StringContent(package.ToString())).Result;
-                return JObject.Parse(reply.Content.ReadAsStringAsync().Result);
-            }
+            return game.Call(token, module, route, api, p);
         }
 
         private static JObject Guest(TestGame game, string device)

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -162,19 +161,8 @@ namespace Game.Tests
         // add_friend as another account's client sends it; returns the answer's code.
         private static string AddFriend(TestGame game, JObject from, string toId)
         {
-            var package = new JObject
-            {
-                ["s"] = "1",
-                ["e"] = "fans.direct",
-                ["q"] = "fans",
-                ["k"] = (string)from["token"],
-                ["d"] = new JObject { ["a"] = "add_friend", ["p"] = new JObject { ["a"] = toId, ["b"] = (string)from["id"], ["c"] = "", ["d"] = "" } },
-            };
-            using (var http = new HttpClient())
-            {
-                var answer = http.PostAsync("http://127.0.0.1:" + game.Server.HttpPort + "/", new StringContent(package.ToString())).Result;
-                return (string)JObject.Parse(answer.Content.ReadAsStringAsync().Result)["r"];
-            }
+            var p = new JObject { ["a"] = toId, ["b"] = (string)from["id"], ["c"] = "", ["d"] = "" };
+            return (string)game.Call((string)from["token"], "fans.direct", "fans", "add_friend", p)["r"];
         }
     }
 }

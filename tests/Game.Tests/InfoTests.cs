@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
-using System.Net.Http;
 using Newtonsoft.Json.Linq;
-using VELLAVO.ApiModel;
 using VELLAVO.Manager;
 using VELLAVO.Views;
 using Xunit;
@@ -63,18 +61,7 @@ namespace Game.Tests
         // An API of user.direct / baseinfo as the client's package asks it.
         private static JObject Post(TestGame game, string api, JObject p = null)
         {
-            var package = ApiPackage.Builder().Url("http://127.0.0.1:" + game.Server.HttpPort + "/api").ApiModule("user.direct")
-                .ApiRoute("baseinfo").ApiName(api).ApiToken(AccountManager.Instance().GetUserToken()).Build();
-            JObject body = JObject.Parse(package.Serialize());
-            if (p != null)
-            {
-                body["d"]["p"] = p;
-            }
-            using (var http = new HttpClient())
-            {
-                var reply = http.PostAsync(package._url + "?s=" + package.Sign(), new StringContent(body.ToString(Newtonsoft.Json.Formatting.None))).Result;
-                return JObject.Parse(reply.Content.ReadAsStringAsync().Result);
-            }
+            return game.Call(AccountManager.Instance().GetUserToken(), "user.direct", "baseinfo", api, p);
         }
 
         [Fact]

@@ -1,10 +1,8 @@
 using System;
 using System.Linq;
-using System.Net.Http;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using VELLAVO.ApiModel;
 using VELLAVO.Manager;
 using VELLAVO.Utils;
 using Xunit;
@@ -57,13 +55,7 @@ namespace Game.Tests
         // An API of freecoins.direct as the client's package asks it.
         private static JObject Post(TestGame game, string api)
         {
-            var package = ApiPackage.Builder().Url("http://127.0.0.1:" + game.Server.HttpPort + "/api").ApiModule("freecoins.direct")
-                .ApiRoute("freecoins").ApiName(api).ApiToken(AccountManager.Instance().GetUserToken()).Build();
-            using (var http = new HttpClient())
-            {
-                var reply = http.PostAsync(package._url + "?s=" + package.Sign(), new StringContent(package.Serialize())).Result;
-                return JObject.Parse(reply.Content.ReadAsStringAsync().Result);
-            }
+            return game.Call(AccountManager.Instance().GetUserToken(), "freecoins.direct", "freecoins", api);
         }
 
         [Fact]

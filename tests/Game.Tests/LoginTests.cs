@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using VELLAVO.ApiModel;
@@ -126,14 +125,7 @@ namespace Game.Tests
         // self_base_info as the client's package asks it.
         private static JObject Post(TestGame game, string token)
         {
-            var package = ApiPackage.Builder().Url("http://127.0.0.1:" + game.Server.HttpPort + "/api").ApiModule("user.direct")
-                .ApiRoute("baseinfo").ApiName("self_base_info").ApiToken(token).Build();
-            string body = package.Serialize();
-            using (var http = new HttpClient())
-            {
-                var reply = http.PostAsync(package._url + "?s=" + package.Sign(), new StringContent(body)).Result;
-                return JObject.Parse(reply.Content.ReadAsStringAsync().Result);
-            }
+            return game.Call(token, "user.direct", "baseinfo", "self_base_info");
         }
 
         [Fact]

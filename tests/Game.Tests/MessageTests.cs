@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using UnityEngine.UI;
 using VELLAVO.Manager;
@@ -94,19 +93,7 @@ namespace Game.Tests
         // A notice API as another client of the same account sends it; returns the answer's code.
         private static string Post(TestGame game, string api, JObject p)
         {
-            var package = new JObject
-            {
-                ["s"] = "1",
-                ["e"] = "notice.direct",
-                ["q"] = "notice.loader",
-                ["k"] = AccountManager.Instance().GetUserToken(),
-                ["d"] = new JObject { ["a"] = api, ["p"] = p },
-            };
-            using (var http = new HttpClient())
-            {
-                var answer = http.PostAsync("http://127.0.0.1:" + game.Server.HttpPort + "/", new StringContent(package.ToString())).Result;
-                return (string)JObject.Parse(answer.Content.ReadAsStringAsync().Result)["r"];
-            }
+            return (string)game.Call(AccountManager.Instance().GetUserToken(), "notice.direct", "notice.loader", api, p)["r"];
         }
 
         [Fact]

@@ -1,10 +1,8 @@
 using System;
 using System.Linq;
-using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using VELLAVO.ApiModel;
 using VELLAVO.Manager;
 using Xunit;
 using Apis = global::GameServer.Apis;
@@ -42,15 +40,7 @@ namespace Game.Tests
         // An API of bag.direct / bag as the client's package asks it, for the account with that token.
         private static JObject Post(TestGame game, string token, string api, JObject p)
         {
-            var package = ApiPackage.Builder().Url("http://127.0.0.1:" + game.Server.HttpPort + "/api").ApiModule("bag.direct")
-                .ApiRoute("bag").ApiName(api).ApiToken(token).Build();
-            JObject body = JObject.Parse(package.Serialize());
-            body["d"]["p"] = p;
-            using (var http = new HttpClient())
-            {
-                var reply = http.PostAsync(package._url + "?s=" + package.Sign(), new StringContent(body.ToString(Newtonsoft.Json.Formatting.None))).Result;
-                return JObject.Parse(reply.Content.ReadAsStringAsync().Result);
-            }
+            return game.Call(token, "bag.direct", "bag", api, p);
         }
 
         [Fact]

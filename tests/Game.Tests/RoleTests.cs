@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -46,13 +45,7 @@ namespace Game.Tests
         // A bag API as the client's package sends it, with the client's own parameter model.
         private static JObject Post(TestGame game, JObject user, string api, ApiParameter parameter)
         {
-            var package = ApiPackage.Builder().Url("http://127.0.0.1:" + game.Server.HttpPort + "/api").ApiModule("bag.direct")
-                .ApiRoute("bag").ApiName(api).ApiToken((string)user["token"]).ApiParameter(parameter).Build();
-            using (var http = new HttpClient())
-            {
-                var reply = http.PostAsync(package._url + "?s=" + package.Sign(), new StringContent(package.Serialize())).Result;
-                return JObject.Parse(reply.Content.ReadAsStringAsync().Result);
-            }
+            return game.Call((string)user["token"], "bag.direct", "bag", api, parameter);
         }
 
         private static JObject LevelUp(TestGame game, JObject user, params (string id, int count)[] mats)

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -87,18 +86,8 @@ namespace Game.Tests
         // An API as the client's package asks it (match.direct, or game.direct with the room as route).
         private static JObject Api(TestGame game, string api, string blind = null, string module = "match.direct", string route = "ak.game.match")
         {
-            var builder = ApiPackage.Builder().Url("http://127.0.0.1:" + game.Server.HttpPort + "/api").ApiModule(module)
-                .ApiRoute(route).ApiName(api).ApiToken(AccountManager.Instance().GetUserToken());
-            if (blind != null)
-            {
-                builder.ApiParameter(new AKApplyBlindMatch { _roomSmallBlind = long.Parse(blind) });
-            }
-            var package = builder.Build();
-            using (var http = new HttpClient())
-            {
-                var reply = http.PostAsync(package._url + "?s=" + package.Sign(), new StringContent(package.Serialize())).Result;
-                return JObject.Parse(reply.Content.ReadAsStringAsync().Result);
-            }
+            return game.Call(AccountManager.Instance().GetUserToken(), module, route, api,
+                blind == null ? null : new AKApplyBlindMatch { _roomSmallBlind = long.Parse(blind) });
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -65,12 +64,7 @@ namespace Game.Tests
         // The payment provider's notice that an order is paid, as it reaches the game server (never sent by the game).
         private static string PayNotify(TestGame game, string order)
         {
-            string package = new JObject { ["d"] = new JObject { ["a"] = "pay_notify", ["p"] = new JObject { ["o"] = order } } }.ToString();
-            using (var http = new HttpClient())
-            {
-                string reply = http.PostAsync("http://127.0.0.1:" + game.Server.HttpPort + "/", new StringContent(package)).Result.Content.ReadAsStringAsync().Result;
-                return (string)JObject.Parse(reply)["r"];
-            }
+            return (string)game.Post(new JObject { ["d"] = new JObject { ["a"] = "pay_notify", ["p"] = new JObject { ["o"] = order } } })["r"];
         }
 
         private static void OpenExchange(TestGame game)

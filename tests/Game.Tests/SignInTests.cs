@@ -82,14 +82,7 @@ namespace Game.Tests
         // The server's sign-in rules, asked as the client's packages ask them.
         private static JObject Call(TestGame game, string token, string module, string api, JObject p = null)
         {
-            var package = new JObject { ["s"] = "1", ["e"] = module, ["q"] = "freecoins", ["k"] = token, ["d"] = new JObject { ["a"] = api } };
-            if (p != null) package["d"]["p"] = p;
-            using (var http = new System.Net.Http.HttpClient())
-            {
-                var content = new System.Net.Http.StringContent(package.ToString());
-                var reply = http.PostAsync("http://127.0.0.1:" + game.Server.HttpPort + "/api", content).Result;
-                return JObject.Parse(reply.Content.ReadAsStringAsync().Result);
-            }
+            return game.Call(token, module, "freecoins", api, p);
         }
 
         private static JObject Guest(TestGame game, string device)

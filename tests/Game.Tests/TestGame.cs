@@ -1,8 +1,11 @@
 using System;
 using System.IO;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
+using VELLAVO.ApiModel;
 
 namespace Game.Tests
 {
@@ -89,6 +92,34 @@ namespace Game.Tests
                 }
             }
             return false;
+        }
+
+        /// <summary>A package posted to the server as it reaches it over HTTP; the answer.</summary>
+        public JObject Post(JObject package)
+        {
+            using (var http = new HttpClient())
+            {
+                var reply = http.PostAsync("http://127.0.0.1:" + Server.HttpPort + "/api", new StringContent(package.ToString())).Result;
+                return JObject.Parse(reply.Content.ReadAsStringAsync().Result);
+            }
+        }
+
+        /// <summary>An API asked as the client's package asks it, with the token given and the parameter as a JObject or the
+        /// client's own model; the answer.</summary>
+        public JObject Call(string token, string module, string route, string api, object parameter = null)
+        {
+            var builder = ApiPackage.Builder().Url("http://127.0.0.1:" + Server.HttpPort + "/api").ApiModule(module).ApiRoute(route)
+                .ApiName(api).ApiToken(token);
+            if (parameter is ApiParameter model)
+            {
+                builder.ApiParameter(model);
+            }
+            JObject package = JObject.Parse(builder.Build().Serialize());
+            if (parameter is JObject json)
+            {
+                package["d"]["p"] = json;
+            }
+            return Post(package);
         }
 
         public void Dispose()
