@@ -1,6 +1,5 @@
 // The game server stand-in: the backpack APIs (bag.direct / bag), answered from the account's bag (world.json's "bag" is what each new account starts with, copied on its first bag call).
 using System.Linq;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -63,11 +62,7 @@ namespace GameServer
             }
             prop["count"] = (int)prop["count"] - count;
             long coins = (long)prop["coins"] * count;
-            call.User["coins"] = (long)call.User["coins"] + coins;
-            if (Push != null)
-            {
-                Push((string)call.User["id"], "coins_change", new JObject { ["a"] = call.User["coins"].ToString(), ["b"] = coins.ToString(), ["c"] = "0" }.ToString(Formatting.None));
-            }
+            GiveCoins(call.User, coins);
             call.Reply = new JObject { ["a"] = coins.ToString() };
         }
 

@@ -181,19 +181,11 @@ namespace GameServer
                     ["d"] = ((int?)reward["matLevel"] ?? 0).ToString(),
                 });
             }
-            user["coins"] = (long)user["coins"] + coins;
-            user["diamonds"] = (long)user["diamonds"] + diamonds;
-
-            // The balances change on the socket, as the hall's top bar listens for them.
-            if (Push != null)
+            if (coins != 0)
             {
-                string id = (string)user["id"];
-                if (coins != 0)
-                {
-                    Push(id, "coins_change", new JObject { ["a"] = user["coins"].ToString(), ["b"] = coins.ToString(), ["c"] = "0" }.ToString(Newtonsoft.Json.Formatting.None));
-                }
-                Push(id, "diamonds_change", new JObject { ["a"] = user["diamonds"].ToString() }.ToString(Newtonsoft.Json.Formatting.None));
+                GiveCoins(user, coins);
             }
+            GiveDiamonds(user, diamonds);
             call.Reply = new JObject { ["a"] = rewards };
         }
 

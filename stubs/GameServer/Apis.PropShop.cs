@@ -62,8 +62,14 @@ namespace GameServer
                 call.Fail(CodeNotEnoughMoney);
                 return;
             }
-            call.User[money] = (long)call.User[money] - price;
-            PushBalances(call.User, money == "coins" ? -price : 0);
+            if (money == "coins")
+            {
+                GiveCoins(call.User, -price);
+            }
+            else
+            {
+                GiveDiamonds(call.User, -price);
+            }
             long left = SceneLeft(call.User, (string)scene["id"]);
             OwnedScenes(call.User)[(string)scene["id"]] = seconds == -1 ? -1 : DateTimeOffset.Now.ToUnixTimeSeconds() + left + seconds;
             call.Reply = new JObject();
@@ -95,6 +101,7 @@ namespace GameServer
             JObject user = call.User;
             bool ten = call.Param("c") == "1";
             long coins = 0;
+            long diamonds = 0;
             if (call.Param("b") == "1")
             {
                 JObject state = EggState(user, egg);
@@ -115,8 +122,8 @@ namespace GameServer
                     call.Fail(CodeNotEnoughMoney);
                     return;
                 }
-                user[money] = (long)user[money] - price;
                 coins = money == "coins" ? -price : 0;
+                diamonds = money == "coins" ? 0 : -price;
             }
 
             JArray table = (JArray)_world["gashaponRewards"][(string)egg["id"]];
@@ -139,12 +146,21 @@ namespace GameServer
                         break;
                     }
                 }
-                string money = (string)reward["type"] == "2" ? "diamonds" : "coins";
-                user[money] = (long)user[money] + (long)reward["count"];
-                coins += money == "coins" ? (long)reward["count"] : 0;
+                if ((string)reward["type"] == "2")
+                {
+                    diamonds += (long)reward["count"];
+                }
+                else
+                {
+                    coins += (long)reward["count"];
+                }
                 spins.Add(new JArray { new JObject { ["a"] = (string)reward["type"], ["b"] = reward["count"].ToString(), ["c"] = (string)reward["img"], ["d"] = "0" } });
             }
-            PushBalances(user, coins);
+            if (coins != 0)
+            {
+                GiveCoins(user, coins);
+            }
+            GiveDiamonds(user, diamonds);
             call.Reply = new JObject { ["a"] = spins };
         }
 

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -250,7 +249,7 @@ namespace GameServer
             {
                 call.User["roleMats"][spent.Key] = MatsOwned(call.User, spent.Key) - spent.Value;
             }
-            SpendRoleCoins(call.User, coins);
+            GiveCoins(call.User, -coins);
 
             int level = (int)growth["level"];
             long have = (long)growth["exp"] + exp;
@@ -289,7 +288,7 @@ namespace GameServer
                 return;
             }
             call.User["starStones"] = (int)call.User["starStones"] - stones;
-            SpendRoleCoins(call.User, coins);
+            GiveCoins(call.User, -coins);
             growth["star"] = (int)growth["star"] + 1;
             growth["exp"] = 0;
             call.Reply = GrowthReply(call.User, group);
@@ -608,18 +607,13 @@ namespace GameServer
             }
             if (currency == 2)
             {
-                user["diamonds"] = (long)user["diamonds"] - price;
-                Push?.Invoke((string)user["id"], "diamonds_change", new JObject { ["a"] = user["diamonds"].ToString() }.ToString(Formatting.None));
-                return true;
+                GiveDiamonds(user, -price);
             }
-            SpendRoleCoins(user, price);
+            else
+            {
+                GiveCoins(user, -price);
+            }
             return true;
-        }
-
-        private void SpendRoleCoins(JObject user, long coins)
-        {
-            user["coins"] = (long)user["coins"] - coins;
-            Push?.Invoke((string)user["id"], "coins_change", new JObject { ["a"] = user["coins"].ToString(), ["b"] = (-coins).ToString(), ["c"] = "0" }.ToString(Formatting.None));
         }
     }
 }

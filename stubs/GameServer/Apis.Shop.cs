@@ -135,9 +135,8 @@ namespace GameServer
                 return;
             }
             long coins = (long)goods["coins"];
-            call.User["diamonds"] = (long)call.User["diamonds"] - cost;
-            call.User["coins"] = (long)call.User["coins"] + coins;
-            PushBalances(call.User, coins);
+            GiveDiamonds(call.User, -cost);
+            GiveCoins(call.User, coins);
             call.Reply = new JObject { ["a"] = coins.ToString() };
         }
 
@@ -243,13 +242,11 @@ namespace GameServer
             bool diamonds = (string)order["money"] == "diamonds";
             if (diamonds)
             {
-                user["diamonds"] = (long)user["diamonds"] + count;
-                PushBalances(user, 0);
+                GiveDiamonds(user, count);
             }
             else
             {
-                user["coins"] = (long)user["coins"] + count;
-                PushBalances(user, count);
+                GiveCoins(user, count);
             }
             if (Push != null)
             {
@@ -350,21 +347,6 @@ namespace GameServer
         private static JObject ShopChannel(JToken channel)
         {
             return new JObject { ["a"] = channel["type"].ToString(), ["b"] = (string)channel["business"], ["n"] = (string)channel["name"] };
-        }
-
-        // coins_change {a coins, b change, c reason} and diamonds_change {a diamonds} to the player's socket
-        private void PushBalances(JObject user, long coinsChange)
-        {
-            if (Push == null)
-            {
-                return;
-            }
-            string id = (string)user["id"];
-            if (coinsChange != 0)
-            {
-                Push(id, "coins_change", new JObject { ["a"] = user["coins"].ToString(), ["b"] = coinsChange.ToString(), ["c"] = "0" }.ToString(Formatting.None));
-            }
-            Push(id, "diamonds_change", new JObject { ["a"] = user["diamonds"].ToString() }.ToString(Formatting.None));
         }
     }
 }
