@@ -53,7 +53,7 @@ namespace DG.Tweening
         private static bool Matches(Tween t, object targetOrId)
         {
             if (targetOrId == null) return false;
-            return ReferenceEquals(t._target, targetOrId) || (t._id != null && t._id.Equals(targetOrId));
+            return ReferenceEquals(t._target, targetOrId);
         }
     }
 }

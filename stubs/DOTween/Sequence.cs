@@ -41,14 +41,6 @@ namespace DG.Tweening
 
         internal void AddInterval(float interval) { _duration += interval; }
 
-        /// <summary>Makes room at the start of the timeline.</summary>
-        internal void Shift(float by)
-        {
-            foreach (var item in _items) item.Start += by;
-            _lastInsertTime += by;
-            _duration += by;
-        }
-
         internal float LastInsertTime => _lastInsertTime;
 
         private void Add(Item item)

@@ -7,7 +7,6 @@ namespace DG.Tweening
 {
     public abstract class Tween
     {
-        internal object _id;
         internal object _target;
         internal float _duration;
         internal float _delay;
@@ -17,23 +16,15 @@ namespace DG.Tweening
         internal float _overshoot = 1.70158f;
         internal float _period;
         internal bool _autoKill = true;
-        internal bool _isIndependentUpdate;
 
-        internal TweenCallback _onStart;
-        internal TweenCallback _onPlay;
-        internal TweenCallback _onUpdate;
-        internal TweenCallback _onStepComplete;
         internal TweenCallback _onComplete;
         internal TweenCallback _onKill;
 
         internal Sequence _parent;
         internal bool _active = true;
         internal bool _isPlaying = true;
-        internal bool _isBackwards;
         internal bool _isComplete;
         internal bool _startupDone;
-        internal bool _playedOnce;
-        internal bool _playPending = true;
         internal float _elapsedDelay;
         internal float _fullPosition;
         internal int _completedLoops;
@@ -66,14 +57,7 @@ namespace DG.Tweening
                 dt = _elapsedDelay - _delay;
                 _elapsedDelay = _delay;
             }
-            if (_playPending)
-            {
-                _playPending = false;
-                Invoke(_onPlay);
-                if (!_active) return;
-            }
-            Goto(_isBackwards ? _fullPosition - dt : _fullPosition + dt, true, true);
-            if (_active && _isBackwards && _fullPosition <= 0) _isPlaying = false;
+            Goto(_fullPosition + dt, true, true);
         }
 
         /// <summary>Moves the timeline to a position (loops included), rendering each loop it crosses.</summary>
@@ -87,12 +71,6 @@ namespace DG.Tweening
             {
                 _startupDone = true;
                 Startup();
-                if (Interrupted(generation)) return;
-            }
-            if (fromUpdate && !_playedOnce)
-            {
-                _playedOnce = true;
-                Invoke(_onStart);
                 if (Interrupted(generation)) return;
             }
             if (_isComplete && to >= full) return;
@@ -112,8 +90,6 @@ namespace DG.Tweening
                     Render(_duration, loop, fromUpdate, withCallbacks);
                     if (Interrupted(generation)) return;
                     _completedLoops++;
-                    Invoke(_onStepComplete);
-                    if (Interrupted(generation)) return;
                     if (_loops >= 0 && _completedLoops >= _loops) { done = true; break; }
                     OnLoopChange(true);
                     if (_duration <= 0) break;
@@ -139,11 +115,6 @@ namespace DG.Tweening
                 }
             }
             _fullPosition = to;
-            if (withCallbacks)
-            {
-                Invoke(_onUpdate);
-                if (Interrupted(generation)) return;
-            }
             if (!done) return;
             _isComplete = true;
             if (_parent == null) _isPlaying = false;
@@ -175,9 +146,8 @@ namespace DG.Tweening
         internal void Play()
         {
             if (!_active || _isPlaying) return;
-            if (_isComplete && !_isBackwards) return;
+            if (_isComplete) return;
             _isPlaying = true;
-            _playPending = true;
         }
 
         /// <summary>Stops the tween for good: it leaves the manager and fires OnKill (nested tweens too).</summary>

@@ -32,26 +32,11 @@ namespace DG.Tweening
             return t;
         }
 
-        public static void PlayForward(this Tween t)
-        {
-            if (t == null || !t._active || t._parent != null) return;
-            t._isBackwards = false;
-            t.Play();
-        }
-
-        public static void PlayBackwards(this Tween t)
-        {
-            if (t == null || !t._active || t._parent != null) return;
-            t._isBackwards = true;
-            if (t._fullPosition > 0 || t._isComplete) t.Play();
-        }
-
         public static void Restart(this Tween t, bool includeDelay = true, float changeDelayTo = -1)
         {
             if (t == null || !t._active || t._parent != null) return;
             if (changeDelayTo >= 0) t._delay = changeDelayTo;
             t.Rewind(includeDelay);
-            t._isBackwards = false;
             t.Play();
         }
 
@@ -62,16 +47,6 @@ namespace DG.Tweening
         }
 
         public static bool IsActive(this Tween t) { return t != null && t._active; }
-
-        public static bool IsPlaying(this Tween t) { return t != null && t._active && t._isPlaying; }
-
-        public static bool IsComplete(this Tween t) { return t != null && t._active && t._isComplete; }
-
-        public static float Duration(this Tween t, bool includeLoops = true)
-        {
-            if (t == null) return 0;
-            return includeLoops ? t.FullDuration : t._duration;
-        }
 
         public static float Elapsed(this Tween t, bool includeLoops = true)
         {

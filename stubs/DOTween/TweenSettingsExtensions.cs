@@ -13,18 +13,6 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetId<T>(this T t, object objectId) where T : Tween
-        {
-            if (t != null) t._id = objectId;
-            return t;
-        }
-
-        public static T SetTarget<T>(this T t, object target) where T : Tween
-        {
-            if (t != null) t._target = target;
-            return t;
-        }
-
         public static T SetLoops<T>(this T t, int loops) where T : Tween
         {
             if (t == null || t._parent != null) return t;
@@ -52,12 +40,6 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
-        {
-            if (t != null) t._isIndependentUpdate = isIndependentUpdate;
-            return t;
-        }
-
         public static T SetRelative<T>(this T t) where T : Tween { return t.SetRelative(true); }
 
         public static T SetRelative<T>(this T t, bool isRelative) where T : Tween
@@ -70,30 +52,6 @@ namespace DG.Tweening
         public static TweenerCore<T1, T2, TPlugOptions> From<T1, T2, TPlugOptions>(this TweenerCore<T1, T2, TPlugOptions> t, bool isRelative = false) where TPlugOptions : struct
         {
             t?.MakeFrom(isRelative);
-            return t;
-        }
-
-        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween
-        {
-            if (t != null) t._onStart = action;
-            return t;
-        }
-
-        public static T OnPlay<T>(this T t, TweenCallback action) where T : Tween
-        {
-            if (t != null) t._onPlay = action;
-            return t;
-        }
-
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween
-        {
-            if (t != null) t._onUpdate = action;
-            return t;
-        }
-
-        public static T OnStepComplete<T>(this T t, TweenCallback action) where T : Tween
-        {
-            if (t != null) t._onStepComplete = action;
             return t;
         }
 
@@ -115,14 +73,6 @@ namespace DG.Tweening
             return s;
         }
 
-        public static Sequence Prepend(this Sequence s, Tween t)
-        {
-            if (t == null || !t._active || t._parent != null || t == s || t._startupDone) return s;
-            s.Shift(t._delay + t.FullDuration);
-            s.InsertTween(0, t);
-            return s;
-        }
-
         public static Sequence Join(this Sequence s, Tween t)
         {
             s.InsertTween(s.LastInsertTime, t);
@@ -141,28 +91,11 @@ namespace DG.Tweening
             return s;
         }
 
-        public static Sequence PrependInterval(this Sequence s, float interval)
-        {
-            s.Shift(interval);
-            return s;
-        }
-
         public static Sequence AppendCallback(this Sequence s, TweenCallback callback)
         {
             s.AddCallback(s._duration, callback);
             return s;
         }
 
-        public static Sequence PrependCallback(this Sequence s, TweenCallback callback)
-        {
-            s.AddCallback(0, callback);
-            return s;
-        }
-
-        public static Sequence InsertCallback(this Sequence s, float atPosition, TweenCallback callback)
-        {
-            s.AddCallback(atPosition, callback);
-            return s;
-        }
     }
 }

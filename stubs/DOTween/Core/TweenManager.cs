@@ -28,7 +28,7 @@ namespace DG.Tweening.Core
             foreach (var t in _tweens.ToArray())
             {
                 if (!t._active || t._parent != null || !t._isPlaying) continue;
-                t.Update(t._isIndependentUpdate ? Time.unscaledDeltaTime : Time.deltaTime);
+                t.Update(Time.deltaTime);
             }
             _tweens.RemoveAll(t => !t._active || t._parent != null);
         }

@@ -8,8 +8,6 @@ namespace Facebook.Unity
             get { return null; }
         }
 
-        public string TokenString { get; private set; }
-
         public string UserId { get; private set; }
     }
 }

@@ -298,16 +298,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (var root in Roots())
-                foreach (var go in root.SelfAndDescendants())
-                    if (go.activeInHierarchy && go.tag == tag) return go;
-            return null;
-        }
-
         public bool CompareTag(string value) { return tag == value; }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }

@@ -13,7 +13,6 @@ namespace UnityEngine
         internal bool _destroyed;
 
         public virtual string name { get; set; }
-        public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() { return _id; }
 
@@ -184,7 +183,4 @@ namespace UnityEngine
             return result.ToArray();
         }
     }
-
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
 }

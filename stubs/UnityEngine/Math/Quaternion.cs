@@ -70,8 +70,6 @@ namespace UnityEngine
             return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
         }
 
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t) { return Lerp(a, b, t); }
-
         public override bool Equals(object obj) { return obj is Quaternion q && this == q; }
         public override int GetHashCode() { return HashCode.Combine(x, y, z, w); }
     }

@@ -6,14 +6,10 @@ namespace UnityEngine
 {
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
     public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-    public enum SystemLanguage { English = 10, Chinese = 6, Indonesian = 20, Thai = 36, Vietnamese = 39, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
-    public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }
 
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class Application
@@ -33,18 +29,9 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = -1;
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
-        public static bool runInBackground { get; set; } = true;
         public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => false;
-        public static bool isFocused => true;
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static string version { get; set; } = "1.0.0";
-        public static string identifier { get; set; } = "com.vellavo.ak";
-        public static string productName { get; set; } = "AK";
-        public static string companyName { get; set; } = "VELLAVO";
-        public static string unityVersion => "2019.4.0f1";
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
 
         /// <summary>Where PlayerPrefs and downloaded files live; a setting of the start program.</summary>
@@ -62,7 +49,6 @@ namespace UnityEngine
             set { _persistentDataPath = value; Directory.CreateDirectory(value); }
         }
 
-        public static string temporaryCachePath => Path.Combine(persistentDataPath, "cache");
         public static string dataPath => AppContext.BaseDirectory;
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 
@@ -84,26 +70,13 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 1280;
         public static int height { get; set; } = 720;
-        public static float dpi => 96;
         public static int sleepTimeout { get; set; }
-        public static bool fullScreen { get; set; }
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static Rect safeArea => new Rect(0, 0, width, height);
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
 
     public static class SystemInfo
     {
         public static string deviceUniqueIdentifier => Environment.GetEnvironmentVariable("AK_DEVICE_ID") ?? ("desktop-" + Environment.MachineName);
         public static string deviceModel => "Desktop";
-        public static string deviceName => Environment.MachineName;
         public static string operatingSystem => Environment.OSVersion.ToString();
-        public static DeviceType deviceType => DeviceType.Desktop;
-        public static int systemMemorySize => 8192;
-        public static int graphicsMemorySize => 1024;
-        public static int processorCount => Environment.ProcessorCount;
-        public static int processorFrequency => 2000;
-        public static string processorType => "x86_64";
-        public static string graphicsDeviceName => "None";
     }
 }

@@ -35,7 +35,6 @@ namespace UnityEngine
 
         public static ILogger unityLogger => _logger;
         public static ILogger logger => _logger;
-        public static bool isDebugBuild => true;
 
         public static void Log(object message) { _logger.Write(LogType.Log, message); }
         public static void Log(object message, Object context) { Log(message); }
@@ -48,11 +47,9 @@ namespace UnityEngine
         public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception exception) { _logger.Write(LogType.Exception, exception); }
         public static void LogException(Exception exception, Object context) { LogException(exception); }
-        public static void LogAssertion(object message) { _logger.Write(LogType.Assert, message); }
         public static void Assert(bool condition) { if (!condition) _logger.Write(LogType.Assert, "Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) _logger.Write(LogType.Assert, message); }
         public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void Break() { }
     }
 }

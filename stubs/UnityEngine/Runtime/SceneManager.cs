@@ -12,15 +12,7 @@ namespace UnityEngine.SceneManagement
 
         public string name { get; }
         public int buildIndex { get; }
-        public bool isLoaded => name != null;
-        public bool IsValid() { return name != null; }
 
-        public GameObject[] GetRootGameObjects()
-        {
-            var roots = new List<GameObject>();
-            foreach (var go in GameObject.Roots()) if (!go._dontDestroyOnLoad) roots.Add(go);
-            return roots.ToArray();
-        }
     }
 
     public static class SceneManager
@@ -41,8 +33,6 @@ namespace UnityEngine.SceneManagement
             if (!_buildOrder.Contains(sceneName)) _buildOrder.Add(sceneName);
         }
 
-        public static int sceneCount => 1;
-        public static int sceneCountInBuildSettings => _buildOrder.Count;
 
         public static Scene GetActiveScene() { return _active; }
 
@@ -84,13 +74,6 @@ namespace UnityEngine.SceneManagement
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return LoadSceneAsync(sceneName); }
         public static AsyncOperation LoadSceneAsync(int buildIndex) { return LoadSceneAsync(_buildOrder[buildIndex]); }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName)
-        {
-            var op = new AsyncOperation();
-            op.Complete();
-            return op;
-        }
 
         internal static void Reset()
         {

@@ -26,33 +26,6 @@ namespace UnityEngine.EventSystems
         }
 
         /// <summary>
-        /// A touch on the object moved by delta before it is lifted: down, begin drag, drag, up, (click), end drag.
-        /// False when the object cannot be hit or nothing took the touch.
-        /// </summary>
-        public static bool Drag(GameObject go, Vector2 delta)
-        {
-            var data = Press(go);
-            if (data == null) return false;
-            bool taken = data.pointerPress != null || data.pointerDrag != null;
-            if (data.pointerDrag != null)
-            {
-                data.position += delta;
-                data.delta = delta;
-                EventDispatch.Execute<IBeginDragHandler>(data.pointerDrag, h => h.OnBeginDrag(data));
-                data.dragging = true;
-                if (data.pointerPress != data.pointerDrag)
-                {
-                    EventDispatch.Execute<IPointerUpHandler>(data.pointerPress, h => h.OnPointerUp(data));
-                    data.eligibleForClick = false;
-                    data.pointerPress = null;
-                }
-                EventDispatch.Execute<IDragHandler>(data.pointerDrag, h => h.OnDrag(data));
-            }
-            taken |= Release(go, data);
-            return taken;
-        }
-
-        /// <summary>
         /// Typing into the InputField on the object: it takes the focus, its text becomes the typed text (checked as the
         /// field checks typed characters, onValueChanged) and the edit ends (onEndEdit). False when the object has no
         /// InputField or it is inactive or not interactable.
