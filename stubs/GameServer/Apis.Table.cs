@@ -11,7 +11,6 @@ namespace GameServer
 {
     public partial class Apis
     {
-        public const string CodeNotActive = "919";      // a move out of turn: "UserNotActived"
         public const string CodeInGame = "922";         // leave / change room during a game: "MenuPopupChangeContent"
         public const string CodeNotInRoom = "903";      // ak_apply_refresh: the player is not in this room
         public const string CodeChipsNotEnough = "1702";
