@@ -18,10 +18,9 @@ namespace GameServer
         {
             lock (_tables)
             {
-                AkTable table = TableOf((string)call.User["id"]);
-                if (table == null || table.RoomId != call.Route || table.Human == null)
+                AkTable table = CallersTable(call);
+                if (table == null)
                 {
-                    call.Fail(CodeNotInRoom);
                     return;
                 }
                 string userId = (string)call.User["id"];
@@ -41,10 +40,9 @@ namespace GameServer
         {
             lock (_tables)
             {
-                AkTable table = TableOf((string)call.User["id"]);
-                if (table == null || table.RoomId != call.Route || table.Human == null)
+                AkTable table = CallersTable(call);
+                if (table == null)
                 {
-                    call.Fail(CodeNotInRoom);
                     return;
                 }
                 string userId = (string)call.User["id"];
@@ -64,10 +62,9 @@ namespace GameServer
         {
             lock (_tables)
             {
-                AkTable table = TableOf((string)call.User["id"]);
-                if (table == null || table.RoomId != call.Route || table.Human == null)
+                AkTable table = CallersTable(call);
+                if (table == null)
                 {
-                    call.Fail(CodeNotInRoom);
                     return;
                 }
                 bool alone = true;

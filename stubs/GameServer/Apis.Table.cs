@@ -28,6 +28,19 @@ namespace GameServer
             _tableTimer = null;
         }
 
+        // The player's table in the room the call is routed to (the caller holds _tables); null, the call failed with
+        // CodeNotInRoom, when he is not at it.
+        private AkTable CallersTable(ApiCall call)
+        {
+            AkTable table = TableOf((string)call.User["id"]);
+            if (table == null || table.RoomId != call.Route || table.Human == null)
+            {
+                call.Fail(CodeNotInRoom);
+                return null;
+            }
+            return table;
+        }
+
         private void RegisterTable()
         {
             _handlers["ak_apply_refresh"] = AkApplyRefresh;
@@ -80,10 +93,9 @@ namespace GameServer
         {
             lock (_tables)
             {
-                AkTable table = TableOf((string)call.User["id"]);
-                if (table == null || table.RoomId != call.Route || table.Human == null)
+                AkTable table = CallersTable(call);
+                if (table == null)
                 {
-                    call.Fail(CodeNotInRoom);
                     return;
                 }
                 string code = move(table, table.Human);
