@@ -275,7 +275,8 @@ namespace GameServer
         }
 
         // get_activity_detail_of_rank: {a label id} -> ActivityRankViewData {a rank id, b blinds, c start, d end, e play type,
-        // f [award {a from rank, b to rank, c rewards}], g integral type, h [integral help {a, b}], j end type, k label id}
+        // f [award {a from rank, b to rank, c rewards}], g integral type, h [integral help {a, b}], i SimpleRankInfoData {a rank type,
+        // b own points, c "1" in the rank, d own place}, j end type, k label id}
         private void GetActivityDetailOfRank(ApiCall call)
         {
             JToken activity = ActivityOfLabel(call);
@@ -284,6 +285,7 @@ namespace GameServer
                 call.Fail(CodeBadParameter);
                 return;
             }
+            var ranked = _world.Accounts.OrderByDescending(u => ActivityProgress(u, activity)).ToList();
             call.Reply = new JObject
             {
                 ["a"] = (string)activity["id"],
@@ -294,6 +296,10 @@ namespace GameServer
                 ["f"] = RankAwards(activity),
                 ["g"] = (string)activity["integralType"],
                 ["h"] = new JArray((activity["integralHelp"] ?? new JArray()).Select(h => new JObject { ["a"] = (string)h["a"], ["b"] = (string)h["b"] })),
+                ["i"] = new JObject
+                {
+                    ["a"] = "1", ["b"] = ActivityProgress(call.User, activity).ToString(), ["c"] = "1", ["d"] = (ranked.IndexOf(call.User) + 1).ToString(),
+                },
                 ["j"] = "0",
                 ["k"] = call.Param("a"),
             };

@@ -85,7 +85,7 @@ namespace GameServer
             long coins = exist ? (long)prop["coinsIfOwned"] * count : 0;
             if (exist)
             {
-                call.User["coins"] = (long)call.User["coins"] + coins;
+                GiveCoins(call.User, coins);
             }
             else
             {

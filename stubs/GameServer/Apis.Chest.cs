@@ -139,7 +139,7 @@ namespace GameServer
                     call.Fail(CodeNotEnoughDiamonds);
                     return;
                 }
-                user["diamonds"] = (long)user["diamonds"] - price;
+                GiveDiamonds(user, -price);
             }
             else if (ChestState(chest) != ChestOpen)
             {

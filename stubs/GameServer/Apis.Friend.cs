@@ -235,9 +235,8 @@ namespace GameServer
             JArray messages = (JArray)FriendData(call.User)["fansMessages"];
             JArray list = new JArray();
             bool hadUnread = false;
-            for (int i = messages.Count - 1; i >= 0; i--)
+            foreach (JToken message in messages)
             {
-                JToken message = messages[i];
                 hadUnread |= !(bool)message["read"];
                 message["read"] = true;
                 list.Add(new JObject
@@ -382,7 +381,7 @@ namespace GameServer
             {
                 next = Math.Max(next, int.Parse((string)message["id"]) + 1);
             }
-            messages.Add(new JObject
+            messages.Insert(0, new JObject
             {
                 ["id"] = next.ToString(),
                 ["icon"] = "fans_friend.png",

@@ -169,7 +169,7 @@ namespace GameServer
         }
 
         // get_user_base_role_info: PersonalRoleDetailInfoParam p {a id} -> {a [PersonalRoleDetailInfo {a role id, b skin, c name, d level,
-        // e star, f using time, g image, h "1" in use, i "1" owned}]}
+        // e star, f using time, g image, h "1" in use, i EM_RoleOwnState: 0 own, 1 experience}]}
         private void GetUserBaseRoleInfo(ApiCall call)
         {
             JToken info = InfoOf(call.Param("a"));
@@ -183,17 +183,20 @@ namespace GameServer
                 {
                     continue;
                 }
+                // the level and star of the role's group as the account grew it (level 1 before any growth); owned roles are for ever
+                JToken group = RoleTables["groups"].FirstOrDefault(g => g["roles"].Any(r => (string)r == id));
+                JToken growth = group == null ? null : info["roleGroups"]?[(string)group["id"]];
                 list.Add(new JObject
                 {
                     ["a"] = id,
                     ["b"] = "",
                     ["c"] = (string)role["name"],
-                    ["d"] = "1",
-                    ["e"] = "0",
+                    ["d"] = (growth?["level"] ?? 1).ToString(),
+                    ["e"] = (growth?["star"] ?? 0).ToString(),
                     ["f"] = "0",
                     ["g"] = (string)role["img"],
                     ["h"] = Flag(id == using_),
-                    ["i"] = "1",
+                    ["i"] = "0",
                 });
             }
             call.Reply = new JObject { ["a"] = list };

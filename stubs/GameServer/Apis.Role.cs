@@ -59,7 +59,7 @@ namespace GameServer
 
         // get_one_role_group: GetSingleGroupRequest {a group} -> GetOneRoleGroupCfgApi {a level, b level cap of the star, c exp in
         // the level, d exp the level needs, e star, f top star, g level materials owned, h button 0 top / 1 level up / 2 star up,
-        // i [RoleSkillCfgApi {a this level's text, b next level's text, c icon, d name, e id}], j star stone {a name, b image,
+        // i [RoleSkillCfgApi {a this level's text, b next level's text, c icon, d name, e id, f/g this and next level's detail}], j star stone {a name, b image,
         // c needed, d owned}, k [RoleCfgApi {a id, b name, c sex, d using, e owned 1 / not 0, g state 0 owned / 1 in use /
         // 2 to unlock, h price, i skin in use}], l skill in use, m group owned, n in use, o news, p unlock money 1 coins /
         // 2 diamonds, q unlock price, r coins an exp costs, s coins a star stone costs}; an unknown group: CodeBadParameter.
@@ -476,18 +476,27 @@ namespace GameServer
             return reply;
         }
 
-        // A skill's text at this level and the next: its percent is base + perLevel a level + perStar a star, shown in [ ].
+        // A skill's text at this level and the next: its percent is base + perLevel a level + perStar a star, shown in [ ]; with
+        // each one's detail (AkSkillDescDetailApi {a text, b chance, c chance added, d effect base, e effect added by level and star}).
         private JObject SkillText(JToken skill, JObject growth)
         {
             int level = (int)growth["level"];
             int star = (int)growth["star"];
-            Func<int, int, string> text = (lv, st) => string.Format(CultureInfo.InvariantCulture, (string)skill["desc"],
-                (int)skill["base"] + (int)skill["perLevel"] * lv + (int)skill["perStar"] * st);
+            Func<int, int, int> added = (lv, st) => (int)skill["perLevel"] * lv + (int)skill["perStar"] * st;
+            Func<int, int, string> text = (lv, st) => string.Format(CultureInfo.InvariantCulture, (string)skill["desc"], (int)skill["base"] + added(lv, st));
+            Func<int, int, JObject> detail = (lv, st) => new JObject
+            {
+                ["a"] = text(lv, st), ["b"] = skill["chance"].ToString(), ["c"] = "0", ["d"] = skill["base"].ToString(), ["e"] = added(lv, st).ToString(),
+            };
             bool atCap = level >= LevelCap(growth);
+            int nextLevel = atCap ? level : level + 1;
+            int nextStar = atCap ? Math.Min(star + 1, TopStar) : star;
             return new JObject
             {
                 ["a"] = text(level, star),
-                ["b"] = atCap ? text(level, Math.Min(star + 1, TopStar)) : text(level + 1, star),
+                ["b"] = text(nextLevel, nextStar),
+                ["f"] = detail(level, star),
+                ["g"] = detail(nextLevel, nextStar),
             };
         }
 

@@ -39,7 +39,7 @@ namespace GameServer
             }
             JToken day = _world["signin"]["days"][today];
             long reward = (long)day["coins"] + (long)day["add"];
-            call.User["coins"] = (long)call.User["coins"] + reward;
+            GiveCoins(call.User, reward);
             call.User["signinDays"] = row + 1;
             call.User["signinLast"] = SigninDate(DateTime.Today);
             call.Reply = new JObject { ["a"] = reward.ToString(), ["b"] = call.User["coins"].ToString() };
@@ -101,7 +101,7 @@ namespace GameServer
                 return;
             }
 
-            call.User["coins"] = (long)call.User["coins"] - cost;
+            GiveCoins(call.User, -cost);
             JArray ids = new JArray();
             JArray gots = new JArray();
             for (int i = 0; i < spins; i++)
@@ -185,7 +185,7 @@ namespace GameServer
                 call.Fail(CodeNotEnoughCoins);
                 return;
             }
-            call.User["coins"] = (long)call.User["coins"] - price;
+            GiveCoins(call.User, -price);
             JObject got = SigninGive(call.User, goods);
             call.Reply = new JObject { ["a"] = call.User["coins"].ToString(), ["b"] = got ?? new JObject() };
         }
@@ -281,11 +281,11 @@ namespace GameServer
             string type = (string)reward["type"];
             if (type == "1")
             {
-                user["coins"] = (long)user["coins"] + (long)reward["count"];
+                GiveCoins(user, (long)reward["count"]);
             }
             else if (type == "2")
             {
-                user["diamonds"] = (long)user["diamonds"] + (long)reward["count"];
+                GiveDiamonds(user, (long)reward["count"]);
             }
             else if (type == "3")
             {
@@ -296,7 +296,7 @@ namespace GameServer
                 if (owned)
                 {
                     instead = role == null ? "0" : (string)role["discountPrice"];
-                    user["coins"] = (long)user["coins"] + long.Parse(instead);
+                    GiveCoins(user, long.Parse(instead));
                 }
                 else
                 {

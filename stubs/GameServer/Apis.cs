@@ -197,7 +197,7 @@ namespace GameServer
             if (recall)
             {
                 // the recall award comes with the login that brings it: get_recall_login_reward shows what was given
-                user["coins"] = (long)user["coins"] + (long)_world["recallReward"]["coins"];
+                GiveCoins(user, (long)_world["recallReward"]["coins"]);
             }
             p["b"] = Flag(recall);
             p["d"] = Flag((bool)server["gameLogicSwitch"]);

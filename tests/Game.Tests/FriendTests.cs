@@ -115,10 +115,11 @@ namespace Game.Tests
                 Assert.Null(Player.Shell.Find(Tabs + "/Message/Red_Point"));
                 Assert.Contains("accepted your friend request", game.Do("tree " + Messages));
 
+                // newest first: the first item, the gift of 3 hours ago, is the one deleted
                 game.Do("click " + Friends + "/Image_Title/Button_Delete");
                 game.Do("click " + Messages + "/Scroll_View/Viewport/Content/Item/Button_Delete");
-                Assert.True(game.RunUntil(() => !game.Do("tree " + Messages).Contains("accepted your friend request")));
-                Assert.Contains("sent you 1000 coins", game.Do("tree " + Messages));
+                Assert.True(game.RunUntil(() => !game.Do("tree " + Messages).Contains("sent you 1000 coins")));
+                Assert.Contains("accepted your friend request", game.Do("tree " + Messages));
                 Assert.Single(Me(game)["fansMessages"]);
             }
         }

@@ -41,6 +41,8 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => TextAt(SignIn + "Bean_Assets/Text") == "51K", 10));
                 Assert.Equal("1Kเม็ด", TextAt(SignIn + "Left_View/Today/Item_Chip/Details/Text_Chip"));
                 Assert.Equal(51000L, (long)user["coins"]);
+                // the lobby hears of it too (coins_change): its room list shows the chips
+                Assert.True(game.RunUntil(() => TextAt("HallRoot/MainView/PopWindows/Room_List_Panel/TopContent/Chips/Text_ChipsNUB") == "51K", 10));
 
                 // the free spin, once the wheel shows its ten awards: it turns to 800 coins and shows them
                 Assert.True(game.RunUntil(() => TextAt(SignIn + "Right_View/Reward_10/Reward_Item(Clone)/Text_Prize") == "3000 Coins", 10));
