@@ -70,10 +70,15 @@ namespace Player
             GameObject.Placeholder("MainView").transform.SetParent(root, false);
         }
 
-        /// <summary>The table scene: its root, and the camera of the 3D models, whose RayToRole sends a tap on a seated role to its seat.</summary>
+        /// <summary>The table scene: its root, and the camera of the 3D models, whose RayToRole sends a tap on a seated role to its seat;
+        /// the curve points of the chips flying between two of the five seats, which the seats list by their names ("ij", seat i to seat j).</summary>
         private static void BuildAKGameRoom()
         {
-            BuildRoot<AKRoot>("AKRoot");
+            BuildRoot<AKRoot>("Root");
+            var beizerPos = GameObject.Find("Root/MainView/UIRoot/PlayerInfoPanel/Panel/RootBeizerPos").transform;
+            for (int from = 0; from < 5; from++)
+                for (int to = 0; to < 5; to++)
+                    if (from != to) new GameObject(from.ToString() + to).transform.SetParent(beizerPos, false);
             SceneObject<Camera>("Camera_Model", c => c.gameObject.AddComponent<RayToRole>()).gameObject.SetActive(true);
         }
 
@@ -85,19 +90,21 @@ namespace Player
             root.gameObject.SetActive(true);
         }
 
-        /// <summary>The scene "Lobby": its root, and the tip windows' layer beside the pop windows, which the pop window finds by name (GameObject.Find("TipWindows")).</summary>
+        /// <summary>The scene "Lobby": its root, and the tip windows' layer beside the pop windows, which the pop window finds by name (GameObject.Find("TipWindows"));
+        /// the camera of the pop-up role models, which the role unlock view finds by name.</summary>
         public static void BuildLobby()
         {
-            var root = SceneObject<HallRoot>("HallRoot", null);
+            var root = SceneObject<HallRoot>("Root", null);
             MainView(root.transform);
             root.transform.Find("MainView/TipWindows");
+            SceneObject<Camera>("Camera_Model_Popup", null).gameObject.SetActive(true);
             root.gameObject.SetActive(true);
         }
 
         /// <summary>The scene "Guide": its root, and the tip windows' layer that its pop window finds by name (GameObject.Find("TipWindows")).</summary>
         public static void BuildGuide()
         {
-            var root = SceneObject<GuideRoot>("GuideRoot", null);
+            var root = SceneObject<GuideRoot>("Root", null);
             MainView(root.transform);
             root.transform.Find("MainView/GuideCanvas/TipWindows");
             root.gameObject.SetActive(true);
@@ -128,9 +135,8 @@ namespace Player
                 launcher._loginAwardTimerManager = Prefab<LoginAwardTimerManager>("LoginAwardTimerManager");
                 launcher._chestSystemTimerManager = Prefab<ChestSystemTimerManager>("ChestSystemTimerManager");
             });
-            // the start animation's root, whose content is not written
-            GameObject.Placeholder("Root");
-            var root = SceneObject<LoginRoot>("LoginRoot", null);
+            // the scene's root holds the start animation (LoginMainView plays it), whose clip is not written
+            var root = SceneObject<LoginRoot>("Root", r => r.gameObject.AddComponent<Animation>().clip = new AnimationClip());
             MainView(root.transform);
             launcherObject.gameObject.SetActive(true);
             root.gameObject.SetActive(true);

@@ -8,8 +8,8 @@ namespace Game.Tests
 {
     public class ActivityTests
     {
-        private const string Tourist = "LoginRoot/MainView/Canvas/Login/Button_Tourist";
-        private const string Pop = "HallRoot/MainView/PopWindows";
+        private const string Tourist = "Root/MainView/Canvas/Login/Button_Tourist";
+        private const string Pop = "Root/MainView/PopWindows";
         private const string Center = Pop + "/ActivityCenter/Panel";
         private const string PlayBar = Center + "/RightBar_PlayingCards/Viewport/Scroll View/m_Content/ActivityPlayCardBar(Clone)";
 
@@ -116,7 +116,7 @@ namespace Game.Tests
         [Fact]
         public void RoomActivityViewAndTipsShowTheServersProgressAndTheTipsTakeTheReward()
         {
-            const string Root = "AKRoot/MainView/UIRoot";
+            const string Root = "Root/MainView/UIRoot";
             const string View = Root + "/CommonPopWindowPanel/Activity_Table";
             const string Items = View + "/Panel/Activity_Center/ViewPort/Content";
             const string Tip = Root + "/ActivityTipsPanel/Activity_Table_Pop";
@@ -176,7 +176,7 @@ namespace Game.Tests
                 game.Server.World["table"]["startSeconds"] = 2;
                 Assert.True(game.RunUntil(() => Player.Shell.Find(Tourist) != null, 15));
                 game.Do("click " + Tourist);
-                Assert.True(game.RunUntil(() => game.Do("click AKRoot/MainView/UIRoot/SelfHandcardPanel/OperationPanel/Pfb_SelfHandcardBtns(Clone)/Button_Compare") == "", 30));
+                Assert.True(game.RunUntil(() => game.Do("click Root/MainView/UIRoot/SelfHandcardPanel/OperationPanel/Pfb_SelfHandcardBtns(Clone)/Button_Compare") == "", 30));
                 JObject account = Account(game);
                 Assert.True(game.RunUntil(() => game.Server.Apis.TableOf((string)account["id"]).Status == GameServer.AkTable.StatusOver, 10));
                 Assert.Equal(1, (int)account["activityProgress"]["1"]);

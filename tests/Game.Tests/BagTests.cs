@@ -10,9 +10,9 @@ namespace Game.Tests
 {
     public class BagTests
     {
-        private const string Tourist = "LoginRoot/MainView/Canvas/Login/Button_Tourist";
-        private const string PopWindows = "HallRoot/MainView/PopWindows";
-        private const string Entry = "HallRoot/MainView/RootHallCanvas/HallUI_Panel/HallDownBar/Panel/Image_DownBarBG/Button_Tasku";
+        private const string Tourist = "Root/MainView/Canvas/Login/Button_Tourist";
+        private const string PopWindows = "Root/MainView/PopWindows";
+        private const string Entry = "Root/MainView/RootHallCanvas/HallUI_Panel/HallDownBar/Panel/Image_DownBarBG/Button_Tasku";
         private const string Bag = PopWindows + "/BackpackCenter/Panel";
         private const string List = Bag + "/DownBar/Prop/LeftBar/ScrollView/Viewport/Content";
         private const string Detail = Bag + "/DownBar/Prop/RightBar/Image_Bg/Content";

@@ -10,14 +10,14 @@ namespace Game.Tests
 {
     public class ChestTests
     {
-        private const string Tourist = "LoginRoot/MainView/Canvas/Login/Button_Tourist";
-        private const string PopWindows = "HallRoot/MainView/PopWindows";
-        private const string Entry = "HallRoot/MainView/RootHallCanvas/HallUI_Panel/HallTopBar/Panel/Icon/SurpriseTreasureChest/Button_TreasureBox";
+        private const string Tourist = "Root/MainView/Canvas/Login/Button_Tourist";
+        private const string PopWindows = "Root/MainView/PopWindows";
+        private const string Entry = "Root/MainView/RootHallCanvas/HallUI_Panel/HallTopBar/Panel/Icon/SurpriseTreasureChest/Button_TreasureBox";
         private const string Chests = PopWindows + "/SurpriseTreasureChest/Panel/Chests/Chest_";
         private const string Detail = PopWindows + "/SurpriseTreasureChestDetails";
         private const string Reward = PopWindows + "/SurpriseTreasureChest_Receive/Panel";
         private const string NewChest = PopWindows + "/TreasureChestRewardPop/Panel";
-        private const string TopBar = "HallRoot/MainView/RootHallCanvas/HallUI_Panel/HallTopBar/Panel/InformationBar/Panel";
+        private const string TopBar = "Root/MainView/RootHallCanvas/HallUI_Panel/HallTopBar/Panel/InformationBar/Panel";
 
         // A guest whose novice guide is done (all but the chest tips) comes to the Lobby; the entry pop-ups are closed as a player closes them.
         private static JObject Lobby(TestGame game)
@@ -98,7 +98,7 @@ namespace Game.Tests
                 game.Do("click " + Chests + "1/ClickReceiver");
                 Assert.True(game.RunUntil(() => Shows(Detail + "/Panel/Operation/UnlockOpenBar/Button/Text_Number", "29")));
                 game.Do("click " + Detail + "/Panel/Operation/UnlockOpenBar/Button");
-                Assert.True(game.RunUntil(() => Shows("HallRoot/MainView/TipWindows/Common_Tips/Image_BG/Text", "Not enough diamonds.")));
+                Assert.True(game.RunUntil(() => Shows("Root/MainView/TipWindows/Common_Tips/Image_BG/Text", "Not enough diamonds.")));
                 Assert.Equal(diamonds - 7, (long)user["diamonds"]);
 
                 // back in the lobby: the balances the server pushed, the entry counting down

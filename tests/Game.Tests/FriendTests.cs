@@ -9,8 +9,8 @@ namespace Game.Tests
 {
     public class FriendTests
     {
-        private const string FriendButton = "HallRoot/MainView/RootHallCanvas/HallUI_Panel/HallDownBar/Panel/Image_DownBarBG/Button_Teman";
-        private const string Friends = "HallRoot/MainView/PopWindows/FriendSystem";
+        private const string FriendButton = "Root/MainView/RootHallCanvas/HallUI_Panel/HallDownBar/Panel/Image_DownBarBG/Button_Teman";
+        private const string Friends = "Root/MainView/PopWindows/FriendSystem";
         private const string Tabs = Friends + "/Left_Button/List_Button";
         private const string FriendList = Friends + "/Right_List/FriendsList";
         private const string Applicants = Friends + "/Right_List/Applicant";
@@ -134,10 +134,10 @@ namespace Game.Tests
             player["guideState"] = 16383;
             player["regRewardDays"] = 3;
             game.Server.World["modules"]["signinAwardDisabled"] = true;
-            Assert.True(game.RunUntil(() => Player.Shell.Find("LoginRoot/MainView/Canvas/Login/Button_Tourist") != null, 15));
-            game.Do("click LoginRoot/MainView/Canvas/Login/Button_Tourist");
-            Assert.True(game.RunUntil(() => Player.Shell.Find("HallRoot/MainView/PopWindows/ActivityCenter") != null, 15));
-            game.Do("click HallRoot/MainView/PopWindows/ActivityCenter/Panel/Button_Close");
+            Assert.True(game.RunUntil(() => Player.Shell.Find("Root/MainView/Canvas/Login/Button_Tourist") != null, 15));
+            game.Do("click Root/MainView/Canvas/Login/Button_Tourist");
+            Assert.True(game.RunUntil(() => Player.Shell.Find("Root/MainView/PopWindows/ActivityCenter") != null, 15));
+            game.Do("click Root/MainView/PopWindows/ActivityCenter/Panel/Button_Close");
             Assert.True(game.RunUntil(() => Player.Shell.Find(FriendButton) != null));
             Assert.True(game.RunUntil(() => game.Server.Calls.Contains("tcp:auth")));
             return game;

@@ -12,11 +12,11 @@ namespace Game.Tests
 {
     public class GuideTests
     {
-        private const string Tourist = "LoginRoot/MainView/Canvas/Login/Button_Tourist";
-        private const string GiftBox = "GuideRoot/MainView/GuideCanvas/BoxPopup/GiveBox/SkeletonGraphic (98K_GiftBox)";
-        private const string GuideReward = "GuideRoot/MainView/GuideCanvas/PopWindows/CommonRewardPop";
-        private const string LobbyGuide = "HallRoot/MainView/GuideRoot";
-        private const string HallReward = "HallRoot/MainView/PopWindows/CommonRewardPop";
+        private const string Tourist = "Root/MainView/Canvas/Login/Button_Tourist";
+        private const string GiftBox = "Root/MainView/GuideCanvas/BoxPopup/GiveBox/SkeletonGraphic (98K_GiftBox)";
+        private const string GuideReward = "Root/MainView/GuideCanvas/PopWindows/CommonRewardPop";
+        private const string LobbyGuide = "Root/MainView/GuideRoot";
+        private const string HallReward = "Root/MainView/PopWindows/CommonRewardPop";
 
         // The guide's progress lives in the game's memory as well as in the saved data: a new run of the game starts without it.
         private static TestGame NewGame()
@@ -46,7 +46,7 @@ namespace Game.Tests
             {
                 LogIn(game);
                 Assert.True(game.RunUntil(() => Shows(GiftBox), 15));
-                Assert.Contains("BoxPopup/Tips/Text_Character \"Welcome, Guest100001!", game.Do("tree GuideRoot"));
+                Assert.Contains("BoxPopup/Tips/Text_Character \"Welcome, Guest100001!", game.Do("tree Root"));
                 Assert.Single(game.Server.Calls, "finish_op_guide");
                 var account = game.Server.World.FindById("100001");
                 Assert.Equal(1, (int)account["noviceAward"]);
@@ -58,11 +58,11 @@ namespace Game.Tests
                 Assert.Contains("Text_Count \"x50K\"", game.Do("tree " + GuideReward));
                 game.RunUntil(() => Player.Shell.Find(GuideReward).GetComponent<Button>().interactable, 3);
                 Assert.Equal("", game.Do("click " + GuideReward));
-                Assert.True(game.RunUntil(() => Shows("HallRoot/MainView"), 10));
+                Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<HallRoot>() != null, 10));
 
                 // the lobby guide: the register award's button, then Play Now
                 Assert.True(game.RunUntil(() => Shows(LobbyGuide + "/SignGo/Finger_Click"), 10));
-                Assert.Equal("", game.Do("click HallRoot/MainView/PopWindows/RegistAward/Panel/GetReward/Button_GetAward"));
+                Assert.Equal("", game.Do("click Root/MainView/PopWindows/RegistAward/Panel/GetReward/Button_GetAward"));
                 Assert.True(game.RunUntil(() => Shows(HallReward) && Player.Shell.Find(HallReward).GetComponent<Button>().interactable, 5));
                 Assert.Equal("", game.Do("click " + HallReward));
                 Assert.True(game.RunUntil(() => Shows(LobbyGuide + "/PlayGo/Finger_Click"), 5));
@@ -72,7 +72,7 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => (int)account["guideState"] == done, 5));
                 Assert.False(Shows(LobbyGuide + "/PlayGo/Finger_Click"));
                 // Play Now seats the player at a table; he leaves it before the next login
-                Assert.True(game.RunUntil(() => Shows("AKRoot/MainView"), 10));
+                Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<AKRoot>() != null, 10));
                 account["room"] = "";
 
                 // the next login, on a new install of the same device: straight to the lobby, the stages done are not shown again
@@ -84,8 +84,8 @@ namespace Game.Tests
                 NoviceGuideData.GetInstance()._currentGuideStage = ENoviceGuideStage.None;
                 Player.Scenes.Start();
                 LogIn(game);
-                Assert.True(game.RunUntil(() => Shows("HallRoot/MainView"), 15));
-                Assert.False(Shows("GuideRoot"));
+                Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<HallRoot>() != null, 15));
+                Assert.Null(UnityEngine.Object.FindObjectOfType<GuideRoot>());
                 Assert.DoesNotContain("finish_op_guide", game.Server.Calls.Skip(calls));
                 Assert.True(NoviceGuideData.GetInstance().HaveGuided(ENoviceGuideStage.PlayNowStage));
                 game.Do("wait 1");
@@ -104,7 +104,7 @@ namespace Game.Tests
                 int local = (int)(ENoviceGuideStage.PlayNowStage | ENoviceGuideStage.KnapsackStage);
                 PlayerPrefs.SetInt("100001|NoviceGuideData", local);
                 LogIn(game);
-                Assert.True(game.RunUntil(() => Shows("HallRoot/MainView"), 15));
+                Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<HallRoot>() != null, 15));
                 var account = game.Server.World.FindById("100001");
                 // the server keeps every stage either side has done
                 Assert.True(game.RunUntil(() => (int)account["guideState"] == (local | (int)ENoviceGuideStage.SignStage), 5));
@@ -121,7 +121,7 @@ namespace Game.Tests
                 game.Server.World["player"]["noviceAward"] = 1;
                 game.Server.World["player"]["room"] = (string)game.Server.World["rooms"][0]["id"];
                 LogIn(game);
-                const string roomGuide = "AKRoot/MainView/UIRoot/GuideRoot";
+                const string roomGuide = "Root/MainView/UIRoot/GuideRoot";
                 Assert.True(game.RunUntil(() => Shows(roomGuide + "/PalyerRoot/Finger_Click"), 25));
                 Assert.Matches("TipsCoordinate_[LR]/Dialogue_R/Text \"Tap a player", game.Do("tree " + roomGuide));
                 var account = game.Server.World.FindById("100001");
@@ -139,7 +139,7 @@ namespace Game.Tests
                 game.Server.World["player"]["guideState"] = (int)(ENoviceGuideStage.SignStage | ENoviceGuideStage.PlayNowStage);
                 game.Server.World["player"]["regRewardDays"] = ((Newtonsoft.Json.Linq.JArray)game.Server.World["registerReward"]["days"]).Count;
                 LogIn(game);
-                Assert.True(game.RunUntil(() => Shows("HallRoot/MainView"), 15));
+                Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<HallRoot>() != null, 15));
                 bool finished = false;
                 var context = (MVCSContext)UnityEngine.Object.FindObjectOfType<HallRoot>().context;
                 context.dispatcher.AddListener("LobbyGuideFinish", () => finished = true);

@@ -10,12 +10,12 @@ namespace Game.Tests
     // Personal info (job 13): PersonalCenter (PersonalInfoView -> PersonalInfoMediator) opened from the top bar's InformationBar.
     public class InfoTests
     {
-        private const string Tourist = "LoginRoot/MainView/Canvas/Login/Button_Tourist";
-        private const string Pop = "HallRoot/MainView/PopWindows";
-        private const string TopBar = "HallRoot/MainView/RootHallCanvas/HallUI_Panel/HallTopBar/Panel";
+        private const string Tourist = "Root/MainView/Canvas/Login/Button_Tourist";
+        private const string Pop = "Root/MainView/PopWindows";
+        private const string TopBar = "Root/MainView/RootHallCanvas/HallUI_Panel/HallTopBar/Panel";
         private const string Myself = Pop + "/PersonalCenter/Panel/RightBar/Data/Myself";
         private const string Other = Pop + "/PersonalCenter/Panel/RightBar/Data/Other";
-        private const string FriendButton = "HallRoot/MainView/RootHallCanvas/HallUI_Panel/HallDownBar/Panel/Image_DownBarBG/Button_Teman";
+        private const string FriendButton = "Root/MainView/RootHallCanvas/HallUI_Panel/HallDownBar/Panel/Image_DownBarBG/Button_Teman";
         private const string Applicant = Pop + "/FriendSystem/Right_List/Applicant/Scroll_View/Viewport/Content/Item";
 
         // A guest whose novice guide is done, in the Lobby with the activity center closed.
@@ -142,8 +142,8 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => Player.Shell.Find(Tourist) != null, 15));
                 game.Do("click " + Tourist);
 
-                const string Model = "AKRoot/MainView/ModelRoot/PlayerModel/Root_1/New Game Object";
-                const string Seen = "AKRoot/MainView/UIRoot/CommonPopWindowPanel/PersonalCenter/Panel/RightBar/Data/Other";
+                const string Model = "Root/MainView/ModelRoot/PlayerModel/Root_1/New Game Object";
+                const string Seen = "Root/MainView/UIRoot/CommonPopWindowPanel/PersonalCenter/Panel/RightBar/Data/Other";
                 Assert.True(game.RunUntil(() => game.Do("click " + Model) == "", 20));
                 Assert.True(game.RunUntil(() => game.Do("tree " + Seen).Contains("Text_UID \"UID:" + other["id"] + "\"")));
                 Assert.Contains(Seen + "/Text_Name \"Wulan\"", game.Do("tree " + Seen));
@@ -163,7 +163,7 @@ namespace Game.Tests
                 string name = (string)Account(game)["name"];
                 EditName(game, "");
                 // the plugin keeps the edit open, says why and sends nothing
-                Assert.True(game.RunUntil(() => game.Do("tree HallRoot/MainView/TipWindows").Contains("\"The nickname cannot be empty.\"")));
+                Assert.True(game.RunUntil(() => game.Do("tree Root/MainView/TipWindows").Contains("\"The nickname cannot be empty.\"")));
                 Assert.Contains("NameTFInputField", game.Do("tree " + Myself + "/Name"));
                 Assert.DoesNotContain("modify_base_info", game.Server.Calls);
                 Assert.Equal(global::GameServer.Apis.CodeBadParameter, (string)Post(game, "modify_base_info", new JObject { ["b"] = " " })["r"]);

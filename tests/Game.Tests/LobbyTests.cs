@@ -11,9 +11,9 @@ namespace Game.Tests
 {
     public class LobbyTests
     {
-        private const string Tourist = "LoginRoot/MainView/Canvas/Login/Button_Tourist";
-        private const string Pop = "HallRoot/MainView/PopWindows";
-        private const string TopBar = "HallRoot/MainView/RootHallCanvas/HallUI_Panel/HallTopBar/Panel";
+        private const string Tourist = "Root/MainView/Canvas/Login/Button_Tourist";
+        private const string Pop = "Root/MainView/PopWindows";
+        private const string TopBar = "Root/MainView/RootHallCanvas/HallUI_Panel/HallTopBar/Panel";
 
         // An account whose novice guide is done comes to the Lobby (LoginMainMediator.OnLoadRequiredFinish); the sign-in
         // award is switched off (module_disable) so that the entry chain holds only what a test is about.

@@ -5,6 +5,7 @@ using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using VELLAVO.ApiModel;
+using VELLAVO.Main;
 using VELLAVO.Manager;
 using VELLAVO.Utils;
 using Xunit;
@@ -13,7 +14,7 @@ namespace Game.Tests
 {
     public class LoginTests
     {
-        private const string Tourist = "LoginRoot/MainView/Canvas/Login/Button_Tourist";
+        private const string Tourist = "Root/MainView/Canvas/Login/Button_Tourist";
 
         // What LoginMainMediator loads after the login before it changes the scene (IsRequiredFinished).
         private static readonly string[] RequiredInfo =
@@ -49,7 +50,7 @@ namespace Game.Tests
             using (var game = new TestGame())
             {
                 GuestLogin(game);
-                Assert.True(game.RunUntil(() => Player.Shell.Find("GuideRoot/MainView") != null, 15));
+                Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<GuideRoot>() != null, 15));
 
                 var calls = game.Server.Calls;
                 Assert.Equal("login", calls[0]);
@@ -63,7 +64,7 @@ namespace Game.Tests
                 Assert.Equal("0", PlayerPrefs.GetString("##UserType"));
                 Assert.Equal((string)account["id"], UserInfoManager.Instance()._selfBaseInfo._userID);
                 Assert.Equal("Guide", PlayerPrefs.GetString("##CurrentSceneName"));
-                Assert.Null(Player.Shell.Find("LoginRoot"));
+                Assert.Null(UnityEngine.Object.FindObjectOfType<LoginRoot>());
 
                 // the report's ping measures ten round trips and stops: the server hands the times back
                 Assert.True(game.RunUntil(() => game.Server.Calls.Count(c => c == "ping") >= 10));
@@ -78,12 +79,12 @@ namespace Game.Tests
             using (var game = new TestGame())
             {
                 GuestLogin(game);
-                Assert.True(game.RunUntil(() => Player.Shell.Find("GuideRoot/MainView") != null, 15));
+                Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<GuideRoot>() != null, 15));
                 string id = (string)Account(game)["id"];
                 int before = game.Server.Calls.Count;
 
                 StartAgain();
-                Assert.True(game.RunUntil(() => Player.Shell.Find("HallRoot/MainView") != null, 15));
+                Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<HallRoot>() != null, 15));
 
                 // no click: the saved guest logs in as the same account, which has been in once, so the Lobby comes next
                 var again = game.Server.Calls.Skip(before).ToList();
@@ -109,7 +110,7 @@ namespace Game.Tests
 
             using (var game = new TestGame(data))
             {
-                Assert.True(game.RunUntil(() => Player.Shell.Find("GuideRoot/MainView") != null, 15));
+                Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<GuideRoot>() != null, 15));
                 Assert.Equal("login", game.Server.Calls[0]);
                 string token = (string)Account(game)["token"];
                 Assert.Equal(token, PlayerPrefs.GetString("##UserToken"));
@@ -133,10 +134,10 @@ namespace Game.Tests
         {
             using (var game = new TestGame())
             {
-                Assert.True(game.RunUntil(() => Player.Shell.Find("LoginRoot/MainView/Canvas/Login/Button_FB") != null));
-                game.Do("click LoginRoot/MainView/Canvas/Login/Button_FB");
+                Assert.True(game.RunUntil(() => Player.Shell.Find("Root/MainView/Canvas/Login/Button_FB") != null));
+                game.Do("click Root/MainView/Canvas/Login/Button_FB");
 
-                Assert.True(game.RunUntil(() => game.Do("tree LoginRoot/MainView/Canvas/TipWindows").Contains("Common_Tips/Image_BG/Text \"Facebook login failed")));
+                Assert.True(game.RunUntil(() => game.Do("tree Root/MainView/Canvas/TipWindows").Contains("Common_Tips/Image_BG/Text \"Facebook login failed")));
                 Assert.True(game.RunUntil(() => game.Server.Calls.Contains("is_fb_trouble")));
                 Assert.DoesNotContain("login", game.Server.Calls);
                 Assert.NotNull(Player.Shell.Find(Tourist));
@@ -153,7 +154,7 @@ namespace Game.Tests
                 game.Server.World["server"]["minVersion"] = "1.1.0";
                 GuestLogin(game);
 
-                const string announce = "LoginRoot/MainView/Canvas/PopWindows/Common_VersionAnnouncement";
+                const string announce = "Root/MainView/Canvas/PopWindows/Common_VersionAnnouncement";
                 Assert.True(game.RunUntil(() => Player.Shell.Find(announce) != null));
                 string tree = game.Do("tree " + announce);
                 Assert.Contains("Text_Title \"New version 1.1.0\"", tree);

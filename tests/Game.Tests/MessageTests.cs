@@ -8,9 +8,9 @@ namespace Game.Tests
 {
     public class MessageTests
     {
-        private const string Tourist = "LoginRoot/MainView/Canvas/Login/Button_Tourist";
-        private const string Pop = "HallRoot/MainView/PopWindows";
-        private const string DownBar = "HallRoot/MainView/RootHallCanvas/HallUI_Panel/HallDownBar/Panel/Image_DownBarBG";
+        private const string Tourist = "Root/MainView/Canvas/Login/Button_Tourist";
+        private const string Pop = "Root/MainView/PopWindows";
+        private const string DownBar = "Root/MainView/RootHallCanvas/HallUI_Panel/HallDownBar/Panel/Image_DownBarBG";
         private const string Center = Pop + "/MessageCenter/Panel";
         private const string List = Center + "/HasMessage/MsgList/Viewport/Content";
         private const string Item = List + "/MessageListItem";
@@ -57,7 +57,7 @@ namespace Game.Tests
 
         private static void DeleteAll(TestGame game)
         {
-            const string ok = "HallRoot/MainView/TipWindows/Common_Pop/Panel/Buttons/Button_OK";
+            const string ok = "Root/MainView/TipWindows/Common_Pop/Panel/Buttons/Button_OK";
             Click(game, Center + "/HasMessage/Button_DeleteAll");
             Assert.True(game.RunUntil(() => Shown(ok)));
             game.Do("click " + ok);
@@ -128,7 +128,7 @@ namespace Game.Tests
                 game.Do("click " + Center + "/Image_BG/Button_Close");
                 Assert.True(game.RunUntil(() => Shown(DownBar + "/Button_Kabar")));
                 Assert.False(Shown(DownBar + "/Button_Kabar/Image_RedDot"));
-                Assert.Contains("Text_ChipsNUB \"52K\"", Text("HallRoot/MainView/RootHallCanvas/HallUI_Panel/HallTopBar/Panel/InformationBar/Panel"));
+                Assert.Contains("Text_ChipsNUB \"52K\"", Text("Root/MainView/RootHallCanvas/HallUI_Panel/HallTopBar/Panel/InformationBar/Panel"));
             }
         }
 

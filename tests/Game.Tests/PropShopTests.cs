@@ -11,8 +11,8 @@ namespace Game.Tests
 {
     public class PropShopTests
     {
-        private const string Tourist = "LoginRoot/MainView/Canvas/Login/Button_Tourist";
-        private const string Pop = "HallRoot/MainView/PopWindows";
+        private const string Tourist = "Root/MainView/Canvas/Login/Button_Tourist";
+        private const string Pop = "Root/MainView/PopWindows";
         private const string PropShop = Pop + "/PropShop";
         private const string Egg1 = PropShop + "/PropShop_Recharge/Right_View/TwistedEggMachine/Image_Bg1";
         private const string Reward = Pop + "/EggRewardView/PropShop_Reward/Panel";
@@ -56,7 +56,7 @@ namespace Game.Tests
                 game.Server.World["gashaponRewards"]["1"] = JArray.Parse("[{\"type\":\"1\",\"count\":20000,\"img\":\"egg.png\",\"weight\":1}]");
                 Click(game, Tourist);
                 Click(game, Pop + "/ActivityCenter/Panel/Button_Close");
-                Click(game, "HallRoot/MainView/RootHallCanvas/HallUI_Panel/HallDownBar/Panel/Image_DownBarBG/Button_PropShop");
+                Click(game, "Root/MainView/RootHallCanvas/HallUI_Panel/HallDownBar/Panel/Image_DownBarBG/Button_PropShop");
 
                 // the eggs: the first spins free, shows its reward, the chips grow and the next free spin counts down
                 Assert.True(game.RunUntil(() => TextAt(Egg1 + "/Button1/Chip/Text") == "ฟรี"));
@@ -96,7 +96,7 @@ namespace Game.Tests
                 Click(game, Exhibition + "/Button/Button1");
                 Click(game, Unlock + "/Toggle_Group/Toggle3");
                 Click(game, Unlock + "/Button_Confirm");
-                Assert.True(game.RunUntil(() => TextAt("HallRoot/MainView/TipWindows/Common_Pop/Panel/Text_Interface/Tip_Text") == "You don't have enough diamonds."));
+                Assert.True(game.RunUntil(() => TextAt("Root/MainView/TipWindows/Common_Pop/Panel/Text_Interface/Tip_Text") == "You don't have enough diamonds."));
                 Assert.Equal(new[] { "gashapon_spin", "unlock_scene", "use_scene" }, game.Server.Calls.Where(c => c == "gashapon_spin" || c.EndsWith("_scene") && c != "get_using_scene").ToArray());
                 Assert.Equal(20L, (long)account["diamonds"]);
 

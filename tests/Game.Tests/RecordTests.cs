@@ -15,12 +15,12 @@ namespace Game.Tests
 {
     public class RecordTests
     {
-        private const string Tourist = "LoginRoot/MainView/Canvas/Login/Button_Tourist";
-        private const string Menu = "AKRoot/MainView/UIRoot/CommonMenuPanel/Panel/PfbCommonMenuBtns/Panel";
-        private const string Compare = "AKRoot/MainView/UIRoot/SelfHandcardPanel/OperationPanel/Pfb_SelfHandcardBtns(Clone)/Button_Compare";
-        private const string Records = "AKRoot/MainView/UIRoot/CommonPopWindowPanel/Game_Record";
+        private const string Tourist = "Root/MainView/Canvas/Login/Button_Tourist";
+        private const string Menu = "Root/MainView/UIRoot/CommonMenuPanel/Panel/PfbCommonMenuBtns/Panel";
+        private const string Compare = "Root/MainView/UIRoot/SelfHandcardPanel/OperationPanel/Pfb_SelfHandcardBtns(Clone)/Button_Compare";
+        private const string Records = "Root/MainView/UIRoot/CommonPopWindowPanel/Game_Record";
         private const string Items = Records + "/Panel/Scroll View/m_Content";
-        private const string Share = "AKRoot/MainView/UIRoot/CommonPopWindowPanel/Share/Image_Map";
+        private const string Share = "Root/MainView/UIRoot/CommonPopWindowPanel/Share/Image_Map";
 
         // The player at room r1's table (a fixed shuffle, quick opponents) with the records given; returns his account.
         private static JObject ToTable(TestGame game, double startSeconds, JArray records)
@@ -83,7 +83,7 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => account["recordShares"] != null, 5));
                 Assert.Equal(new JObject { ["type"] = "0", ["blind"] = "100", ["multiple"] = (Math.Abs(won) / 100).ToString() }, account["recordShares"][0]);
                 Assert.Single(new DirectoryInfo(album).GetFiles("ShareShot*.png"));
-                Assert.Contains("\"The picture is saved to your album.\"", game.Do("tree AKRoot/MainView/UponUIRoot/TipWindows"));
+                Assert.Contains("\"The picture is saved to your album.\"", game.Do("tree Root/MainView/UponUIRoot/TipWindows"));
             }
         }
 

@@ -10,7 +10,7 @@ namespace Game.Tests
 {
     public class RoleTests
     {
-        private const string Pop = "HallRoot/MainView/PopWindows";
+        private const string Pop = "Root/MainView/PopWindows";
         private const string Roles = Pop + "/Role_System";
         private const string Level = Roles + "/Role_Info/LevelPanel";
         private const string Operate = Level + "/Upgrade/Button_Operate";
@@ -24,10 +24,10 @@ namespace Game.Tests
             player["guideState"] = 16383;
             player["regRewardDays"] = 30;
             game.Server.World["modules"]["signinAwardDisabled"] = true;
-            Assert.True(game.RunUntil(() => Player.Shell.Find("LoginRoot/MainView/Canvas/Login/Button_Tourist") != null));
-            game.Do("click LoginRoot/MainView/Canvas/Login/Button_Tourist");
+            Assert.True(game.RunUntil(() => Player.Shell.Find("Root/MainView/Canvas/Login/Button_Tourist") != null));
+            game.Do("click Root/MainView/Canvas/Login/Button_Tourist");
             Assert.True(game.RunUntil(() => game.Do("click " + Pop + "/ActivityCenter/Panel/Button_Close") == "", 20));
-            Assert.True(game.RunUntil(() => game.Do("click HallRoot/MainView/RootHallCanvas/HallUI_Panel/HallDownBar/Panel/Image_DownBarBG/Button_RoleSystem") == ""));
+            Assert.True(game.RunUntil(() => game.Do("click Root/MainView/RootHallCanvas/HallUI_Panel/HallDownBar/Panel/Image_DownBarBG/Button_RoleSystem") == ""));
             Assert.True(game.RunUntil(() => Shows(game, Level + "/Level/Level_Info/LevelText", "Text_CurLevel \"Lv.1\"")));
             return game;
         }
@@ -69,7 +69,7 @@ namespace Game.Tests
                 Assert.Contains("Level/Exp_Info/Exp/Text_TotalExp \"/100\"", game.Do("tree " + Level));
 
                 game.Do("click " + Operate);
-                Assert.True(game.RunUntil(() => Shows(game, "HallRoot/MainView/TipWindows", "Text \"Add materials first.\"")));
+                Assert.True(game.RunUntil(() => Shows(game, "Root/MainView/TipWindows", "Text \"Add materials first.\"")));
                 Assert.DoesNotContain("upgrade_role_level", game.Server.Calls);
 
                 // two B chips (240 exp): Lv.1 -> Lv.2 with 140 of 150
@@ -131,7 +131,7 @@ namespace Game.Tests
             {
                 JObject user = Account(game);
                 game.Do("click " + Level + "/Skill_Info/Tab/Button_Skill2");
-                Assert.True(game.RunUntil(() => Shows(game, "HallRoot/MainView/TipWindows", "Text \"Skill switched.\"")));
+                Assert.True(game.RunUntil(() => Shows(game, "Root/MainView/TipWindows", "Text \"Skill switched.\"")));
                 Assert.Equal(1, (int)user["roleGroups"]["1"]["skill"]);
                 Assert.Contains("Text_Above/Text_1 \"Lost rounds cost \"", game.Do("tree " + Level + "/Skill_Info/NotMaxLevel/SkillDesc_CurLevel"));
 

@@ -13,13 +13,13 @@ namespace Game.Tests
 {
     public class RoomListTests
     {
-        private const string Tourist = "LoginRoot/MainView/Canvas/Login/Button_Tourist";
-        private const string Pop = "HallRoot/MainView/PopWindows";
-        private const string Centre = "HallRoot/MainView/RootHallCanvas/HallUI_Panel/HallCentre/Panel";
+        private const string Tourist = "Root/MainView/Canvas/Login/Button_Tourist";
+        private const string Pop = "Root/MainView/PopWindows";
+        private const string Centre = "Root/MainView/RootHallCanvas/HallUI_Panel/HallCentre/Panel";
         private const string List = Pop + "/Room_List_Panel/List";
         private const string Items = List + "/Room_View/Viewport/Content";
-        private const string Tip = "HallRoot/MainView/TipWindows/Common_Tips/Image_BG/Text";
-        private const string Seat = "AKRoot/MainView/UIRoot/PlayerInfoPanel/Panel/Player_0";
+        private const string Tip = "Root/MainView/TipWindows/Common_Tips/Image_BG/Text";
+        private const string Seat = "Root/MainView/UIRoot/PlayerInfoPanel/Panel/Player_0";
         private const string SelfSeat = Seat + "/Panel/RootProperty/Property/Big/Text_Name";
 
         // A guest whose novice guide is done, with these coins, in the Lobby once the entry chain's activity center is closed;

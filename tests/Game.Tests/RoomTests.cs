@@ -13,12 +13,12 @@ namespace Game.Tests
 {
     public class RoomTests
     {
-        private const string Tourist = "LoginRoot/MainView/Canvas/Login/Button_Tourist";
-        private const string Menu = "AKRoot/MainView/UIRoot/CommonMenuPanel/Panel/PfbCommonMenuBtns/Panel";
-        private const string Chat = "AKRoot/MainView/UIRoot/CommonPopWindowPanel/Communication/ChatPopup";
-        private const string Draw = "AKRoot/MainView/UIRoot/SelfHandcardPanel/OperationPanel/Pfb_SelfHandcardBtns(Clone)/Button_Draw";
-        private const string MenuList = "AKRoot/MainView/UIRoot/CommonPopWindowPanel/PfbMenuList/MenuList";
-        private const string Seats = "AKRoot/MainView/UIRoot/PlayerInfoPanel/Panel";
+        private const string Tourist = "Root/MainView/Canvas/Login/Button_Tourist";
+        private const string Menu = "Root/MainView/UIRoot/CommonMenuPanel/Panel/PfbCommonMenuBtns/Panel";
+        private const string Chat = "Root/MainView/UIRoot/CommonPopWindowPanel/Communication/ChatPopup";
+        private const string Draw = "Root/MainView/UIRoot/SelfHandcardPanel/OperationPanel/Pfb_SelfHandcardBtns(Clone)/Button_Draw";
+        private const string MenuList = "Root/MainView/UIRoot/CommonPopWindowPanel/PfbMenuList/MenuList";
+        private const string Seats = "Root/MainView/UIRoot/PlayerInfoPanel/Panel";
 
         // The player is in room r1: the login takes him to its table (a fixed shuffle, quick opponents).
         private static void ToTable(TestGame game, double startSeconds = 30, bool waitSeats = true)
@@ -125,7 +125,7 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => Shell.Find(Draw) != null, 30));
                 Assert.Equal("", game.Do("click " + Menu + "/Button_Menu"));
                 Assert.Equal("", game.Do("click " + MenuList + "/Button_ChangeRoom"));
-                string pop = "AKRoot/MainView/UponUIRoot/TipWindows/Common_Pop/Panel";
+                string pop = "Root/MainView/UponUIRoot/TipWindows/Common_Pop/Panel";
                 Assert.True(game.RunUntil(() => Shell.Find(pop) != null, 5));
                 Assert.Contains(pop + "/Text_Interface/Tip_Text \"You cannot change tables during a game.\"", game.Do("tree " + pop));
                 Assert.Equal("", game.Do("click " + pop + "/Buttons/Button_OK"));
@@ -144,7 +144,7 @@ namespace Game.Tests
                 ToTable(game);
                 Assert.Equal("", game.Do("click " + Menu + "/Button_Menu"));
                 Assert.Equal("", game.Do("click " + MenuList + "/Button_Tolobby"));
-                Assert.True(game.RunUntil(() => Shell.Find("HallRoot/MainView/PopWindows/Room_List_Panel") != null, 15));
+                Assert.True(game.RunUntil(() => Shell.Find("Root/MainView/PopWindows/Room_List_Panel") != null, 15));
                 Assert.Contains("ak_apply_leave", game.Server.Calls);
                 JObject account = game.Server.World.FindByToken(AccountManager.Instance().GetUserToken());
                 Assert.Equal("", (string)account["room"]);
@@ -159,7 +159,7 @@ namespace Game.Tests
             using (var game = new TestGame())
             {
                 ToTable(game);
-                const string pop = "AKRoot/MainView/UIRoot/CommonPopWindowPanel";
+                const string pop = "Root/MainView/UIRoot/CommonPopWindowPanel";
                 Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<AKCommonMenu>().bCanGetloginReward, 5));
                 Assert.True(Shell.Find(Menu + "/Button_Task").GetComponent<UnityEngine.Animation>()["Task_Highlight"].enabled);
 
@@ -212,7 +212,7 @@ namespace Game.Tests
             {
                 game.Server.World["table"]["opponents"] = 0;
                 ToTable(game, 2, false);
-                string empty = "AKRoot/MainView/UIRoot/CommonPopWindowPanel/Empty_Table";
+                string empty = "Root/MainView/UIRoot/CommonPopWindowPanel/Empty_Table";
                 Assert.True(game.RunUntil(() => Shell.Find(empty + "/Button_PlayNow") != null, 15));
                 Assert.Contains("ak_apply_empty_desk_match", game.Server.Calls);
                 Assert.Equal("", game.Do("click " + empty + "/Button_Tab"));

@@ -20,12 +20,12 @@ namespace Game.Tests
 {
     public class ServiceTests
     {
-        private const string Tourist = "LoginRoot/MainView/Canvas/Login/Button_Tourist";
-        private const string Pop = "HallRoot/MainView/PopWindows";
-        private const string Tips = "HallRoot/MainView/TipWindows";
+        private const string Tourist = "Root/MainView/Canvas/Login/Button_Tourist";
+        private const string Pop = "Root/MainView/PopWindows";
+        private const string Tips = "Root/MainView/TipWindows";
         private const string Retry = Tips + "/Common_Pop/Panel/Buttons/Button_OK";
-        private const string TopBar = "HallRoot/MainView/RootHallCanvas/HallUI_Panel/HallTopBar/Panel";
-        private const string Kabar = "HallRoot/MainView/RootHallCanvas/HallUI_Panel/HallDownBar/Panel/Image_DownBarBG/Button_Kabar";
+        private const string TopBar = "Root/MainView/RootHallCanvas/HallUI_Panel/HallTopBar/Panel";
+        private const string Kabar = "Root/MainView/RootHallCanvas/HallUI_Panel/HallDownBar/Panel/Image_DownBarBG/Button_Kabar";
 
         // A mediator of the game's own kind, calling as its mediators call.
         private class Caller : NetworkMediator
@@ -147,8 +147,8 @@ namespace Game.Tests
             {
                 EnterLobby(game);
                 Assert.True(game.RunUntil(() => !NetReconnectState.IsRetryConnecting));
-                var caller = Player.Shell.Find("HallRoot/MainView").AddComponent<Caller>();
-                caller.dispatcher = ((MVCSContext)Player.Shell.Find("HallRoot").GetComponent<HallRoot>().context).dispatcher;
+                var caller = Player.Shell.Find("Root/MainView").AddComponent<Caller>();
+                caller.dispatcher = ((MVCSContext)Player.Shell.Find("Root").GetComponent<HallRoot>().context).dispatcher;
                 string api = "http://127.0.0.1:" + game.Server.HttpPort + "/api";
                 int retried = 0;
 

@@ -9,14 +9,14 @@ namespace Game.Tests
 {
     public class SettingsTests
     {
-        private const string Tourist = "LoginRoot/MainView/Canvas/Login/Button_Tourist";
-        private const string Pop = "HallRoot/MainView/PopWindows";
-        private const string SettingButton = "HallRoot/MainView/RootHallCanvas/HallUI_Panel/HallDownBar/Panel/Image_DownBarBG/Button_Pengaturan";
+        private const string Tourist = "Root/MainView/Canvas/Login/Button_Tourist";
+        private const string Pop = "Root/MainView/PopWindows";
+        private const string SettingButton = "Root/MainView/RootHallCanvas/HallUI_Panel/HallDownBar/Panel/Image_DownBarBG/Button_Pengaturan";
         private const string Setting = Pop + "/Setting/Panel";
         private const string CDKey = Pop + "/CDkey/Panel";
         private const string Feedback = Pop + "/Feedback/Panel";
         private const string Chat = Feedback + "/ScrollView/Viewport/Content";
-        private const string Tip = "HallRoot/MainView/TipWindows/Common_Tips/Image_BG/Text";
+        private const string Tip = "Root/MainView/TipWindows/Common_Tips/Image_BG/Text";
 
         // A guest whose novice guide is done comes to the Lobby (the sign-in award kept out of the entry chain);
         // the activity center that ends the chain is closed, and the settings are opened from the down bar.

@@ -9,16 +9,16 @@ namespace Game.Tests
 {
     public class ShopTests
     {
-        private const string Tourist = "LoginRoot/MainView/Canvas/Login/Button_Tourist";
-        private const string Pop = "HallRoot/MainView/PopWindows";
-        private const string TopBar = "HallRoot/MainView/RootHallCanvas/HallUI_Panel/HallTopBar/Panel";
-        private const string DownBar = "HallRoot/MainView/RootHallCanvas/HallUI_Panel/HallDownBar/Panel/Image_DownBarBG";
+        private const string Tourist = "Root/MainView/Canvas/Login/Button_Tourist";
+        private const string Pop = "Root/MainView/PopWindows";
+        private const string TopBar = "Root/MainView/RootHallCanvas/HallUI_Panel/HallTopBar/Panel";
+        private const string DownBar = "Root/MainView/RootHallCanvas/HallUI_Panel/HallDownBar/Panel/Image_DownBarBG";
         private const string Shop = Pop + "/Story";
         private const string ShopGoods = Shop + "/Story_Recharge/Right_View/Recharge_1/Scroll_View/Viewport/Content/Recharge_Common_Row";
         private const string PropShop = Pop + "/PropShop";
         private const string ExchangeGoods = PropShop + "/PropShop_Recharge/Right_View/Right_View/Recharge_1/Scroll_View/Viewport/Content/Recharge_Common_Row";
         private const string ExchangeConfirm = Pop + "/Common_Buy_Diamonds/Panel/Button_OK";
-        private const string Tip = "HallRoot/MainView/TipWindows/Common_Tips/Image_BG/Text";
+        private const string Tip = "Root/MainView/TipWindows/Common_Tips/Image_BG/Text";
 
         // A guest whose novice guide is done lands in the Lobby; the entry pop-ups that are not the shop's are off.
         private static TestGame LobbyGame(long coins = 50000, long diamonds = 20)
@@ -104,7 +104,7 @@ namespace Game.Tests
                 Click(game, Pop + "/CommonRewardPop");
                 Assert.True(game.RunUntil(() => TextAt(PropShop + "/TopBar/Chips/Image_ChipsBG/Text_ChipsNUB") == "100K"));
                 Assert.Equal("10", TextAt(PropShop + "/TopBar/Diamonds/Image_BG/Text_NUB"));
-                Transform hallTopBar = GameObject.Find("HallRoot").transform.Find(TopBar.Substring("HallRoot/".Length));
+                Transform hallTopBar = GameObject.Find("Root").transform.Find(TopBar.Substring("Root/".Length));
                 Assert.Equal("100K", hallTopBar.Find("InformationBar/Panel/Chips/Image_ChipsBG/Text_ChipsNUB").GetComponent<Text>().text);
                 Assert.Equal("10", hallTopBar.Find("InformationBar/Panel/Diamonds/Image_BG/Text_NUB").GetComponent<Text>().text);
             }

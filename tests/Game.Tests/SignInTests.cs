@@ -7,9 +7,9 @@ namespace Game.Tests
 {
     public class SignInTests
     {
-        private const string SignIn = "HallRoot/MainView/PopWindows/SignInAward/Panel/";
-        private const string Exchange = "HallRoot/MainView/PopWindows/SignInExchange/Panel/";
-        private const string RewardPop = "HallRoot/MainView/PopWindows/CommonRewardPop";
+        private const string SignIn = "Root/MainView/PopWindows/SignInAward/Panel/";
+        private const string Exchange = "Root/MainView/PopWindows/SignInExchange/Panel/";
+        private const string RewardPop = "Root/MainView/PopWindows/CommonRewardPop";
 
         private static bool Shown(string path) { return Player.Shell.Find(path) != null; }
 
@@ -31,18 +31,18 @@ namespace Game.Tests
                 foreach (var award in game.Server.World["signin"]["spinAwards"]) award["weight"] = (string)award["id"] == "7" ? 1 : 0;
                 VELLAVO.ApiModel.SignInAwardModel.Instance.Clear();
 
-                Assert.True(game.RunUntil(() => Shown("LoginRoot/MainView/Canvas/Login/Button_Tourist"), 15));
-                game.Do("click LoginRoot/MainView/Canvas/Login/Button_Tourist");
+                Assert.True(game.RunUntil(() => Shown("Root/MainView/Canvas/Login/Button_Tourist"), 15));
+                game.Do("click Root/MainView/Canvas/Login/Button_Tourist");
 
                 // the lobby's pop-ups in turn open the sign-in view
-                Assert.True(game.RunUntil(() => Shown("HallRoot/MainView/PopWindows/SignInAward"), 30));
+                Assert.True(game.RunUntil(() => Shown("Root/MainView/PopWindows/SignInAward"), 30));
                 var user = game.Server.World.FindById(game.Server.World["server"]["firstUserId"].ToString());
                 // today's reward, the first day's 1000 coins, is taken as the view opens
                 Assert.True(game.RunUntil(() => TextAt(SignIn + "Bean_Assets/Text") == "51K", 10));
                 Assert.Equal("1Kเม็ด", TextAt(SignIn + "Left_View/Today/Item_Chip/Details/Text_Chip"));
                 Assert.Equal(51000L, (long)user["coins"]);
                 // the lobby hears of it too (coins_change): its room list shows the chips
-                Assert.True(game.RunUntil(() => TextAt("HallRoot/MainView/PopWindows/Room_List_Panel/TopContent/Chips/Text_ChipsNUB") == "51K", 10));
+                Assert.True(game.RunUntil(() => TextAt("Root/MainView/PopWindows/Room_List_Panel/TopContent/Chips/Text_ChipsNUB") == "51K", 10));
 
                 // the free spin, once the wheel shows its ten awards: it turns to 800 coins and shows them
                 Assert.True(game.RunUntil(() => TextAt(SignIn + "Right_View/Reward_10/Reward_Item(Clone)/Text_Prize") == "3000 Coins", 10));
@@ -65,8 +65,8 @@ namespace Game.Tests
                 string item = Exchange + "Scroll_View/Viewport/Content/SignIn_Item_Chip/Item_Chip_1/";
                 Assert.True(game.RunUntil(() => TextAt(item + "Chip/Text_Prize") == "10 Diamonds", 10));
                 game.Do("click " + item + "Button_R");
-                Assert.True(game.RunUntil(() => Shown("HallRoot/MainView/TipWindows/Common_Pop/Panel/Buttons/Button_OK"), 5));
-                game.Do("click HallRoot/MainView/TipWindows/Common_Pop/Panel/Buttons/Button_OK");
+                Assert.True(game.RunUntil(() => Shown("Root/MainView/TipWindows/Common_Pop/Panel/Buttons/Button_OK"), 5));
+                game.Do("click Root/MainView/TipWindows/Common_Pop/Panel/Buttons/Button_OK");
                 Assert.True(game.RunUntil(() => (long)user["coins"] == 31800L && Shown(RewardPop), 10));
                 Assert.Equal(30L, (long)user["diamonds"]);
                 Assert.Contains("Text_Desc \"10 Diamonds\"", game.Do("tree " + RewardPop));

@@ -33,7 +33,7 @@ namespace Game.Tests
                 var root = Object.FindObjectOfType<LoginRoot>();
                 var context = Assert.IsType<LoginContext>(root.context);
                 Assert.Same(root.gameObject, context.injectionBinder.GetInstance<GameObject>(ContextKeys.CONTEXT_VIEW));
-                Assert.Contains("LoginRoot/MainView", game.Do("tree LoginRoot"));
+                Assert.Contains("Root/MainView", game.Do("tree Root"));
             }
         }
     }

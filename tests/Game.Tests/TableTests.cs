@@ -14,10 +14,10 @@ namespace Game.Tests
 {
     public class TableTests
     {
-        private const string Tourist = "LoginRoot/MainView/Canvas/Login/Button_Tourist";
-        private const string Buttons = "AKRoot/MainView/UIRoot/SelfHandcardPanel/OperationPanel/Pfb_SelfHandcardBtns(Clone)";
-        private const string Hand = "AKRoot/MainView/UIRoot/SelfHandcardPanel/HandCardPanel/HandPoker(Clone)";
-        private const string SelfSeat = "AKRoot/MainView/UIRoot/PlayerInfoPanel/Panel/Player_0/Panel/RootProperty/Property";
+        private const string Tourist = "Root/MainView/Canvas/Login/Button_Tourist";
+        private const string Buttons = "Root/MainView/UIRoot/SelfHandcardPanel/OperationPanel/Pfb_SelfHandcardBtns(Clone)";
+        private const string Hand = "Root/MainView/UIRoot/SelfHandcardPanel/HandCardPanel/HandPoker(Clone)";
+        private const string SelfSeat = "Root/MainView/UIRoot/PlayerInfoPanel/Panel/Player_0/Panel/RootProperty/Property";
 
         // The player is in a game at room r1: the login takes him to the table; a fixed shuffle, quick opponents.
         private static void ToTable(TestGame game, int seed = 7)

@@ -79,7 +79,7 @@ namespace Game.Tests
         /// <summary>Closes the lobby pop-up that shows a close button, as a player does; false when none shows.</summary>
         public bool CloseTopPopUp()
         {
-            const string popWindows = "HallRoot/MainView/PopWindows";
+            const string popWindows = "Root/MainView/PopWindows";
             var pops = Player.Shell.Find(popWindows);
             if (pops == null) return false;
             foreach (Transform pop in pops.transform)

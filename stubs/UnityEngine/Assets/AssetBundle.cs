@@ -16,7 +16,8 @@ namespace UnityEngine
     /// no placeholder can stand for (a list's item template under its content, an inspector value such as a list's item
     /// count): the object at PATH in the prefab PREFAB gets a KIND component (KIND "GameObject": the object alone;
     /// "RectTransform": its transform) with those serialized fields or properties set; a VALUE is a number, true/false, an
-    /// enum name, "x,y" for a Vector2, N for a list of assets (N blank ones), or for an object field a path from the component's object. "PATH GameObject _placeholder=false",
+    /// enum name, "x,y" for a Vector2, N for a list of assets (N blank ones), for an object field a path from the component's object, or for
+    /// an array of objects their paths, comma-separated. "PATH GameObject _placeholder=false",
     /// after the lines that give that object its components and children, marks it as fully written: Find and GetComponent on it
     /// find only what it holds (for code that asks whether a component is there before adding its own).
     /// </summary>
@@ -154,6 +155,14 @@ namespace UnityEngine
                 var list = (System.Collections.IList)Activator.CreateInstance(type);
                 for (int i = 0; i < int.Parse(text, inv); i++) list.Add(BlankAsset.Create(type.GetGenericArguments()[0], "Blank" + i));
                 return list;
+            }
+            if (type.IsArray && typeof(Object).IsAssignableFrom(type.GetElementType()))
+            {
+                // an inspector array of the prefab's own objects: their paths, comma-separated
+                var paths = text.Split(',');
+                var array = Array.CreateInstance(type.GetElementType(), paths.Length);
+                for (int i = 0; i < paths.Length; i++) array.SetValue(Value(type.GetElementType(), paths[i], go), i);
+                return array;
             }
             if (typeof(Object).IsAssignableFrom(type))
             {
