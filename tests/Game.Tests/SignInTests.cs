@@ -52,10 +52,11 @@ namespace Game.Tests
                 Assert.Equal(51800L, (long)user["coins"]);
                 Assert.Equal(0, (int)user["freeSpins"]);
 
-                // back in the sign-in view: today marked taken, the spin in the winners' record, the paid spins offered
+                // back in the sign-in view: today marked taken, the spin in the winners' record (the fourth, on the second line,
+                // once the ticker's pass asks for the record again), the paid spins offered
                 game.Do("click " + RewardPop);
                 Assert.True(game.RunUntil(() => Shown(SignIn + "Left_View/Today/Item_Chip/State/Check")
-                    && (TextAt(SignIn + "Image_BG/Content/Text_Content1") ?? "").EndsWith("won 800 Coins"), 10));
+                    && (TextAt(SignIn + "Image_BG/Content/Text_Content2") ?? "").EndsWith("won 800 Coins"), 40));
                 Assert.Equal("51.8K", TextAt(SignIn + "Bean_Assets/Text"));
                 Assert.False(Shown(SignIn + "Left_View/Today/Item_Chip/State/Image"));
                 Assert.True(Shown(SignIn + "Right_View/Roll_Button/Purchase"));

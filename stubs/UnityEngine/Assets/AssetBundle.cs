@@ -16,8 +16,8 @@ namespace UnityEngine
     /// no placeholder can stand for (a list's item template under its content, an inspector value such as a list's item
     /// count): the object at PATH in the prefab PREFAB gets a KIND component (KIND "GameObject": the object alone;
     /// "RectTransform": its transform) with those serialized fields or properties set; a VALUE is a number, true/false, an
-    /// enum name, "x,y" for a Vector2, N for a list of assets (N blank ones), for an object field a path from the component's object, or for
-    /// an array of objects their paths, comma-separated. "PATH GameObject _placeholder=false",
+    /// enum name, "x,y" for a Vector2, N for a list of assets (N blank ones), for an object field a path from the component's object
+    /// (".." its parent), or for an array of objects their paths, comma-separated. "PATH GameObject _placeholder=false",
     /// after the lines that give that object its components and children, marks it as fully written: Find and GetComponent on it
     /// find only what it holds (for code that asks whether a component is there before adding its own).
     /// </summary>
@@ -166,7 +166,7 @@ namespace UnityEngine
             }
             if (typeof(Object).IsAssignableFrom(type))
             {
-                var t = go.transform.Find(text);
+                var t = text == ".." ? go.transform.parent : go.transform.Find(text);
                 if (type == typeof(GameObject)) return t.gameObject;
                 return typeof(Transform).IsAssignableFrom(type) ? (object)t : t.gameObject.GetComponent(type);
             }

@@ -3,12 +3,16 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Reflection.Metadata;
+using System.Reflection.Metadata.Ecma335;
+using System.Reflection.PortableExecutable;
 
 namespace UnityEngine
 {
     public sealed class GameObject : Object
     {
         private static readonly List<GameObject> _roots = new List<GameObject>();
+        private static readonly Dictionary<Assembly, HashSet<int>> _addedByCode = new Dictionary<Assembly, HashSet<int>>();
         private readonly List<Component> _components = new List<Component>();
         private bool _activeSelf = true;
         internal bool _dontDestroyOnLoad;
@@ -195,8 +199,35 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             foreach (var c in _components) if (type.IsInstanceOfType(c)) return c;
-            if (_placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface) return AddComponent(type, true);
+            if (_placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface && !AddedByCode(type)) return AddComponent(type, true);
             return null;
+        }
+
+        /// <summary>Whether the project's code adds this component itself (calls AddComponent&lt;T&gt; on it): one a prefab lacks,
+        /// so a placeholder does not make it up and the code's own "get, else add and set up" runs; a prefab holding it has a part line.</summary>
+        private static bool AddedByCode(Type type)
+        {
+            var assembly = type.Assembly;
+            if (assembly == typeof(Object).Assembly) return false;
+            if (!_addedByCode.TryGetValue(assembly, out var tokens))
+            {
+                _addedByCode[assembly] = tokens = new HashSet<int>();
+                using (var pe = new PEReader(System.IO.File.OpenRead(assembly.Location)))
+                {
+                    var md = pe.GetMetadataReader();
+                    for (int row = 1; row <= md.GetTableRowCount(TableIndex.MethodSpec); row++)
+                    {
+                        var spec = md.GetMethodSpecification(MetadataTokens.MethodSpecificationHandle(row));
+                        var name = spec.Method.Kind == HandleKind.MemberReference ? md.GetMemberReference((MemberReferenceHandle)spec.Method).Name : md.GetMethodDefinition((MethodDefinitionHandle)spec.Method).Name;
+                        if (!md.StringComparer.Equals(name, "AddComponent")) continue;
+                        var blob = md.GetBlobReader(spec.Signature);
+                        blob.ReadByte();
+                        blob.ReadCompressedInteger();
+                        if (blob.ReadSignatureTypeCode() == SignatureTypeCode.TypeHandle) tokens.Add(MetadataTokens.GetToken(blob.ReadTypeHandle()));
+                    }
+                }
+            }
+            return tokens.Contains(type.MetadataToken);
         }
 
         public Component GetComponent(string type)
