@@ -56,7 +56,7 @@ namespace Game.Tests
                 Assert.Contains("Text \"Weekend Knock Race\"", bars);
                 Assert.Contains("Select/Text \"Daily Rounds\"", bars);
                 Assert.Contains("Image_RedPoint", bars);
-                Assert.True(game.RunUntil(() => game.Do("tree " + PlayBar + "/BG/Button").Contains("\"GetAllReward\"")));
+                Assert.True(game.RunUntil(() => game.Do("tree " + PlayBar + "/BG/Button").Contains("\"Claim all\"")));
                 Assert.Contains("Text_Explain \"4 / 10\"", game.Do("tree " + PlayBar));
 
                 // take it: the account gets the 2000 coins, the reward pops up, the button turns to play, the red point clears
@@ -65,7 +65,7 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => game.Do("tree " + Pop + "/CommonRewardPop").Contains("Text_Count \"x2K\"")));
                 Assert.Equal(coins + 2000, (long)Account(game)["coins"]);
                 Assert.True(game.RunUntil(() => game.Do("click " + Pop + "/CommonRewardPop") == "" && Player.Shell.Find(Pop + "/CommonRewardPop") == null));
-                Assert.True(game.RunUntil(() => game.Do("tree " + PlayBar + "/BG/Button").Contains("\"PlayBtn\"")));
+                Assert.True(game.RunUntil(() => game.Do("tree " + PlayBar + "/BG/Button").Contains("\"Play\"")));
                 Assert.DoesNotContain("Image_RedPoint", game.Do("tree " + Center + "/LeftBar"));
 
                 // the rank activity: its detail, the integral help, the rank list of the players
