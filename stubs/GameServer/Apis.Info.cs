@@ -184,7 +184,7 @@ namespace GameServer
                     continue;
                 }
                 // the level and star of the role's group as the account grew it (level 1 before any growth); owned roles are for ever
-                JToken group = RoleTables["groups"].FirstOrDefault(g => g["roles"].Any(r => (string)r == id));
+                JToken group = GroupOfRole(id);
                 JToken growth = group == null ? null : info["roleGroups"]?[(string)group["id"]];
                 list.Add(new JObject
                 {

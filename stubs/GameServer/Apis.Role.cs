@@ -384,7 +384,7 @@ namespace GameServer
         private void BuyRole(ApiCall call)
         {
             string role = call.Param("a");
-            JToken group = RoleTables["groups"].FirstOrDefault(g => g["roles"].Any(r => (string)r == role));
+            JToken group = GroupOfRole(role);
             if (group == null)
             {
                 call.Fail(CodeRoleNotExist);
@@ -503,6 +503,11 @@ namespace GameServer
         private JToken RoleGroup(string id)
         {
             return RoleTables["groups"].FirstOrDefault(g => (string)g["id"] == id);
+        }
+
+        private JToken GroupOfRole(string role)
+        {
+            return RoleTables["groups"].FirstOrDefault(g => g["roles"].Any(r => (string)r == role));
         }
 
         private JToken RoleSkin(string role, string id)
