@@ -97,7 +97,10 @@ namespace Player
                 case "quit":
                     return null;
                 case "wait":
-                    RunFor(words.Length > 1 ? double.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture) : 1);
+                    double seconds = 1;
+                    if (words.Length > 1 && !double.TryParse(words[1], System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out seconds))
+                        return "not a number of seconds: " + words[1] + "\n";
+                    RunFor(seconds);
                     return "";
                 case "tree":
                     return Tree(rest);
