@@ -213,6 +213,8 @@ public class AppDataReportManager : NetworkMediator
 
     public void MatchRoomFailedRecord(string reason)
     {
+        if (_gameLogicData == null)
+            return;
 
         if (_gameLogicData._matchRoomFailedDic.ContainsKey(reason))
             _gameLogicData._matchRoomFailedDic[reason]++;
@@ -222,6 +224,8 @@ public class AppDataReportManager : NetworkMediator
 
     public void EnterDeskFailedRecord(string reason)
     {
+        if (_gameLogicData == null)
+            return;
         if (_gameLogicData._enterDeskFailedDic.ContainsKey(reason))
             _gameLogicData._enterDeskFailedDic[reason]++;
         else
@@ -230,6 +234,8 @@ public class AppDataReportManager : NetworkMediator
 
     public void GameCommandFailedRecord(string reason)
     {
+        if (_gameLogicData == null)
+            return;
         if (_gameLogicData._gameCommandFailedDic.ContainsKey(reason))
             _gameLogicData._gameCommandFailedDic[reason]++;
         else
