@@ -62,7 +62,11 @@ public class AssetBundleInitHelper : MonoBehaviour
     static void OnAsyncParserCallBack(System.IAsyncResult result)
     {
         AsyncParserDelegate parser = (AsyncParserDelegate)result.AsyncState;
-        ((System.Threading.Tasks.Task)result).Wait();
+        var task = (System.Threading.Tasks.Task)result;
+        if (task.IsFaulted)
+        {
+            Debug.LogException(task.Exception);
+        }
         if (m_ListPreCommonAssetBundleName != null)
         {
             AssetBundleManager.Instance().SetCommonAssetBundleNameList(m_ListPreCommonAssetBundleName);
@@ -124,6 +128,8 @@ public class AssetBundleInitHelper : MonoBehaviour
         XmlNode sceneNode = rootNode.ChildNodes[1];
         foreach (XmlNode node in sceneNode)
         {
+            if (node.NodeType != XmlNodeType.Element)
+                continue;
             if (node.Name == "Scene")
             {
                 var scene = node.Attributes["name"].Value;
