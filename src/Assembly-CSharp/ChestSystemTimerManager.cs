@@ -39,6 +39,10 @@ public class ChestSystemTimerManager : MonoBehaviour
 
     private void OnDestroy()
     {
+        if (Instance != this)
+        {
+            return;
+        }
         TimerManager.Instance.UnRegister(TIMER_NAME);
     }
 
