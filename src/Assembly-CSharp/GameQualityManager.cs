@@ -136,10 +136,13 @@ public class GameQualityManager : MonoBehaviour
             yield return Yielders.EndOfFrame;
         }
         FinishListener();
-        TipParamConfig results = new TipParamConfig(Type_Common_Tip.Type_Top_Common_Tip);
-        results.Content = LocalizationManager.Instance().GetLocalizationText("SwitchLowQualityTip");
-        results.TopTipConfig.TopTipType = TipParamConfig.TypeTopTip.Type_Without_Title_Button;
-        dispatcher.Dispatch("ShowCommonTip", results);
+        if ((_hallAverageframe + _akGameAverageframe) / 2 < targetFrame)
+        {
+            TipParamConfig results = new TipParamConfig(Type_Common_Tip.Type_Top_Common_Tip);
+            results.Content = LocalizationManager.Instance().GetLocalizationText("SwitchLowQualityTip");
+            results.TopTipConfig.TopTipType = TipParamConfig.TypeTopTip.Type_Without_Title_Button;
+            dispatcher.Dispatch("ShowCommonTip", results);
+        }
         _finishTableListen = true;
     }
 
