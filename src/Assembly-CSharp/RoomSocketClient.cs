@@ -178,6 +178,10 @@ namespace VELLAVO.Manager
                             lastHeartbeatSend = now;
                         }
                     }
+                    else if ((DateTime.UtcNow - lastHeartbeatAck).TotalSeconds > HEARTBEAT_TIMEOUT)
+                    {
+                        throw new IOException("auth timeout");
+                    }
 
                     if (!_tcpClient.Client.Poll(100 * 1000, SelectMode.SelectRead))
                     {
