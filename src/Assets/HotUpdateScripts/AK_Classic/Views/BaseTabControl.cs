@@ -192,7 +192,7 @@ namespace VELLAVO.Views
         /// </summary>
         protected IEnumerator _mouseMove(int curSelectIdx)
         {
-            while (Input.GetTouch(0).phase == TouchPhase.Stationary || Input.GetTouch(0).phase == TouchPhase.Moved)
+            while (Input.touchCount > 0 && (Input.GetTouch(0).phase == TouchPhase.Stationary || Input.GetTouch(0).phase == TouchPhase.Moved))
             {
                 yield return new WaitForEndOfFrame();
             }
@@ -329,7 +329,7 @@ namespace VELLAVO.Views
                 this.SetItemHighlighted(this._Items[index], index, false);
             }
 
-            bool selectedChanged = (index != this._lastSelectedIdx) && (this._ItemSelectState[index] == true);
+            bool selectedChanged = (index != this._lastSelectedIdx) && index >= 0 && index < this._ItemSelectState.Count && (this._ItemSelectState[index] == true);
             if (selectedChanged)
             {
                 // 设置当前索引的状态
