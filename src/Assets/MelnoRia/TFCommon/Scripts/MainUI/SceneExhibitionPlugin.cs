@@ -384,7 +384,7 @@ namespace VELLAVO.Views {
 			int selectIndex = -1;
 	
 
-			int count = v_ExhibitionItemList.Count;
+			int count = Math.Min(v_ExhibitionItemList.Count, v_CurThemeSceneList.Count);
 			ThemeSceneInfo selIstItem = null;
 			for (int i = 0; i < count; i++){
 				if(null != v_ExhibitionItemList[i] && v_ExhibitionItemList[i].GetIsSelect()){
