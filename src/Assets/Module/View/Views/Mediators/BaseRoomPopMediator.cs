@@ -499,6 +499,10 @@ namespace VELLAVO.Views
 
                         });
                 }
+                else
+                {
+                    SetDefaultScene();
+                }
             }
             else
             {
