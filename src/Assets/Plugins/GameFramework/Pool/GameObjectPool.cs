@@ -105,13 +105,12 @@ namespace VELLAVO.Utils
                 return;
             }
 
+            if (GO.transform.parent != null)
+            {
+                GO.transform.SetParent(null);
+            }
             if (GO.activeSelf)
             {
-                if (GO.transform.parent != null)
-                {
-                    if(GO.transform.parent.gameObject.activeInHierarchy)
-                        GO.transform.SetParent(null);
-                }
                 GO.SetActive(false);
             }
             ObjectItem item = null;
