@@ -190,6 +190,8 @@ namespace VELLAVO.Views
 						_goodsItems.Add(leftBarItem);
 						num++;
 					}
+					else
+						yield break;
 
 					if (num >= pNum)
 					{
@@ -197,6 +199,8 @@ namespace VELLAVO.Views
 						num = 0;
 					}
 				}
+				else
+					yield break;
 			}
 
 			for (int i = 0; i < pList.Count; i++)
