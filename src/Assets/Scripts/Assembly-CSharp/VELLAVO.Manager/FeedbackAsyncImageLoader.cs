@@ -165,7 +165,7 @@ namespace VELLAVO.Manager
         /// <param name="saveName">不是临时图像的话，应该用于服务器的名字,名字中可以带'/'</param>
         public void UploadImage(string localImageFileName, string postURL, Action<Texture2D> callback, string saveName = "")
         {
-            base.StartCoroutine(UploadImage_i(localImageFileName, postURL, callback));
+            base.StartCoroutine(UploadImage_i(localImageFileName, postURL, callback, saveName));
         }
 
         private IEnumerator UploadImage_i(string localImageFileName, string postURL, Action<Texture2D> callback, string saveName = "")
