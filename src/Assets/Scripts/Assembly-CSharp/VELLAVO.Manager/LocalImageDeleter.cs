@@ -60,7 +60,11 @@ namespace VELLAVO.Manager
 			AsyncInitDeleteCacheFileDelegate func = result.AsyncState as AsyncInitDeleteCacheFileDelegate;
 			if(null != func)
 			{
-				((System.Threading.Tasks.Task)result).Wait();
+				var task = (System.Threading.Tasks.Task)result;
+				if (task.IsFaulted)
+				{
+					Debug.LogException(task.Exception);
+				}
 			}
 			m_IsInitDeletorFinish = true;
 		}
@@ -112,6 +116,7 @@ namespace VELLAVO.Manager
 				string[] filePaths = Directory.GetFiles(paramPath);
 				int fileCount = filePaths.Length;
 				if(fileCount > pMaxCount)
+				lock (m_ListSortfile)
 				{
 					m_ListSortfile.Clear ();
 					for (int i=0; i<filePaths.Length; i++) {
