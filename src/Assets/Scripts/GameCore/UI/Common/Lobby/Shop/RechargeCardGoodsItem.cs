@@ -74,7 +74,12 @@ namespace VELLAVO.Views
                 _rawChipText.text = FormatUtil.MoneyFormatFullWithoutSymbol(_goodsInfo._rawCoinsCount);
                 _buyTextParent.localScale = Vector3.one;
             }
-            this._buyBetText.text = FormatUtil.MoneyFormatFull(long.Parse(_goodsInfo._buyCoinsCount));
+            long buyCount;
+            if (!long.TryParse(_goodsInfo._buyCoinsCount, out buyCount))
+            {
+                long.TryParse(_goodsInfo._rawCoinsCount, out buyCount);
+            }
+            this._buyBetText.text = FormatUtil.MoneyFormatFull(buyCount);
             string unitText = LocalizationManager.Instance().GetLocalizationText("Chip");
             if (_goodsInfo._payType == ApiModel.MoneyType.Diamonds)
             {
