@@ -294,6 +294,8 @@ namespace VELLAVO.Views
 		void OnDisable()
 		{
 			this.StopAllCoroutines();
+			m_CorTipsExist = null;
+			m_CorFadeOut = null;
 			if (m_QueDetails == null)
 			{
 				return;
