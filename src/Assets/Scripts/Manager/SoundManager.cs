@@ -308,6 +308,8 @@ namespace VELLAVO.Manager
             if (null == clip)
             {
                 Debug.LogErrorFormat("PlayActionSound:no audioClipName :{0}", clipName);
+                _curPlayAudioList.Remove(source);
+                _unUsedList.Enqueue(source);
                 return 0f;
             }
 
@@ -547,7 +549,7 @@ namespace VELLAVO.Manager
             if (null == _backgroundSource || null == _sceneEnvSoundSource)
                 return;
 
-            if (_backgroundSource.isPlaying)
+            if (_backgroundSource.isPlaying || null != _corTableBgMusic)
             {
                 if (null != _fadeInCoroutine)
                 {
