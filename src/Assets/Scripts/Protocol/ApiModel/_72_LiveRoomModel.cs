@@ -191,10 +191,10 @@ namespace VELLAVO.ApiModel
             IEnumerator enumerator = dict.GetEnumerator();
             while (enumerator.MoveNext())
             {
-                IList innerObj = (IList)enumerator.Current;
+                IDictionary innerObj = (IDictionary)((DictionaryEntry)enumerator.Current).Value;
 
-                string award_id = ApiParamHelper.GetStringFromIDict(dict, "a", "");
-                Int64 x_cost = ApiParamHelper.GetInt64FromIDict(dict, "b", 0);
+                string award_id = ApiParamHelper.GetStringFromIDict(innerObj, "a", "");
+                Int64 x_cost = ApiParamHelper.GetInt64FromIDict(innerObj, "b", 0);
 
                 m_propCostCfg.Add(award_id, x_cost);
             }
