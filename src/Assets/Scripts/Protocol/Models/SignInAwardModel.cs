@@ -57,7 +57,7 @@ namespace VELLAVO.ApiModel
                     _exchangeResponse._exchangesList.Remove(sInfo);
                     i--;
                 }
-                if (sInfo._rewardType == "2")
+                if (sInfo._rewardType == "3")
                 {
                     if (sInfo._time == 0
                         || sInfo._time == -1)
@@ -154,7 +154,7 @@ namespace VELLAVO.ApiModel
                 {
                     if (i == 0)
                     {
-                        if (sPTypelist.Count > 1)
+                        if (sPTypelist.Count > 0)
                         {
                             tmpList.Add(sPTypelist[0]);
                         }
@@ -169,7 +169,7 @@ namespace VELLAVO.ApiModel
                     }
                     else if (i == 5)
                     {
-                        if (sPTypelist.Count > 2)
+                        if (sPTypelist.Count > 1)
                         {
                             tmpList.Add(sPTypelist[1]);
                         }
@@ -192,7 +192,7 @@ namespace VELLAVO.ApiModel
                     }
                 }
             }
-            if (tmpList.Count == nolist.Count
+            if (tmpList.Count == list._awardsList.Count
                 && _signInSpineInfoResponse != null)
             {
                 _signInSpineInfoResponse._awardsList._awardsList = tmpList;
@@ -203,17 +203,17 @@ namespace VELLAVO.ApiModel
         public TimeState GetTimeState(string time)
         {
             DateTime dataTime = FormatUtil.FormatTimestampToTime(time);
-            if (dataTime.Month == DateTime.Now.Month)
+            DateTime today = DateTime.Now.Date;
             {
-                if (dataTime.Day == DateTime.Now.Day)
+                if (dataTime.Date == today)
                 {
                     return TimeState.Today;
                 }
-                else if (dataTime.Day == DateTime.Now.Day - 1)
+                else if (dataTime.Date == today.AddDays(-1))
                 {
                     return TimeState.Yesterday;
                 }
-                else if (dataTime.Day == DateTime.Now.Day + 1)
+                else if (dataTime.Date == today.AddDays(1))
                 {
                     return TimeState.Tomorrow;
                 }
