@@ -222,7 +222,7 @@ namespace VELLAVO.Views
                 m_btnReduce.gameObject.SetActive(false);
                 m_goNoReduce.gameObject.SetActive(true);
             }
-            else if(m_oneMatCfg.select_mat_num >= m_oneMatCfg.mat_num)
+            if (m_oneMatCfg.select_mat_num >= m_oneMatCfg.mat_num)
             {
                 m_btnAdd.gameObject.SetActive(false);
                 m_goNoAdd.gameObject.SetActive(true);
