@@ -408,7 +408,7 @@ namespace VELLAVO.Views
                     if (simNameDic[chan._channelName].Equals(telcoName))
                     {
                         channels.Remove(chan);
-                        channels.Insert(i, chan);
+                        channels.Insert(Math.Min(i, channels.Count), chan);
                         chan._simCard = SimCardEnum.First + i;
                     }
                 }
@@ -569,6 +569,7 @@ namespace VELLAVO.Views
                 .Build();
             WWWApiCall(apiRequest, (apiResponse) =>
             {
+                _uiView.HideDataLoading();
                 if (!apiResponse.ApiCallSuccess())
                 {
                     Debug.Log("RequestDiamondExchangeCoinList:: network failed");
