@@ -136,7 +136,10 @@ namespace VELLAVO.Views
                 {
                     SoundManager.Instance().PlayActionSound("Common_SwitchTabBtn", 0f, true);
                 }
-                SetLabelId(_rankData.requestLabelId, 1);
+                if (_rankData != null)
+                {
+                    SetLabelId(_rankData.requestLabelId, 1);
+                }
             }
         }
 
@@ -149,7 +152,10 @@ namespace VELLAVO.Views
                 {
                     SoundManager.Instance().PlayActionSound("Common_SwitchTabBtn", 0f, true);
                 }
-                SetLabelId(_rankData.requestLabelId, 0);
+                if (_rankData != null)
+                {
+                    SetLabelId(_rankData.requestLabelId, 0);
+                }
             }
 
         }
