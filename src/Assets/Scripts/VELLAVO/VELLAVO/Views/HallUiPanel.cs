@@ -220,6 +220,10 @@ namespace VELLAVO.Views
                     m_ListRoleObjs.Add(roleObj);
                 }
 
+                if (!m_ListRoleObjs.Contains(trRoleModel.gameObject))
+                {
+                    m_ListRoleObjs.Add(trRoleModel.gameObject);
+                }
                 trRoleModel.gameObject.SetActive(true);
                 trRoleModel.localPosition = Vector3.zero;
 
