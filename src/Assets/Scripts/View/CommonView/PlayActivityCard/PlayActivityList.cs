@@ -70,7 +70,13 @@ namespace VELLAVO.Views
                 ActivityPlayData data = _playActivityDataList[i];
                 data.labelId = pLabelId;
                 data.isRoom = pIsRoom;
-                GetPlayCardBar().RefreshView(data, i);
+                PlayActivityBar bar = GetPlayCardBar();
+                bar.gameObject.SetActive(true);
+                bar.RefreshView(data, i);
+            }
+            for (int i = _listIndex + 1; i < _playActivityBars.Count; i++)
+            {
+                _playActivityBars[i].gameObject.SetActive(false);
             }
             _bottomTipTrans.gameObject.SetActive(true);
             _bottomTipTrans.SetAsLastSibling();
