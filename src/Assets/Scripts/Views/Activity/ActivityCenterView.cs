@@ -88,7 +88,10 @@ namespace VELLAVO.Views
                     _curType = ActType.Activity;
                     _activityHighlight.SetActive(true);
                     _noticeHighlight.SetActive(false);
-                    RefreshTopTabRedPoint(_noticeLeftBarData);
+                    if (_noticeLeftBarData != null)
+                    {
+                        RefreshTopTabRedPoint(_noticeLeftBarData);
+                    }
                     SoundManager.Instance().PlayActionSound("Common_SwitchTabBtn");
 
                     if (_activityLeftBarData != null )
