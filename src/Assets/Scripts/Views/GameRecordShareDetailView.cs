@@ -139,7 +139,7 @@ namespace VELLAVO.Views
         private void HideItems()
         {
             _selfItem.gameObject.SetActive(false);
-            for (int i = 1; i < _otherItem.Count; ++i)
+            for (int i = 0; i < _otherItem.Count; ++i)
             {
                 _otherItem[i].gameObject.SetActive(false);
             }
