@@ -692,6 +692,8 @@ namespace VELLAVO.Views
                                 {
                                     m_imgSmallIconSkill1.sprite = img.sprite;
                                     m_imgSmallIconSkill1.gameObject.SetActive(true);
+                                    m_imgBigIconSkill1.sprite = img.sprite;
+                                    m_imgBigIconSkill1.gameObject.SetActive(true);
                                 }
                             }));
 
@@ -712,6 +714,8 @@ namespace VELLAVO.Views
                                 {
                                     m_imgBigIconSkill2.sprite = img.sprite;
                                     m_imgBigIconSkill2.gameObject.SetActive(true);
+                                    m_imgSmallIconSkill2.sprite = img.sprite;
+                                    m_imgSmallIconSkill2.gameObject.SetActive(true);
                                 }
                             }));
 
@@ -841,6 +845,10 @@ namespace VELLAVO.Views
                     goRole.transform.SetParent(m_goParentRole.transform);
                     m_tfRoleModel = goRole.transform;
                     m_ListRoleObjs.Add(goRole);
+                }
+                if (!m_ListRoleObjs.Contains(m_tfRoleModel.gameObject))
+                {
+                    m_ListRoleObjs.Add(m_tfRoleModel.gameObject);
                 }
                 m_tfRoleModel.gameObject.SetActive(true);
                 m_tfRoleModel.localPosition = Vector3.zero;
