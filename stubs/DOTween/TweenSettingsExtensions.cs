@@ -33,6 +33,12 @@ namespace DG.Tweening
             return t;
         }
 
+        public static T SetTarget<T>(this T t, object target) where T : Tween
+        {
+            if (t != null) t._target = target;
+            return t;
+        }
+
         public static T SetDelay<T>(this T t, float delay) where T : Tween
         {
             if (t == null || t._parent != null || t._startupDone) return t;

@@ -149,7 +149,7 @@ namespace VELLAVO.Views {
 
             //淡化后消失
             float fLerpTime = 0.5f;
-            DOTween.To(() => group.alpha, x => group.alpha = x, 0, fLerpTime).SetEase(Ease.Linear).OnComplete(delegate
+            DOTween.To(() => group.alpha, x => group.alpha = x, 0, fLerpTime).SetEase(Ease.Linear).SetTarget(goAddFriend.transform).OnComplete(delegate
             {
                 if (null != m_arrAddFriendObj)
                 {
