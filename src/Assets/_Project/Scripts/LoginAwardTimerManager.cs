@@ -27,6 +27,8 @@ public class LoginAwardTimerManager : MonoBehaviour
 
     void OnDestroy()
     {
+        if (Instance != this)
+            return;
         TimerManager.Instance.UnRegister(TIMER_NAME);
     }
 
