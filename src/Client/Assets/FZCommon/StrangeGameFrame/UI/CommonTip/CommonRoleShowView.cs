@@ -278,7 +278,7 @@ namespace VELLAVO.Views
                     // 时间相关部分
                     if (curInfo.ExpireTime <= 0)
                     {
-                        daysRemainingParent.gameObject.SetActive(curInfo.ValidTime > 0);
+                        daysRemainingParent.gameObject.SetActive(curInfo.ValidTime > 0 || curInfo.ExperienceCount > 0);
                         if (curInfo.ValidTime > 0)
                         {
                             BackpackUtil.FormatTime(curInfo.ValidTime);
@@ -373,6 +373,10 @@ namespace VELLAVO.Views
 
                 if (null != curTrans)   // 已经构建过了,直接显示
                 {
+                    if (!m_ListRoleObjs.Contains(curTrans.gameObject))
+                    {
+                        m_ListRoleObjs.Add(curTrans.gameObject);
+                    }
                     curTrans.gameObject.SetActive(true);
                     curTrans.localPosition = new Vector3(posX, 0.0f, 0.0f);
                 }
@@ -404,7 +408,10 @@ namespace VELLAVO.Views
             // 隐藏掉啊所有角色
             for (int i = 0; i < m_ListRoleObjs.Count; i++)
             {
-                m_ListRoleObjs[i].SetActive(false);
+                if (m_ListRoleObjs[i] != null)
+                {
+                    m_ListRoleObjs[i].SetActive(false);
+                }
             }
             
             // 隐藏掉父节点
