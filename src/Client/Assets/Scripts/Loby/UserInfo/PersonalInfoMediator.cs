@@ -276,6 +276,7 @@ namespace VELLAVO.Views
 				_initRoomInfo();
 			}
 			
+			_initRoomInfo();
 			var param = new GetPropCostInfoParam();
 			
 			if(v_RoomInfo == null)
@@ -565,6 +566,7 @@ namespace VELLAVO.Views
             {
                 return;
             }
+            _initRoomInfo();
             applyInfo._roomId = v_RoomInfo._roomID;
 
             IWWWPackage apiRequest = ApiPackage.Builder().Url(WWWManager.Instance().GetApiHost())
