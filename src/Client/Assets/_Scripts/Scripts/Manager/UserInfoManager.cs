@@ -395,16 +395,25 @@ namespace VELLAVO.Manager
                 newVersion = newVersion.Replace(daHead.ToString(), "");
             }
 
-            if (newVersion.Length > currVersion.Length)
-            {
-                return 0;
-            }
+            string[] newParts = newVersion.Split('.');
+            string[] currParts = currVersion.Split('.');
+            int partCount = Math.Max(newParts.Length, currParts.Length);
 
-            for (int i = 0; i < newVersion.Length; ++i)
+            for (int i = 0; i < partCount; ++i)
             {
-                if (!newVersion[i].Equals(currVersion[i]))
+                int newNum = 0;
+                int currNum = 0;
+                if (i < newParts.Length)
                 {
-                    if (newVersion[i] > currVersion[i])
+                    int.TryParse(newParts[i], out newNum);
+                }
+                if (i < currParts.Length)
+                {
+                    int.TryParse(currParts[i], out currNum);
+                }
+                if (newNum != currNum)
+                {
+                    if (newNum > currNum)
                     {
                         return 1; 
                     }
