@@ -21,7 +21,7 @@ namespace VELLAVO.Common
                 return;
             }
 
-            Texture2D tex = node.sprite.texture;
+            Rect tex = node.sprite.rect;
             float scale_md = tex.width * 1.0f / tex.height;
             height = width / scale_md;
             rt.sizeDelta = new Vector2(width, height);
