@@ -257,6 +257,7 @@ namespace VELLAVO.Views
                 .CallTimeout(5).RetryTimes(3).Build();
             WWWApiCall(apiRequest, apiResponse =>
             {
+                _propShopView.HideDataLoading(false);
                 if (!apiResponse.ApiCallSuccess())
                 {
                     NetFailedHandle(apiRequest, () =>
@@ -375,6 +376,7 @@ namespace VELLAVO.Views
                 .ApiResponse(new DiamondExchangeListResponse()).CallTimeout(5).RetryTimes(3).Build();
             WWWApiCall(apiRequest, (apiResponse) =>
             {
+                _propShopView.HideDataLoading(false);
                 if (!apiResponse.ApiCallSuccess())
                 {
                     Debug.Log("RequestDiamondExchangeCoinList:: network failed");
