@@ -403,7 +403,7 @@ public class AKSeatFollowScorePart : MonoBehaviour
                 }
             }else{
                 if(null != m_TextWinOriginScore){
-                    string ldata = FormatUtil.GetFullFormatSize((pOriginScore+pSkillGaining).ToString());
+                    string ldata = FormatUtil.GetFullFormatSize((pOriginScore+(Int64)pSkillGaining).ToString());
                     m_TextWinOriginScore.text = string.Format(C_TEXT_ADDED_CHIP, ldata);
                 }
                 if(null != m_TextWinSkillScore){
@@ -425,7 +425,7 @@ public class AKSeatFollowScorePart : MonoBehaviour
                 }
             }else{
                 if(null != m_TextLoseOriginScore){
-                    string ldata = FormatUtil.GetFullFormatSize((pOriginScore+pSkillGaining).ToString());
+                    string ldata = FormatUtil.GetFullFormatSize((pOriginScore+(Int64)pSkillGaining).ToString());
                     m_TextLoseOriginScore.text = ldata;
                 }
                 if(null != m_TextLoseSkillScore){
