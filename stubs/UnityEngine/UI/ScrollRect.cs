@@ -68,6 +68,12 @@ namespace UnityEngine.UI
             m_OnValueChanged.Invoke(v);
         }
 
+        public Vector2 normalizedPosition
+        {
+            get => m_NormalizedPosition;
+            set => SetNormalizedPosition(value);
+        }
+
         public float horizontalNormalizedPosition
         {
             get => m_NormalizedPosition.x;

@@ -328,7 +328,7 @@ namespace VELLAVO.Common
 			}
 			else
 			{
-				return value.x;
+				return 1f - value.x;
 			}
 		}
 
@@ -491,11 +491,11 @@ namespace VELLAVO.Common
 		{
 			if (_scrollRect.vertical)
 			{
-				OnValueChanged(Vector2.up);
+				OnValueChanged(_scrollRect.normalizedPosition);
 			}
 			else
 			{
-				OnValueChanged(Vector2.left);
+				OnValueChanged(_scrollRect.normalizedPosition);
 			}
 		}
 
