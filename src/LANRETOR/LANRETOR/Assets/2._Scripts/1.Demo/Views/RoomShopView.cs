@@ -69,7 +69,7 @@ namespace VELLAVO.Views
 
 			//添加商品类型脚本
 			_comGoodsListView = GetChildGameObject ("StoreUI/ComPaymentCode/Viewport/Content").AddComponent<RoomShopGoodsListView> ();
-			_cardsGoodsListView = GetChildGameObject ("StoreUI/ComPaymentCode/Viewport/Content").AddComponent<RoomShopGoodsListView> ();
+			_cardsGoodsListView = GetChildGameObject ("StoreUI/CardPaymentCode/Viewport/Content").AddComponent<RoomShopGoodsListView> ();
 
 			_noGoodData = GetChildUIText ("StoreUI/Text_NoData");
 
