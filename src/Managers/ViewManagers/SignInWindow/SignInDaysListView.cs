@@ -250,7 +250,7 @@ namespace VELLAVO.Views
             }
             else
             {
-                for (int i = 0; i < _daysItemList.Count; i++)
+                for (int i = 0; i < _daysItemList.Count && i < _signInDaysAwardList.Count; i++)
                 {
                     _daysItemList[i].SetInfos(_signInDaysAwardList[i]);
                     if(!_daysItemList[i].gameObject.activeSelf)
