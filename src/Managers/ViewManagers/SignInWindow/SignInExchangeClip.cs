@@ -41,6 +41,13 @@ namespace VELLAVO.Views
                     }
                 }
             }
+            for (int index = list.Count; index < _exchangesItemList.Count; ++index)
+            {
+                if (_exchangesItemList[index].gameObject.activeSelf)
+                {
+                    _exchangesItemList[index].gameObject.SetActive(false);
+                }
+            }
         }
 
         public void ShowAllExchangeBtnEnble(bool isShow)
