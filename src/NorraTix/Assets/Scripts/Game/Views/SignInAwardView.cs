@@ -325,7 +325,7 @@ namespace VELLAVO.Views
             }
             else
             {
-                for (int i = 0; i < _rewardItemList.Count; i++)
+                for (int i = 0; i < list._awardsList.Count; i++)
                 {
                     _rewardItemList[i].SetAwardInfo(list._awardsList[i]);
                     if (_rewardItemList[i].gameObject.activeSelf == false)
