@@ -683,6 +683,7 @@ namespace VELLAVO.Manager
             catch (System.Exception ex)
             {
                 Debug.LogErrorFormat("DownloadImage exception. url: {0}  | ex: {1}", url, ex.ToString());
+                callback?.Invoke(null, null);
             }
         }
 
