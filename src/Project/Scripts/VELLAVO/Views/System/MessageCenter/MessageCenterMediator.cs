@@ -361,6 +361,8 @@ namespace VELLAVO.Views
 			}
 			if (deleteDatas == null || deleteDatas.Count == 0)
 			{
+				m_view.HideDataLoading(false);
+				m_view.RefreshBtnEnble(true);
 				return;
 			}
 
