@@ -540,6 +540,7 @@ namespace VELLAVO.Views
             if (_exhibitionPlugin.gameObject.activeInHierarchy)
             {
                 SetSceneExhibitionView(false, null);
+                RevertCurScene();
             }
             else
             {
