@@ -181,7 +181,7 @@ public class AKSeatSettleScorePart : MonoBehaviour
     }
 
     //设置数据，是否赢
-    public void SetData(bool pIsWin, bool pIsHasSkill, long pOriginScore, float pSkillGaining)
+    public void SetData(bool pIsWin, bool pIsHasSkill, long pOriginScore, long pSkillGaining)
     {
         IsLastCompareWin = pIsWin;
         if (IsLastCompareWin == true)
