@@ -99,7 +99,10 @@ namespace VELLAVO.Views
             {
                 for (int i = 0; i < v_ListRoleObjs.Count; i++)
                 {
-                    v_ListRoleObjs[i].SetActive(false);
+                    if (v_ListRoleObjs[i] != null)
+                    {
+                        v_ListRoleObjs[i].SetActive(false);
+                    }
                 }
             }
         }
@@ -126,6 +129,10 @@ namespace VELLAVO.Views
 
                 if (null != v_Role_user)
                 {
+                    if (!v_ListRoleObjs.Contains(v_Role_user.gameObject))
+                    {
+                        v_ListRoleObjs.Add(v_Role_user.gameObject);
+                    }
                     v_Role_user.gameObject.SetActive(true);
                     return;
                 }
