@@ -43,6 +43,7 @@ namespace VELLAVO.Views
 			this.UpdateListener( false );
 
 			if (this._failedRequest != null) {
+				RemoveListener ("HandleHttpFailedList", HandleFailedApiRequestList);
 				this._failedRequest.Clear ();
 				this._failedRequest = null;
 			}
