@@ -81,7 +81,11 @@ public class RoleModelInitHelper
     private static void OnAsyncParserCallBack(IAsyncResult result)
     {
         AsyncParserDelegate _async = (AsyncParserDelegate)result.AsyncState;
-        ((System.Threading.Tasks.Task)result).Wait();
+        var task = (System.Threading.Tasks.Task)result;
+        if (task.IsFaulted)
+        {
+            Debug.LogException(task.Exception);
+        }
 
         // 解析完成，执行赋值功能
         RoleAnimManager.GetInstance().SetData(_animDataDict, _dataList);
@@ -114,6 +118,8 @@ public class RoleModelInitHelper
         _dataList = new List<RoleAnimData>(pNode.ChildNodes.Count);
         foreach (XmlNode node in pNode.ChildNodes)
         {
+            if (node.NodeType != XmlNodeType.Element)
+                continue;
             RoleAnimData anim = new RoleAnimData();
 
             string modelId = node.Attributes["id"].Value;
@@ -328,7 +334,7 @@ public class RoleModelInitHelper
 
         for (int i = 0; i < arr.Length; i++)
         {
-            fArr[i] = float.Parse(arr[i]);
+            fArr[i] = float.Parse(arr[i], System.Globalization.CultureInfo.InvariantCulture);
         }
 
         pOutPut = new Vector3(fArr[0], fArr[1], fArr[2]);
