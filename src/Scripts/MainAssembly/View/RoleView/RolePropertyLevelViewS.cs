@@ -729,7 +729,7 @@ namespace VELLAVO.Views
 
                 if (textModIndex > 2)
                 {
-                    string remainString = skillDesc.Substring(startIndex, skillDesc.Length - 1 - startIndex);
+                    string remainString = skillDesc.Substring(startIndex, skillDesc.Length - startIndex);
                     belowText3.text = remainString;
                     break;
                 }
