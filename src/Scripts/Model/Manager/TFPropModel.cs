@@ -71,7 +71,7 @@ namespace VELLAVO.ApiModel
             for (int i = 0; i < PropDataList.Count; ++i)
             {
                 TFPropData tempPropData = PropDataList[i];
-                tempPropData.IsSelected = (tempPropData.PropIndex == selectIndex);
+                tempPropData.IsSelected = (tempPropData.tabType == _curSelectedIndex && tempPropData.PropIndex == selectIndex);
             }
         }
 
@@ -146,12 +146,13 @@ namespace VELLAVO.ApiModel
                 Debug.LogError("TFPropModel | ReducePropCount | count < 0");
                 return;
             }
-            if(reducePropInfo.PropIndex < PropDataList.Count && reducePropInfo.PropIndex >= 0)
+            List<TFPropData> tabPropDataList = reducePropInfo.tabType == TFPropData.PropTabType.UpgradeProp ? UpgradePropDataList : NormalPropDataList;
+            if(reducePropInfo.PropIndex < tabPropDataList.Count && reducePropInfo.PropIndex >= 0)
             {
-                TFPropData tempPropData = PropDataList[reducePropInfo.PropIndex];
+                TFPropData tempPropData = tabPropDataList[reducePropInfo.PropIndex];
                 if (count == tempPropData.PropCount)
                 {
-                    this.PropDataList.RemoveAt(reducePropInfo.PropIndex);
+                    this.PropDataList.Remove(tempPropData);
                     SetSelectTypePropDataList();
                 }
                 else
