@@ -59,7 +59,7 @@ namespace VELLAVO.ApiModel
             else
             {
                 float openDiamonds = _time * _modulus / 100000f;
-                if (openDiamonds > 1)
+                if (openDiamonds >= 1)
                 {
                     if (openDiamonds - (int)openDiamonds >= 0.5f)
                     {
