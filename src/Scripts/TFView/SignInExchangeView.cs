@@ -156,7 +156,7 @@ namespace VELLAVO.Views
                 _signInExchangeView.ExchangeFinishData(exchangeCell);
 
                 // 兑换的永久角色
-                if (exchangeCell._rewardType == "2" && exchangeCell._time == 0)
+                if (exchangeCell._rewardType == "3" && exchangeCell._time == 0)
                 {
                     ExchangePermanetRole(exchangeCell);
                 }
