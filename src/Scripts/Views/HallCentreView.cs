@@ -81,6 +81,7 @@ namespace VELLAVO.Views
                 bool isCoinsSmaller = myCoins < akRoomInfo._roomCarryMin; // 符合推荐--自己下限小于场次下限
                 if (isCoinsLarger || isCoinsSmaller)
                 {
+                    _playNowRoomInfo = null;
                     return false;
                 }
                 string carryMin = FormatUtil.GetFormatSize(akRoomInfo._roomCarryMin.ToString());
