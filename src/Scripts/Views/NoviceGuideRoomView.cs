@@ -267,7 +267,7 @@ namespace VELLAVO.Views
             else if (_mainViewGo != null)
             {
                 _outCardBtn = _mainViewGo.transform.
-                    Find("UIRoot/SelfHandcardPanel/Panel/Pfb_SelfHandcardBtns(Clone)/Button_Draw");
+                    Find("UIRoot/SelfHandcardPanel/Panel/Pfb_SelfHandcardBtns(Clone)/Button_Post");
 
                 if (_outCardBtn != null)
                 {
