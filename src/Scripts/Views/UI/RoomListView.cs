@@ -228,7 +228,7 @@ namespace VELLAVO.Views
             Vector3 pos = item.transform.localPosition;
             if (_scrollRect.vertical)
             {
-                pos = new Vector3(0.0f, pos.y, 0.0f);
+                pos = new Vector3(_leftPadding, pos.y, 0.0f);
             }
             else
             {
