@@ -107,13 +107,11 @@ namespace VELLAVO.Views
 		{
 			if (!string.IsNullOrEmpty(pContent))
 			{
-				string[] splitStrs = pContent.Split(new string[]{"<color=#CE7b04FF>","</color>"}, System.StringSplitOptions.RemoveEmptyEntries);
-				splitStrs[0] = StringBuilderHelper.GetPathString("<color=#CE7b04FF>", AbbrName(splitStrs[0]), "</color>");
-				
-				string temp = null;
-				for (int i = 0; i < splitStrs.Length; i++)
-					temp += splitStrs[i];
-				return temp;
+				int start = pContent.IndexOf('>') + 1;
+				int end = pContent.IndexOfAny(new char[]{'|', '<'}, start);
+				if (end < 0)
+					end = pContent.Length;
+				return StringBuilderHelper.GetPathString(pContent.Substring(0, start), AbbrName(pContent.Substring(start, end - start)), pContent.Substring(end));
 			}
 			return pContent;
 		}
