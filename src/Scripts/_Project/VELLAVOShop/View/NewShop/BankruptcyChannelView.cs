@@ -139,9 +139,10 @@ namespace VELLAVO.Views
 
         private void SortChannelList(List<ApiModel.Channel> list)
         {
-            for (int i = 0; i < list.Count; i++)
+            ApiModel.Channel[] snapshot = list.ToArray();
+            for (int i = 0; i < snapshot.Length; i++)
             {
-                ApiModel.Channel channel = list[i];
+                ApiModel.Channel channel = snapshot[i];
                 if (channel != null)
                 {
                     SimCardEnum simIndex = BaseShopMediator.GetSimIndex(channel._channelName);
@@ -149,12 +150,12 @@ namespace VELLAVO.Views
                     {
                         case SimCardEnum.First:
                             list.Remove(channel);
-                            list.Insert(3, channel);
+                            list.Insert(Mathf.Min(3, list.Count), channel);
                             channel._simCard = simIndex;
                             break;
                         case SimCardEnum.Second:
                             list.Remove(channel);
-                            list.Insert(3, channel);
+                            list.Insert(Mathf.Min(3, list.Count), channel);
                             channel._simCard = simIndex;
                             break;
                     }
