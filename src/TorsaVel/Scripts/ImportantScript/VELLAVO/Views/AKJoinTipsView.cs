@@ -46,6 +46,23 @@ namespace VELLAVO.Views
             }
         }
 
+        private void OnEnable()
+        {
+            if (null == _showCoroutine && _waitShowUserIds.Count > 0)
+            {
+                _showCoroutine = StartCoroutine(ShowWaitingTips());
+            }
+        }
+
+        private void OnDisable()
+        {
+            _showCoroutine = null;
+            if (null != _objTips)
+            {
+                _objTips.SetActive(false);
+            }
+        }
+
         public void RemoveWaitShowTipPlayer(string userId)
         {
             _waitShowUserIds.Remove(userId);
