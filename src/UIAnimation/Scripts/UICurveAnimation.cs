@@ -28,6 +28,8 @@ namespace VELLAVO.Common
 
         private Coroutine _fadeInCoroutine;
         private Coroutine _fadeOutCoroutine;
+        private CoroutineSynTask _fadeInTask;
+        private CoroutineSynTask _fadeOutTask;
 
         private void Awake()
         {
@@ -54,12 +56,14 @@ namespace VELLAVO.Common
             {
                 StopCoroutine(_fadeOutCoroutine);
                 _fadeOutCoroutine = null;
+                _fadeOutTask.Finish();
             }
 
             CoroutineSynTask task = null;
             if (_fadeInCoroutine == null)
             {
                 task = CoroutineSynTask.Create();
+                _fadeInTask = task;
                 _fadeInCoroutine = StartCoroutine(RunShowComboAnimation(task, delayTime));
             }
 
@@ -82,12 +86,14 @@ namespace VELLAVO.Common
             {
                 StopCoroutine(_fadeInCoroutine);
                 _fadeInCoroutine = null;
+                _fadeInTask.Finish();
             }
 
             CoroutineSynTask task = null;
             if (_fadeOutCoroutine == null)
             {
                 task = CoroutineSynTask.Create();
+                _fadeOutTask = task;
                 _fadeOutCoroutine = StartCoroutine(RunHideComboAnimation(task, delayTime, isNeedDestroy));
             }
 
