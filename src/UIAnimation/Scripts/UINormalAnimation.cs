@@ -41,6 +41,11 @@ namespace VELLAVO.Common
 
         }
 
+        private void OnDisable()
+        {
+            isCoroutineFinish = true;
+        }
+
         public override CoroutineSynTask ShowAnimation(float delayTime = 0f)
         {
             this.gameObject.SetActive(true);
