@@ -38,6 +38,12 @@ namespace VELLAVO.Manager
         private Dictionary<int, int> dicFeedbackMsgIdInfo = new Dictionary<int, int>();
         void AsyncInit(){
             string filePath = Application.persistentDataPath + "/location.db";
+            if (!File.Exists(filePath))
+            {
+                WWW newdb = new WWW("jar:file://" + Application.dataPath + "!/assets/" + "location.db");
+                while (!newdb.isDone) { }
+                File.WriteAllBytes(filePath, newdb.bytes);
+            }
             AsyncInitDelegate asyncInit = new AsyncInitDelegate(Init);
             // delegates have no BeginInvoke on .NET: the same work on a pool thread
             System.Threading.Tasks.Task.Run(() => { asyncInit(filePath); _bInited = true; });
