@@ -513,7 +513,7 @@ namespace VELLAVO.Views
 
         public void SetRoomScrollValueByItemIndex(int index)
         {
-            if (index >= 0 && _listRoomInfo.Count >= _roomLevelItemCount)
+            if (index >= 0 && _listRoomInfo.Count > _roomLevelItemCount)
             {
                 float newValue = index * (1f / (_listRoomInfo.Count - _roomLevelItemCount));
                 newValue = newValue > 1f ? 1f : (newValue == 0) ? 0.001f : newValue;
