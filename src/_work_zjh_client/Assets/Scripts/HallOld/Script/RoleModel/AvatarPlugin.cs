@@ -470,6 +470,7 @@ public class AvatarPlugin : MonoBehaviour
         {
             GameObjectPool.Free(C_RES_SHADOW, m_ObjShadow);
             m_ObjShadow = null;
+            m_matShadowRender = null;
         }
     }
 
@@ -482,6 +483,7 @@ public class AvatarPlugin : MonoBehaviour
         {
             GameObjectPool.Free(m_ModelRes, m_ObjModel);
             m_ObjModel = null;
+            tfRightHandPokerRoot = null;
         }
     }
 
@@ -510,7 +512,7 @@ public class AvatarPlugin : MonoBehaviour
                 Debug.LogFormat("targetLayer不存在,请手动添加LayerName:{0}", m_DefaultRoleModelLayer);
                 return;
             }
-            if (m_ObjModel.layer == LayerMask.NameToLayer(m_DefaultRoleModelLayer))
+            if (IsLayerInTree(m_ObjModel.transform, LayerMask.NameToLayer(m_DefaultRoleModelLayer)))
             {
                 return;
             }
@@ -518,6 +520,18 @@ public class AvatarPlugin : MonoBehaviour
             Debug.LogWarning("ResetModelLayer already reset");
             ChangeLayer(m_ObjModel.transform, m_DefaultRoleModelLayer, true);
         }
+    }
+
+    private bool IsLayerInTree(Transform trans, int layer)
+    {
+        if (trans.gameObject.layer != layer)
+            return false;
+        foreach (Transform pChildTrans in trans)
+        {
+            if (!IsLayerInTree(pChildTrans, layer))
+                return false;
+        }
+        return true;
     }
 
     /// <summary>
