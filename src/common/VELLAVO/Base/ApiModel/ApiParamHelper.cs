@@ -57,8 +57,10 @@ namespace VELLAVO.ApiModel
             {
                 var tmpStr = dict[key] as string;
 
-                if (!string.IsNullOrEmpty(tmpStr) && int.TryParse(tmpStr, out pVal))
+                int parsedVal;
+                if (!string.IsNullOrEmpty(tmpStr) && int.TryParse(tmpStr, out parsedVal))
                 {
+                    pVal = parsedVal;
                     result = true;
                 }
             }
@@ -78,8 +80,10 @@ namespace VELLAVO.ApiModel
             {
                 var tmpStr = dict[key] as string;
 
-                if (!string.IsNullOrEmpty(tmpStr) && float.TryParse(tmpStr, out pVal))
+                float parsedVal;
+                if (!string.IsNullOrEmpty(tmpStr) && float.TryParse(tmpStr, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out parsedVal))
                 {
+                    pVal = parsedVal;
                     result = true;
                 }
             }
@@ -141,8 +145,10 @@ namespace VELLAVO.ApiModel
             {
                 string int64Str = dict[key] as string;
 
-                if (!string.IsNullOrEmpty(int64Str) && long.TryParse(int64Str, out pVal))
+                long parsedVal;
+                if (!string.IsNullOrEmpty(int64Str) && long.TryParse(int64Str, out parsedVal))
                 {
+                    pVal = parsedVal;
                     result = true;
                 }
             }
