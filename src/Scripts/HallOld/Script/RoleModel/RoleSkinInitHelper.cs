@@ -79,7 +79,11 @@ public class RoleSkinInitHelper
     private static void OnAsyncParserCallBack(IAsyncResult result)
     {
         AsyncParserDelegate _async = (AsyncParserDelegate)result.AsyncState;
-        ((System.Threading.Tasks.Task)result).Wait();
+        var task = (System.Threading.Tasks.Task)result;
+        if (task.IsFaulted)
+        {
+            Debug.LogException(task.Exception);
+        }
 
         // 解析完成，执行赋值功能
         RoleSkinManager.GetInstance().SetData(m_DictAvatarData);
@@ -111,6 +115,8 @@ public class RoleSkinInitHelper
         m_DictAvatarData = new Dictionary<string, RoleSkinData>(pNode.ChildNodes.Count);
         foreach (XmlNode node in pNode.ChildNodes)
         {
+            if (node.NodeType != XmlNodeType.Element)
+                continue;
             RoleSkinData skin = new RoleSkinData();
 
             string pSkinID = node.Attributes["id"].Value;
