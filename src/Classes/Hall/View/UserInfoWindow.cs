@@ -1236,6 +1236,10 @@ namespace VELLAVO.Views
                 _role_user = m_ParentRole.transform.Find(sRoleViewName);
                 if (null != _role_user)
                 {
+                    if (!m_ListRoleObjs.Contains(_role_user.gameObject))
+                    {
+                        m_ListRoleObjs.Add(_role_user.gameObject);
+                    }
                     _role_user.gameObject.SetActive(true);
                     return;
                 }
@@ -1296,7 +1300,10 @@ namespace VELLAVO.Views
             {
                 for (int index = 0; index < m_ListRoleObjs.Count; index++)
                 {
-                    m_ListRoleObjs[index].SetActive(false);
+                    if (null != m_ListRoleObjs[index])
+                    {
+                        m_ListRoleObjs[index].SetActive(false);
+                    }
                 }
             }
 
