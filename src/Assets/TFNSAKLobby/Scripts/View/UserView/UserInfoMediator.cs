@@ -85,6 +85,7 @@ namespace VELLAVO.Views
                 _initRoomInfo();
             }
 
+            _initRoomInfo();
             GetPropCostInfoParam _param = new GetPropCostInfoParam();
             if (_roomInfo == null)
             {
@@ -418,6 +419,7 @@ namespace VELLAVO.Views
             {
                 return;
             }
+            _initRoomInfo();
             _param._roomId = _roomInfo._roomID;
             IWWWPackage _request = ApiPackage.Builder()
                 .Url(WWWManager.Instance().GetApiHost())
