@@ -97,14 +97,14 @@ namespace VELLAVO.Views
         {
             _exchangeCell = info;
 
-            if (_itemBgRole.activeSelf != (info._rewardType == "2"))
+            if (_itemBgRole.activeSelf != (info._rewardType == "3"))
             {
-                _itemBgRole.SetActive(info._rewardType == "2");
+                _itemBgRole.SetActive(info._rewardType == "3");
             }
 
-            if (_itemBgChips.activeSelf != (info._rewardType != "2"))
+            if (_itemBgChips.activeSelf != (info._rewardType != "3"))
             {
-                _itemBgChips.SetActive(info._rewardType != "2");
+                _itemBgChips.SetActive(info._rewardType != "3");
             }
 
             _itemName.text = info._rewardName;
