@@ -104,7 +104,7 @@ namespace VELLAVO.Views
 		{
 			Vector3 pos = item.transform.localPosition;
 			if (_scrollRect.vertical) {
-				pos = new Vector3 (0, pos.y, 0);
+				pos = new Vector3 (_leftPadding, pos.y, 0);
 			} else {
 				pos = new Vector3 (pos.x, 0, 0);
 			}
