@@ -102,6 +102,23 @@ namespace Game.Tests
             }
         }
 
+        // A prop of the upgrade tab listed before the normal ones: using a chips box takes one box, the upgrade prop stays.
+        [Fact]
+        public void UsingAChipsBoxLeavesTheUpgradeTabsPropAlone()
+        {
+            using (var game = new TestGame())
+            {
+                ((JArray)game.Server.World["bag"]["props"]).Insert(0, new JObject { ["id"] = "2002", ["type"] = "2", ["name"] = "Star Stone", ["desc"] = "Raises a role's level.", ["img"] = "prop_star", ["tab"] = "2", ["count"] = 1 });
+                var user = OpenBackpack(game);
+                game.Do("click " + Detail + "/Button_Use");
+                Assert.True(game.RunUntil(() => game.Do("tree " + List).Contains("Text_Number_Goods \"2\"")));
+                Assert.Equal(2, (int)Prop(user, "2001")["count"]);
+                Assert.True(game.RunUntil(() => game.Do("click " + PopWindows + "/CommonRewardPop") == "" && Shell.Find(PopWindows + "/CommonRewardPop") == null));
+                game.Do("click " + Bag + "/TopBar/Tab/Button_Prop");
+                Assert.True(game.RunUntil(() => game.Do("tree " + List).Contains("Text_Name \"Star Stone\"")));
+            }
+        }
+
         // A box the account no longer has (used on another device) is refused: no coins, the server's count stays, the list is not changed.
         [Fact]
         public void UsingAChipsBoxTheAccountHasNotIsRefused()

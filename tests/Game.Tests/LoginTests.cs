@@ -171,6 +171,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ForcedUpdateToAVersionWithATwoDigitPartShowsTheAnnouncement()
+        {
+            using (var game = new TestGame())
+            {
+                // "1.0.10" is newer than the client's "1.0.0", though longer
+                game.Server.World["server"]["latestVersion"] = "1.0.10";
+                game.Server.World["server"]["minVersion"] = "1.0.10";
+                GuestLogin(game);
+
+                const string announce = "Root/MainView/Canvas/PopWindows/Common_VersionAnnouncement";
+                Assert.True(game.RunUntil(() => Player.Shell.Find(announce) != null));
+                Assert.Contains("Text_Title \"New version 1.0.10\"", game.Do("tree " + announce));
+            }
+        }
+
+        [Fact]
         public void EncryptedPackageIsSignedAsSentAndReadsAnEncryptedReply()
         {
             using (var game = new TestGame())

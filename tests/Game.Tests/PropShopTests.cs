@@ -108,6 +108,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ExchangeTabWithNoExchangeGoods_TheLoadingGoesAway()
+        {
+            using (var game = new TestGame())
+            {
+                JToken player = game.Server.World["player"];
+                player["noviceAward"] = 1;
+                player["guideState"] = 16383;
+                player["regRewardDays"] = 3;
+                game.Server.World["modules"]["signinAwardDisabled"] = true;
+                game.Server.World["goods"]["exchange"] = new JArray();
+                // a new process keeps no exchange list yet
+                VELLAVO.ApiModel.PaymentModel.Instance._exchangeList = null;
+                Click(game, Tourist);
+                Click(game, Pop + "/ActivityCenter/Panel/Button_Close");
+                Click(game, "Root/MainView/RootHallCanvas/HallUI_Panel/HallDownBar/Panel/Image_DownBarBG/Button_PropShop");
+
+                Click(game, PropShop + "/PropShop_Recharge/Left_Button/Content/PropShop_Button1");
+                Assert.True(game.RunUntil(() => game.Server.Calls.Contains("diamonds_exchange_list")));
+                game.Do("wait 1.5");
+                Assert.False(Shown(PropShop + "/DataLoadingView"), "the loading still shows");
+            }
+        }
+
+        [Fact]
         public void SpinDrawsByWeightSpendsThePriceOrTheDaysFreeSpinAndRefusesWhatCannotBePaid()
         {
             using (var game = new TestGame())

@@ -119,6 +119,13 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => Shows(game, Roles + "/Role_Modle_Info/Role_Front/Role_Stae", "Text_Name \"Maya\"")));
                 Assert.NotNull(Player.Shell.Find(Roles + "/Role_Modle_Info/Role_Front/Role_Stae/Srate_InUse"));
                 Assert.Equal("1003", (string)user["role"]);
+
+                // back in the lobby only Maya's model shows
+                game.Do("click " + Roles + "/G_A_Button/TFButton");
+                const string Personage = "Root/MainView/ModelRoot/Personage";
+                Assert.True(game.RunUntil(() => Player.Shell.Find(Personage) != null));
+                Assert.Equal(new[] { "Hall_Model1003" }, Player.Shell.Find(Personage).transform.Cast<Transform>()
+                    .Where(t => t.gameObject.activeSelf && t.name.StartsWith("Hall_Model")).Select(t => t.name));
             }
         }
 
@@ -147,6 +154,24 @@ namespace Game.Tests
                 Assert.True(game.RunUntil(() => (string)user["usingSkins"]["1001"] == "100102"));
                 Assert.Equal(coins - 8000, (long)user["coins"]);
                 Assert.Contains("100102", user["ownedSkins"].Select(s => (string)s));
+            }
+        }
+
+        // A material owned once and picked is 1 of 1: it cannot be added to.
+        [Fact]
+        public void AMaterialOwnedOncePicked_CannotBeAddedTo()
+        {
+            using (var game = RoleSystem())
+            {
+                game.Do("click " + Level + "/AddMaterial/AddLevel/EnableAdd/Button_AddMat");
+                const string Mats = Pop + "/Role_SelectMats/Panel";
+                Assert.True(game.RunUntil(() => Shows(game, Mats + "/ScrollView", "Text_Name \"A Chip\"")));
+                GameObject aChip = Player.Shell.Find(Mats + "/ScrollView/Viewport/Content").GetComponentsInChildren<VELLAVO.Views.RolePropertySelectMatItemView>()
+                    .First(i => i.transform.Find("Text_Name").GetComponent<UnityEngine.UI.Text>().text == "A Chip").gameObject;
+                Assert.True(UserInput.Click(aChip));
+                Assert.Equal("1/1", aChip.transform.Find("Select/Text_SelectNum").GetComponent<UnityEngine.UI.Text>().text);
+                Assert.False(aChip.transform.Find("Select/Button_Add").gameObject.activeSelf);
+                Assert.True(aChip.transform.Find("Select/Image_NoAdd").gameObject.activeSelf);
             }
         }
 

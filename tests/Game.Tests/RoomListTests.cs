@@ -22,9 +22,9 @@ namespace Game.Tests
         private const string Seat = "Root/MainView/UIRoot/PlayerInfoPanel/Panel/Player_0";
         private const string SelfSeat = Seat + "/Panel/RootProperty/Property/Big/Text_Name";
 
-        // A guest whose novice guide is done, with these coins, in the Lobby once the entry chain's activity center is closed;
-        // a table he sits at starts its game after tableStart seconds.
-        private static TestGame LobbyGame(long coins, int tableStart = 3)
+        // A guest whose novice guide is done, with these coins and the small blind of the last room he played, in the Lobby once
+        // the entry chain's activity center is closed; a table he sits at starts its game after tableStart seconds.
+        private static TestGame LobbyGame(long coins, int tableStart = 3, long lastBlind = 0)
         {
             var game = new TestGame();
             game.Server.World["table"]["startSeconds"] = tableStart;
@@ -33,6 +33,7 @@ namespace Game.Tests
             player["guideState"] = 16383;
             player["regRewardDays"] = 3;
             player["coins"] = coins;
+            player["lastBlind"] = lastBlind;
             game.Server.World["modules"]["signinAwardDisabled"] = true;
             Assert.True(game.RunUntil(() => Shell.Find(Tourist) != null));
             game.Do("click " + Tourist);
@@ -151,6 +152,22 @@ namespace Game.Tests
                 game.Do("click " + Centre + "/Button_PlayNow");
                 Assert.True(game.RunUntil(() => AtTable(game, account), 15));
                 Assert.Equal("r4", (string)account["room"]);
+            }
+        }
+
+        [Fact]
+        public void PlayNowAsksForAnyRoomWhenThePlayersChipsAreUnderTheLastRoomPlayed()
+        {
+            // his last room (200) carries from 4K, he has 1.5K: the lobby does not offer it and play now asks the server for any room
+            using (var game = LobbyGame(1500, lastBlind: 200))
+            {
+                Assert.True(game.RunUntil(() => game.Server.Calls.Contains("ak_apply_last_blind")));
+                game.Do("wait 1");
+                Assert.DoesNotContain("Recommended", game.Do("tree " + Centre + "/Button_PlayNow"));
+                game.Do("click " + Centre + "/Button_PlayNow");
+                Assert.True(game.RunUntil(() => game.Server.Calls.Any(c => c == "ak_apply_play_now" || c == "ak_apply_blind_match")));
+                Assert.DoesNotContain("ak_apply_blind_match", game.Server.Calls);
+                Assert.Contains("ak_apply_play_now", game.Server.Calls);
             }
         }
 

@@ -172,6 +172,38 @@ namespace Game.Tests
             }
         }
 
+        // A view whose mediator is a Caller: its window is closed by destroying it.
+        private class CallerView : strange.extensions.mediation.impl.View { }
+
+        [Fact]
+        public void ACallFailedInAClosedWindowDoesNotStopTheRetryOfTheOthers()
+        {
+            using (var game = LobbyGame())
+            {
+                EnterLobby(game);
+                Assert.True(game.RunUntil(() => !NetReconnectState.IsRetryConnecting));
+                var context = (MVCSContext)Player.Shell.Find("Root").GetComponent<HallRoot>().context;
+                context.mediationBinder.Bind<CallerView>().To<Caller>();
+                string api = "http://127.0.0.1:" + game.Server.HttpPort + "/api";
+
+                // a window's call fails, then the window is closed; another's call fails under the same retry window
+                var closed = new GameObject("Closed");
+                closed.transform.SetParent(Player.Shell.Find("Root/MainView").transform);
+                closed.AddComponent<CallerView>().GetComponent<Caller>().Failed(Request(api, "get_box_status"), null);
+                UnityEngine.Object.Destroy(closed);
+                var open = new GameObject("Open");
+                open.transform.SetParent(Player.Shell.Find("Root/MainView").transform);
+                open.AddComponent<CallerView>().GetComponent<Caller>().Failed(Request(api, "get_login_reward_time"), null);
+                Assert.True(game.RunUntil(() => Shown(Retry)));
+
+                int before = game.Server.Calls.Count;
+                game.Do("click " + Retry);
+                Assert.True(game.RunUntil(() => game.Server.Calls.Skip(before).Contains("get_login_reward_time")));
+                Assert.DoesNotContain("get_box_status", game.Server.Calls.Skip(before));
+                Assert.False(Shown(Tips + "/Common_Pop"));
+            }
+        }
+
         [Fact]
         public void TheFrameRateReportCarriesWhatWasMeasuredAndTheNextStartsAfresh()
         {

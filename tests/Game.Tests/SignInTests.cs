@@ -82,6 +82,39 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void APermanentRoleExchangedIsNoLongerOfferedWhenTheExchangeReopens()
+        {
+            using (var game = new TestGame())
+            {
+                game.Server.World["player"]["noviceAward"] = 1;
+                game.Server.World["player"]["guideState"] = 16383;
+                game.Server.World["player"]["regRewardDays"] = 3;
+                VELLAVO.ApiModel.SignInAwardModel.Instance.Clear();
+                Assert.True(game.RunUntil(() => Shown("Root/MainView/Canvas/Login/Button_Tourist"), 15));
+                game.Do("click Root/MainView/Canvas/Login/Button_Tourist");
+                Assert.True(game.RunUntil(() => TextAt(SignIn + "Bean_Assets/Text") == "51K", 30));
+
+                // Bima exchanged for 30000 coins: the role is shown
+                game.Do("click " + SignIn + "Button_Exchange");
+                string bima = Exchange + "Scroll_View/Viewport/Content/SignIn_Item_Chip/Item_Chip_3/";
+                Assert.True(game.RunUntil(() => TextAt(bima + "Chip/Text_Prize") == "Bima", 10));
+                game.Do("click " + bima + "Button_R");
+                Assert.True(game.RunUntil(() => Shown("Root/MainView/TipWindows/Common_Pop/Panel/Buttons/Button_OK"), 5));
+                game.Do("click Root/MainView/TipWindows/Common_Pop/Panel/Buttons/Button_OK");
+                Assert.True(game.RunUntil(() => Shown("Root/MainView/PopWindows/RoleShow/Panel/Button/Button1"), 10));
+                game.Do("click Root/MainView/PopWindows/RoleShow/Panel/Button/Button1");
+
+                // the exchange closed and opened again: Bima is listed without its exchange button
+                game.Do("click " + Exchange + "Button_Close");
+                Assert.True(game.RunUntil(() => !Shown(Exchange + "Button_Close"), 5));
+                game.Do("click " + SignIn + "Button_Exchange");
+                Assert.True(game.RunUntil(() => Shown(Exchange + "Button_Close") && TextAt(bima + "Chip/Text_Prize") == "Bima", 10));
+                game.Do("wait 1");
+                Assert.False(Shown(bima + "Button_R"));
+            }
+        }
+
         // The server's sign-in rules, asked as the client's packages ask them.
         private static JObject Call(TestGame game, string token, string module, string api, JObject p = null)
         {
