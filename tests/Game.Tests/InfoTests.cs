@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Personal info (job 13): PersonalCenter (PersonalInfoView -> PersonalInfoMediator) opened from the top bar's InformationBar.
+    // Personal info: PersonalCenter (PersonalInfoView -> PersonalInfoMediator) opened from the top bar's InformationBar.
     public class InfoTests
     {
         private const string Tourist = "Root/MainView/Canvas/Login/Button_Tourist";
