@@ -80,11 +80,6 @@ namespace VELLAVO.Views
         }
         private void OnLoadPropCostInfo()
         {
-            if (_roomInfo == null)
-            {
-                _initRoomInfo();
-            }
-
             _initRoomInfo();
             GetPropCostInfoParam _param = new GetPropCostInfoParam();
             if (_roomInfo == null)

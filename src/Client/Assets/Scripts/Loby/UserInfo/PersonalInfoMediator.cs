@@ -271,11 +271,6 @@ namespace VELLAVO.Views
 		
 		private void OnLoadPropCostInfo()
         {			
-			if(v_RoomInfo == null)
-			{
-				_initRoomInfo();
-			}
-			
 			_initRoomInfo();
 			var param = new GetPropCostInfoParam();
 			
