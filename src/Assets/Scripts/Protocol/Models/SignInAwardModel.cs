@@ -204,19 +204,17 @@ namespace VELLAVO.ApiModel
         {
             DateTime dataTime = FormatUtil.FormatTimestampToTime(time);
             DateTime today = DateTime.Now.Date;
+            if (dataTime.Date == today)
             {
-                if (dataTime.Date == today)
-                {
-                    return TimeState.Today;
-                }
-                else if (dataTime.Date == today.AddDays(-1))
-                {
-                    return TimeState.Yesterday;
-                }
-                else if (dataTime.Date == today.AddDays(1))
-                {
-                    return TimeState.Tomorrow;
-                }
+                return TimeState.Today;
+            }
+            else if (dataTime.Date == today.AddDays(-1))
+            {
+                return TimeState.Yesterday;
+            }
+            else if (dataTime.Date == today.AddDays(1))
+            {
+                return TimeState.Tomorrow;
             }
             return TimeState.None;
         }
