@@ -68,11 +68,7 @@ namespace UnityEngine.UI
             m_OnValueChanged.Invoke(v);
         }
 
-        public Vector2 normalizedPosition
-        {
-            get => m_NormalizedPosition;
-            set => SetNormalizedPosition(value);
-        }
+        public Vector2 normalizedPosition => m_NormalizedPosition;
 
         public float horizontalNormalizedPosition
         {
