@@ -65,8 +65,8 @@ namespace VELLAVO.Manager
 				{
 					Debug.LogException(task.Exception);
 				}
+				m_IsInitDeletorFinish = true;
 			}
-			m_IsInitDeletorFinish = true;
 		}
 
 		#region Delete logic
