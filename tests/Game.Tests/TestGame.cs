@@ -42,6 +42,7 @@ namespace Game.Tests
             }
             RoleModelInitHelper._ParseXmlCompleted = false;
             RoleSkinInitHelper._ParseXmlCompleted = false;
+            typeof(VELLAVO.Manager.LocalImageDeleter).GetField("m_IsInitDeletorFinish", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
             // the first lobby opens the socket channel as a reconnection (HallMediator): a new process starts "retrying"
             VELLAVO.Views.NetReconnectState.IsRetryConnecting = true;
             VELLAVO.Views.NetReconnectState.IsShowFailedWindow = false;
