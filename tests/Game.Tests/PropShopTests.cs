@@ -118,8 +118,8 @@ namespace Game.Tests
                 player["regRewardDays"] = 3;
                 game.Server.World["modules"]["signinAwardDisabled"] = true;
                 game.Server.World["goods"]["exchange"] = new JArray();
-                // a new process keeps no exchange list yet
-                VELLAVO.ApiModel.PaymentModel.Instance._exchangeList = null;
+                // a new process has an empty exchange list
+                VELLAVO.ApiModel.PaymentModel.Instance._exchangeList.Clear();
                 Click(game, Tourist);
                 Click(game, Pop + "/ActivityCenter/Panel/Button_Close");
                 Click(game, "Root/MainView/RootHallCanvas/HallUI_Panel/HallDownBar/Panel/Image_DownBarBG/Button_PropShop");
