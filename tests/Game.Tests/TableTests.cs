@@ -20,7 +20,7 @@ namespace Game.Tests
         private const string SelfSeat = "Root/MainView/UIRoot/PlayerInfoPanel/Panel/Player_0/Panel/RootProperty/Property";
 
         // The player is in a game at room r1: the login takes him to the table; a fixed shuffle, quick opponents.
-        private static void ToTable(TestGame game, int seed = 7)
+        private static void ToTable(TestGame game, int seed = 7, int startSeconds = 2)
         {
             JToken player = game.Server.World["player"];
             player["noviceAward"] = 1;
@@ -29,7 +29,7 @@ namespace Game.Tests
             JToken table = game.Server.World["table"];
             table["seed"] = seed;
             table["botSeconds"] = 0.3;
-            table["startSeconds"] = 2;
+            table["startSeconds"] = startSeconds;
             Assert.True(game.RunUntil(() => Shell.Find(Tourist) != null, 15));
             game.Do("click " + Tourist);
         }
@@ -80,6 +80,20 @@ namespace Game.Tests
                 Assert.True(calls.IndexOf("push:ak_deal_hand") < calls.IndexOf("ak_apply_draw"));
                 Assert.True(calls.IndexOf("ak_apply_discard") < calls.IndexOf("ak_apply_compare"));
                 Assert.True(calls.IndexOf("push:ak_compare_account") < calls.IndexOf("push:ak_game_over"));
+            }
+        }
+
+        [Fact]
+        public void TheReadyCountdownTellsItsRemainingSecondsUntilTheDeal()
+        {
+            using (var game = new TestGame())
+            {
+                ToTable(game, 7, 8);
+                Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<AKTable>() != null, 30));
+                AKTable desk = UnityEngine.Object.FindObjectOfType<AKTable>();
+                Assert.True(game.RunUntil(() => desk.GetStartAnimRemainTime() > 1, 15));
+                Assert.True(game.RunUntil(() => Active(Buttons + "/Button_Draw"), 30));
+                Assert.Equal(0, desk.GetStartAnimRemainTime());
             }
         }
 

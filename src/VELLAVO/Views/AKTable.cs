@@ -195,6 +195,8 @@ namespace VELLAVO.Views
             m_TotalCountDownSecs = time;
 
             TimerManager.Instance.Register(C_COUNTDOWN, -1, C_INTERVAL, OnCountDownUpdate);
+            if (null != m_CompReadyCountDown)
+                m_CompReadyCountDown.StartCountDown(time);
         }
 
         public int GetStartAnimRemainTime()
@@ -522,6 +524,7 @@ namespace VELLAVO.Views
                 {
                     m_TextsReadyCountDown = m_ObjCountDown.transform.GetComponentsInChildren<Text>(true);
                     m_AnimCountDown = m_ObjCountDown.GetComponent<Animation>();
+                    m_CompReadyCountDown = m_ObjCountDown.AddComponent<CountDownHelper>();
                 }
             }
         }
