@@ -134,6 +134,16 @@ namespace VELLAVO.Views
             _pointName[PokerCardPoint.PK] = "K";
             _pointName[PokerCardPoint.BlackJoker] = "BlackJoker";
             _pointName[PokerCardPoint.RedJoker] = "RedJoker";
+
+            //1-Club 2-Diamond 3-Heart 4-Spade
+            _colorName[1] = "Club";
+            _colorName[2] = "Diamond";
+            _colorName[3] = "Heart";
+            _colorName[4] = "Spade";
+            _pointColorName[1] = "Black";
+            _pointColorName[2] = "Red";
+            _pointColorName[3] = "Red";
+            _pointColorName[4] = "Black";
         }
         static Sprite GetCardSprite(string spriteAssetName)
         {
