@@ -50,26 +50,35 @@ namespace VELLAVO.Common
         {
             this.gameObject.SetActive(true);
 
+            CoroutineSynTask task = null;
             if (isCoroutineFinish)
             {
-                StartCoroutine(RunShowComboAnimation());
+                task = CoroutineSynTask.Create();
+                StartCoroutine(RunShowComboAnimation(task, delayTime));
             }
 
-            return null;
+            return task;
         }
         public override CoroutineSynTask HideAnimation(float delayTime = 0f, bool isNeedDestroy = false)
         {
+            CoroutineSynTask task = null;
             if (isCoroutineFinish)
             {
-                StartCoroutine(RunHideComboAnimation(isNeedDestroy));
+                task = CoroutineSynTask.Create();
+                StartCoroutine(RunHideComboAnimation(task, delayTime, isNeedDestroy));
             }
 
-            return null;
+            return task;
         }
 
-        private IEnumerator RunShowComboAnimation()
+        private IEnumerator RunShowComboAnimation(CoroutineSynTask task, float delayTime)
         {
             isCoroutineFinish = false;
+
+            if (delayTime > 0)
+            {
+                yield return Yielders.GetWaitForSeconds(delayTime);
+            }
 
             bool moveFinished = false;
             bool scaleFinished = false;
@@ -116,11 +125,17 @@ namespace VELLAVO.Common
             }
 
             isCoroutineFinish = true;
+            task.Finish();
         }
 
-        private IEnumerator RunHideComboAnimation(bool isNeedDestroy)
+        private IEnumerator RunHideComboAnimation(CoroutineSynTask task, float delayTime, bool isNeedDestroy)
         {
             isCoroutineFinish = false;
+
+            if (delayTime > 0)
+            {
+                yield return Yielders.GetWaitForSeconds(delayTime);
+            }
 
             bool moveFinished = false;
             bool scaleFinished = false;
@@ -173,6 +188,7 @@ namespace VELLAVO.Common
             }
 
             isCoroutineFinish = true;
+            task.Finish();
         }
 
         [System.Serializable]
